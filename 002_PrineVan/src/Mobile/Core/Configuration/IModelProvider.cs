@@ -1,0 +1,14 @@
+namespace PrineVan.Mobile.Core.Configuration
+{
+    using System.Collections.Generic;
+
+    using PrineVan.Platform.Configuration.Models;
+
+    /// <summary>
+    /// Supplies configuration models.
+    /// </summary>
+    public interface IModelProvider
+    {
+        IEnumerable<IModel> GetModels();
+    }
+}

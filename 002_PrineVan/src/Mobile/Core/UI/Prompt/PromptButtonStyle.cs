@@ -1,0 +1,12 @@
+namespace PrineVan.Mobile.Core.UI.Prompt
+{
+    /// <summary>
+    /// Destroy marks a destructive choice, and Cancel marks the cancel choice.
+    /// </summary>
+    public enum PromptButtonStyle
+    {
+        Standard,
+        Destroy,
+        Cancel
+    }
+}

@@ -1,0 +1,18 @@
+namespace PrineVan.Platform.Configuration.Forms
+{
+    /// <summary>
+    /// Tells consumers which specialised container interface a node represents.
+    /// </summary>
+    public enum ContainerType
+    {
+        Other = 0,
+        Form = 1,
+        UserInterface = 2,
+        Component = 3,
+        Summary = 4,
+        DataPoint = 5,
+        Field = 6,
+        Relationship = 7,
+        Action = 8
+    }
+}

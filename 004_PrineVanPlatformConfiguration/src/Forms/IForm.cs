@@ -1,0 +1,10 @@
+namespace PrineVan.Platform.Configuration.Forms
+{
+    /// <summary>
+    /// Root container of a form.
+    /// </summary>
+    public interface IForm : IContainer
+    {
+        IFormSettings Settings { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace PrineVan.Platform.Configuration.Models
+{
+    /// <summary>
+    /// Selects whether ColumnName or the attribute members of a field apply.
+    /// </summary>
+    public enum ModelFieldStorageType
+    {
+        Column = 0,
+        Attribute = 1
+    }
+}

@@ -1,0 +1,13 @@
+namespace PrineVan.Platform.Configuration.Models
+{
+    /// <summary>
+    /// Selects where a relationship is stored and which members describe it.
+    /// </summary>
+    public enum ModelRelationshipStorageType
+    {
+        Column = 0,
+        RelatedColumn = 1,
+        Junction = 2,
+        Attribute = 3
+    }
+}
