@@ -13,6 +13,14 @@ namespace PrineVan.Platform.Configuration.Forms
         DataPoint = 5,
         Field = 6,
         Relationship = 7,
-        Action = 8
+        Action = 8,
+
+        // The names the XML configuration and the form builder use for the same kinds.
+        FormComponent = Component,
+        FormSummary = Summary,
+        FormDataPoint = DataPoint,
+        FormField = Field,
+        FormRelationship = Relationship,
+        FormAction = Action
     }
 }

@@ -10,6 +10,19 @@ namespace PrineVan.Platform.Configuration.Forms
         Schedule = 2,
         Begin = 3,
         Submit = 4,
-        Overflow = 5
+        Overflow = 5,
+        Finalize = 6,
+        Close = 7,
+        Transition = 8,
+        Email = 9,
+        GeoTag = 10,
+        Print = 11,
+        Continue = 12,
+        OfflineInspections = 13,
+
+        /// <summary>
+        /// No action type was configured, or it is not known.
+        /// </summary>
+        None = -1
     }
 }

@@ -9,6 +9,7 @@ using PrineVan.Mobile.Core.I18n;
 using PrineVan.Mobile.Core.Messaging;
 using PrineVan.Mobile.Core.Service;
 using PrineVan.Mobile.Core.Service.Provider;
+using IStoppableServiceJob = PrineVan.Mobile.Core.Service.Job.IStoppableServiceJob;
 using PrineVan.Mobile.Core.Setting;
 using PrineVan.Mobile.Core.Storage;
 using PrineVan.Mobile.Core.Storage.Orm;

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 
 namespace PrineVan.Core.Configuration.Expressions
 {
+	using Platform = PrineVan.Platform;
+
 	/// <summary>
 	/// Compares two operands of the same type; the base class supplies the comparison and this
 	/// class only decides which sign of the result counts as true.

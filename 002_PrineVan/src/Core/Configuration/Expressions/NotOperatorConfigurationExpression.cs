@@ -2,6 +2,8 @@ using System;
 
 namespace PrineVan.Core.Configuration.Expressions
 {
+	using Platform = PrineVan.Platform;
+
 	public sealed class NotOperatorConfigurationExpression : UnaryOperatorConfigurationExpressionBase<Boolean, Boolean>
 	{
 		public NotOperatorConfigurationExpression(Platform.Configuration.IConfigurationExpression<Boolean> expression) : base(expression)

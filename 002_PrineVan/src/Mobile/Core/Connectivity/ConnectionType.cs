@@ -12,5 +12,9 @@ namespace PrineVan.Mobile.Core.Connectivity
         Wifi = 0x2,
 
         Full = 0x3,
+
+        Ethernet = 0x4,
+
+        MobileData = CellularNetwork,
     }
 }

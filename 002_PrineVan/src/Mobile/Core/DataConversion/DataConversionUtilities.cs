@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PrineVan.Mobile.Core.DataConversion
 {
@@ -152,6 +153,14 @@ namespace PrineVan.Mobile.Core.DataConversion
             if (converter.ConvertFrom(value, out text) && text != null)
                 return text;
             return defaultValue;
+        }
+
+        /// <summary>
+        /// As above, with an empty list as the default.
+        /// </summary>
+        public static IEnumerable<int> ToIntegerCollection<TFieldType>(this TFieldType value)
+        {
+            return ToIntegerCollection(value, Enumerable.Empty<int>());
         }
 
         public static TFieldType FromIntegerCollection<TFieldType>(IEnumerable<int> value, TFieldType defaultValue)

@@ -3,7 +3,6 @@ using System.Linq;
 using PrineVan.Mobile.Core.Context;
 using PrineVan.Mobile.Core.Onboarding.Providers;
 using PrineVan.Mobile.Core.Setting;
-using PrineVan.Mobile.Core.Utilities;
 
 namespace PrineVan.Mobile.Core.Onboarding
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Linq;
 
 namespace PrineVan.Mobile.Core.Service
 {
@@ -71,9 +72,15 @@ namespace PrineVan.Mobile.Core.Service
 
         public void UnscheduleServices(ServiceScheduleCondition scheduleCondition)
         {
-            if (Services != null && Services.ContainsKey(scheduleCondition))
+            if (Services == null)
             {
-                UnscheduleServices(Services[scheduleCondition]);
+                return;
+            }
+
+            // A combined condition (Ready | NotReady) unschedules the services of each of its flags.
+            foreach (var condition in Services.Keys.Where(c => c == scheduleCondition || (c & scheduleCondition) != 0).ToList())
+            {
+                UnscheduleServices(Services[condition]);
             }
         }
 

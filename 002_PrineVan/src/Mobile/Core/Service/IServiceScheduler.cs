@@ -9,7 +9,17 @@ namespace PrineVan.Mobile.Core.Service
     {
         Always = 0,
         Running,
-        Ready
+        Ready,
+
+        /// <summary>
+        /// A flag apart from the others, so that it combines with Ready.
+        /// </summary>
+        NotReady = 4,
+
+        /// <summary>
+        /// Services bound to an applied context run while the application is ready.
+        /// </summary>
+        Context = Ready
     }
 
     public interface IServiceScheduler

@@ -138,5 +138,13 @@ namespace PrineVan.Mobile.Core.Setting
             // Pass null as the default to detect a missing date.
             return (provider != null && provider.TryGetDateValue(property, out value)) ? value : defaultValue;
         }
+
+        /// <summary>
+        /// Gets the text value, or null when the property is absent.
+        /// </summary>
+        public static string GetTextValue(this IPropertyProvider provider, string property)
+        {
+            return provider.GetTextValue(property, null);
+        }
     }
 }

@@ -134,5 +134,37 @@ namespace PrineVan.Mobile.Core.Setting
             // A null default makes a missing date visible to the caller as null.
             return (provider != null && provider.TryGetDateValue(setting, out value)) ? value : defaultValue;
         }
+
+        /// <summary>
+        /// Gets the text value, or null when the setting is absent.
+        /// </summary>
+        public static string GetTextValue(this ISettingProvider provider, string setting)
+        {
+            return provider.GetTextValue(setting, null);
+        }
+
+        /// <summary>
+        /// Gets the boolean value, or false when the setting is absent.
+        /// </summary>
+        public static bool GetBooleanValue(this ISettingProvider provider, string setting)
+        {
+            return provider.GetBooleanValue(setting, false);
+        }
+
+        /// <summary>
+        /// Gets the integer value, or null when the setting is absent.
+        /// </summary>
+        public static int? GetIntegerValue(this ISettingProvider provider, string setting)
+        {
+            return provider.GetIntegerValue(setting, (int?)null);
+        }
+
+        /// <summary>
+        /// Gets the date value, or null when the setting is absent.
+        /// </summary>
+        public static DateTime? GetDateValue(this ISettingProvider provider, string setting)
+        {
+            return provider.GetDateValue(setting, (DateTime?)null);
+        }
     }
 }

@@ -1,9 +1,5 @@
 using PrineVan.Mobile.Core.Configuration;
-using PrineVan.Mobile.Core.Exception;
-using PrineVan.Mobile.Core.Exception.Logger;
-using PrineVan.Mobile.Core.Foundation;
 using PrineVan.Mobile.Core.I18n;
-using PrineVan.Mobile.Core.Resource;
 
 namespace PrineVan.Mobile.Core.UI
 {

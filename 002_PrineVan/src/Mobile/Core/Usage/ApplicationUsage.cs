@@ -20,7 +20,7 @@ namespace PrineVan.Mobile.Core.Usage
         /// <summary>
         /// An empty or null logger drops the event silently.
         /// </summary>
-        public static void Debug(string logger, string context, string description = null)
+        public static void Debug(string logger, string context = null, string description = null)
         {
             if (defaultMonitor != null && !String.IsNullOrEmpty(logger))
             {
@@ -52,7 +52,7 @@ namespace PrineVan.Mobile.Core.Usage
             }
         }
 
-        public static void RecordError(Exception error, string name, string context = null)
+        public static void RecordError(Exception error, string name = null, string context = null)
         {
             if (defaultMonitor != null && error != null)
             {

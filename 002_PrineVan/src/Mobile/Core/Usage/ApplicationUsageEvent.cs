@@ -33,6 +33,14 @@ namespace PrineVan.Mobile.Core.Usage
 		public string Description { get; private set; }
 
 		/// <summary>
+		/// Creates a new event instance without context or description.
+		/// </summary>
+		public ApplicationUsageEvent(ApplicationUsageEventType type, string name)
+			: this(type, name, null, null)
+		{
+		}
+
+		/// <summary>
 		/// Creates a new event instance.
 		/// </summary>
 		/// <param name="type">The type of event.</param>

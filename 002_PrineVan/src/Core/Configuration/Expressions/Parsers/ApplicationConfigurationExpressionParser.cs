@@ -176,12 +176,12 @@ namespace PrineVan.Core.Configuration.Expressions.Parsers
 										// branch, then the value on the true branch, then the
 										// condition.
 										IConfigurationExpression<Object> truth = CreateExpression<object>(operands.Pop());
-										IConfigurationExpression<Object> result = CreateExpression<object>(operands.Pop());
+										IConfigurationExpression<Object> met = CreateExpression<object>(operands.Pop());
 										IConfigurationExpression<Boolean> condition = CreateExpression<Boolean>(operands.Pop());
 
 										// The conditional yields Object and is wrapped so that the
 										// caller's requested type can be converted to.
-										operands.Push(new Operand() { Expression = new DynamicConversionConfigurationExpression<Object>(new ConditionalOperatorConfigurationExpression<Object>(condition, result, truth), converter) });
+										operands.Push(new Operand() { Expression = new DynamicConversionConfigurationExpression<Object>(new ConditionalOperatorConfigurationExpression<Object>(condition, met, truth), converter) });
 									}
 									break;
 								case ExpressionOperator.Equals:

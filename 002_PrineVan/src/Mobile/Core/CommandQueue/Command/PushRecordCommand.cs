@@ -32,6 +32,14 @@ namespace PrineVan.Mobile.Core.CommandQueue.Command
 		/// </summary>
 		string ICommand.Parameters => GenerateParameters();
 
+	    /// <summary>
+	    /// Pushes the snapshot without a transition: the record stays in its current state.
+	    /// </summary>
+	    public PushRecordCommand(RecordSnapshotEntity snapshot, string currentWorkflowEntityStateName)
+	        : this(snapshot, currentWorkflowEntityStateName, null)
+	    {
+	    }
+
 	    public PushRecordCommand(RecordSnapshotEntity snapshot, string currentWorkflowEntityStateName,
 	        string targetWorkflowEntityStateName)
 	    {

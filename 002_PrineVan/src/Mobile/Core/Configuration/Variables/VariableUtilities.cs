@@ -8,7 +8,7 @@ namespace PrineVan.Mobile.Core.Configuration.Variables
 		/// Strips every leading indicator character, so a name with repeated indicators loses all
 		/// of them.
 		/// </summary>
-		public static string RemoveVariableIndicator(string name)
+		public static string RemoveVariableIndicator(this string name)
 		{
 			if (!string.IsNullOrEmpty(name))
 			{

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using PrineVan.Mobile.Core.Storage.Orm.Exception;
 using PrineVan.Mobile.Core.Usage;
 
 namespace PrineVan.Mobile.Core.Storage.Orm

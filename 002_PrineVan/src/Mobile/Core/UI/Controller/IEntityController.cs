@@ -9,9 +9,9 @@ namespace PrineVan.Mobile.Core.UI.Controller
     {
         TEntity Entity { get; }
 
-        bool Validate(bool needsReset, bool isSilent = false);
+        bool Validate(bool needsReset = true, bool isSilent = false);
 
-        bool Save(bool explicitSave);
+        bool Save(bool explicitSave = true);
 
         bool Delete();
 

@@ -270,7 +270,7 @@ namespace PrineVan.Mobile.Core.UI.Controller
                 string title = ApplicationStringProvider.GetString("Form_Validation_Title");
                 ApplicationFormPromptBuilder
                 .Builder
-                .BuildFormPrompt(title, messages, PromptButton.CreateOkButton())
+                .BuildFormPrompt(title, messages, new[] { PromptButton.CreateOkButton() })
                 .Display();
             }
         }

@@ -5,6 +5,7 @@ using PrineVan.Mobile.Core.Storage.Orm.Entity;
 using PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities;
 using PrineVan.Mobile.Core.UI.Container;
 using PrineVan.Platform.Configuration;
+using PrineVan.Platform.Configuration.Forms;
 
 namespace PrineVan.Mobile.Core.UI.Controller
 {

@@ -48,13 +48,13 @@ namespace PrineVan.Mobile.Core.UI.Actions.FormActionControls
             
             string msg = string.Format(message, title);
 
-            ApplicationFormPromptBuilder promptBuilder = ApplicationFormPromptBuilder.Builder;
+            FormPromptBuilderBase promptBuilder = ApplicationFormPromptBuilder.Builder;
             // Awaits the user's answer; anything but a positive answer, including dismissal,
             // cancels the delete.
-            PromptResponseType response = await promptBuilder.WaitForPromptInputAsync<string>(msg, null, PromptType.YesNo);
+            PromptResult response = await promptBuilder.WaitForPromptInputAsync<string>(msg, null, PromptType.YesNo);
 
 
-            if (response == PromptResponseType.Positive)
+            if (response == PromptResult.Yes)
             {
                 if (DeleteRecord())
                 {

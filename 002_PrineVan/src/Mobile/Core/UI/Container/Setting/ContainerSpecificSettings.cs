@@ -2,7 +2,6 @@ using PrineVan.Platform.Configuration;
 using PrineVan.Platform.Configuration.Forms;
 using PrineVan.Mobile.Core.DataConversion;
 using PrineVan.Mobile.Core.UI.Actions.ActionSegments;
-using PrineVan.Platform.Configuration.Checklists;
 
 namespace PrineVan.Mobile.Core.UI.Container.Setting
 {

@@ -125,7 +125,7 @@ namespace PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities
         /// <param name="relationships"> Supplies the answer relationships to use </param>
         /// <returns> The mapping of answer data by a question </returns>
         public static IDictionary<int, System.Tuple<ChecklistAnswer, RelationshipEntity>> GetChecklistAnswersFromRelationships(
-            IEnumerable<RelationshipEntity> relationships
+            this IEnumerable<RelationshipEntity> relationships
             )
         {
             // Keyed by question id, so at most one answer is kept per question.

@@ -47,7 +47,7 @@ namespace PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities {
             List<IRecordGrouping> categoryList = new List<IRecordGrouping>();
             foreach( IForm form in forms ) {
                 string entityName = form.Settings.EntityName;
-                IRecordGrouping group = RecordGrouping.RecordGroupingCreator.CreateRecordGrouping( entityName, workflowProvider ?? WorkflowProvider.Current );
+                IRecordGrouping group = Data.RecordGrouping.RecordGroupingCreator.CreateRecordGrouping( entityName, workflowProvider ?? WorkflowProvider.Current );
                 // Several forms can share one entity name; only the first grouping per
                 // GroupIdentifier is kept, so each category appears once and in form order.
                 if( !categoryList.Any( g => g.GroupIdentifier == group.GroupIdentifier ) ) {

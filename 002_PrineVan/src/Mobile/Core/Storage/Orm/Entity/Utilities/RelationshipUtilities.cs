@@ -56,6 +56,17 @@ namespace PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities {
         /// </summary>
         /// <typeparam name="TParentEntity">The parent entity type.</typeparam>
         /// <param name="rootParentId">The parent Id.</param>
+        /// <param name="filters">Additional filters to apply</param>
+        public static IEnumerable<RelationshipEntity> GetAllRelationships<TParentEntity>( int rootParentId, params IEntityPredicateExpression[] filters )
+                where TParentEntity : IEntity {
+            return GetRelationshipsInternal( EntityParentUtilities.GetParentType<TParentEntity>(), rootParentId, true, false, filters );
+        }
+
+        /// <summary>
+        /// Returns a collection of relationship entities that were created on or a child of TParentEntity at the parent Id.
+        /// </summary>
+        /// <typeparam name="TParentEntity">The parent entity type.</typeparam>
+        /// <param name="rootParentId">The parent Id.</param>
         /// <param name="includeInactive">If true inactive relationships will be included in results.</param>
         /// <param name="filters">Additional filters to apply</param>
         public static IEnumerable<RelationshipEntity> GetAllRelationships<TParentEntity>( int rootParentId, bool includeInactive, params IEntityPredicateExpression[] filters )

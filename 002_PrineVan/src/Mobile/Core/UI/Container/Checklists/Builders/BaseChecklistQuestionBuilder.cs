@@ -1,6 +1,5 @@
 using PrineVan.Mobile.Core.Data;
 using PrineVan.Mobile.Core.Data.Checklist;
-using PrineVan.Platform.Configuration.Checklists;
 
 namespace PrineVan.Mobile.Core.UI.Container.Checklists.Builders
 {
