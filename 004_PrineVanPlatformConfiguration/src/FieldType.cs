@@ -14,6 +14,23 @@ namespace PrineVan.Platform.Configuration
         Time = 6,
         DateTime = 7,
         Guid = 8,
-        Binary = 9
+        Binary = 9,
+
+        // A plain string, kept apart from Text: the Android field builder treats the two apart.
+        String = 10,
+
+        // Older names of the same kinds, used by the hub's type mapping and its built-in Default
+        // forms and models.
+        AnsiText = Text,
+        Bool = Boolean,
+        Bit = Boolean,
+        Number = Integer,
+        Float = Double,
+        Decimal = Money,
+        TimeFrame = Time,
+        Blob = Binary,
+        Image = Binary,
+        ImageData = Binary,
+        Base64String = Binary
     }
 }

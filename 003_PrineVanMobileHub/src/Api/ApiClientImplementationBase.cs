@@ -1,6 +1,5 @@
 using PrineVan.Mobile.Core.Context.Endpoint;
 using System.Net.Http;
-using ApiClient;
 using PrineVan.Mobile.Core;
 using PrineVan.Mobile.Core.Usage;
 using PrineVan.Mobile.Hub.Context;

@@ -2,7 +2,6 @@ using System;
 using PrineVan.Mobile.Core.Context.Endpoint;
 using Newtonsoft.Json;
 using System.Net.Http;
-using ApiClient;
 using PrineVan.Mobile.Hub.Api.Data;
 using PrineVan.Mobile.Core;
 using PrineVan.Mobile.Core.Usage;
@@ -51,7 +50,7 @@ namespace PrineVan.Mobile.Hub.Api
                 {
                     // Task.Run followed by Result blocks the caller until the POST finishes, so
                     // this method must not run where blocking matters.
-                    var result = System.Threading.Tasks.Task.Run<ApiResult<string>>(() => { return client.PostJsonAsyncUnauthenticated<MobileEndpointRequest>("endpoint", requestBody); }).Result;
+                    var result = System.Threading.Tasks.Task.Run<ApiClient.ApiResult<string>>(() => { return client.PostJsonAsyncUnauthenticated<MobileEndpointRequest>("endpoint", requestBody); }).Result;
                     if (result != null && Hub.IsSuccessStatusCode(result.StatusCode))
                     {
                         // Get the endpoint

@@ -150,7 +150,7 @@ namespace PrineVan.Mobile.Hub.Configuration
                     var formType = Convert.ToInt32(ConfigurationDataType.Form);
 
                     var configurationForms =  Repository.GetCollection<ConfigurationDataEntity>(
-                        c => c.ConfigurationId == this.Configuration.Id && c.DataType == formType);
+                        new EntityPredicateExpression<ConfigurationDataEntity>(c => c.ConfigurationId == this.Configuration.Id && c.DataType == formType));
 
                     if (configurationForms != null)
                     {
@@ -187,7 +187,7 @@ namespace PrineVan.Mobile.Hub.Configuration
                     var modelProvider = new XmlConfigurationModelProvider();
 
                     var modelType = Convert.ToInt32(ConfigurationDataType.Model);
-                    var configurationModelsRead = Repository.GetCollection<ConfigurationDataEntity>(c => c.ConfigurationId == this.Configuration.Id && c.DataType == modelType);
+                    var configurationModelsRead = Repository.GetCollection<ConfigurationDataEntity>(new EntityPredicateExpression<ConfigurationDataEntity>(c => c.ConfigurationId == this.Configuration.Id && c.DataType == modelType));
 
                     if (configurationModelsRead != null)
                     {
@@ -223,7 +223,7 @@ namespace PrineVan.Mobile.Hub.Configuration
                     var workflowProvider = new XmlConfigurationWorkflowProvider();
 
                     var workflowType = Convert.ToInt32(ConfigurationDataType.Workflow);
-                    var configurationWorkflows = Repository.GetCollection<ConfigurationDataEntity>(c => c.ConfigurationId == this.Configuration.Id && c.DataType == workflowType);
+                    var configurationWorkflows = Repository.GetCollection<ConfigurationDataEntity>(new EntityPredicateExpression<ConfigurationDataEntity>(c => c.ConfigurationId == this.Configuration.Id && c.DataType == workflowType));
 
                     if (configurationWorkflows != null)
                     {

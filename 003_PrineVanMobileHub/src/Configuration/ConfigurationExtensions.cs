@@ -41,6 +41,7 @@ namespace PrineVan.Mobile.Hub.Configuration
             switch (fieldType)
             {
                 case PrineVan.Platform.Configuration.FieldType.AnsiText:
+                case PrineVan.Platform.Configuration.FieldType.String:
                     return typeof(string);
 
                 case PrineVan.Platform.Configuration.FieldType.Bit:
@@ -55,6 +56,7 @@ namespace PrineVan.Mobile.Hub.Configuration
                 case PrineVan.Platform.Configuration.FieldType.Decimal:
                     return nullable ? typeof(decimal?) : typeof(decimal);
 
+                case PrineVan.Platform.Configuration.FieldType.Date:
                 case PrineVan.Platform.Configuration.FieldType.DateTime:
                 // TimeFrame values are held as DateTime, the same as DateTime fields.
                 case PrineVan.Platform.Configuration.FieldType.TimeFrame:

@@ -75,7 +75,7 @@ namespace PrineVan.Mobile.Hub.Context
 
     protected override AuthenticationMode AuthenticationMode
     {
-      get { return AuthenticationMode.Sso; }
+      get { return AuthenticationMode.SSO; }
     }
 
     #endregion

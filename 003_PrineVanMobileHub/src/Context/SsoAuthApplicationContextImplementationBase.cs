@@ -147,7 +147,7 @@ namespace PrineVan.Mobile.Hub.Context
                 var apiResult = Task.Run<ApiClient.ApiResult<string>>(
                     () => HubApiWrapper.Client.PostJsonAsync<AccessVerification>("accessverification", request)).Result;
 
-                tokenIsValid = apiResult.StatusCode != (int)HttpStatusCode.Unauthorized;
+                tokenIsValid = (int)apiResult.StatusCode != (int)HttpStatusCode.Unauthorized;
             }
             catch (Exception ex)
             {

@@ -20,6 +20,12 @@ namespace PrineVan.Platform.Configuration.Expressions
         Contains = 9,
         ContainsAny = 10,
         ContainsAll = 11,
-        ContainsNone = 12
+        ContainsNone = 12,
+
+        // The names the hub's filter mapping and its built-in Default forms use for the same operators.
+        Equal = Equals,
+        EqualTo = Equals,
+        GreaterThanOrEqual = GreaterThanEquals,
+        LessThanOrEqual = LessThanEquals
     }
 }

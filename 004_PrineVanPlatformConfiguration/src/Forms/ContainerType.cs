@@ -21,6 +21,14 @@ namespace PrineVan.Platform.Configuration.Forms
         FormDataPoint = DataPoint,
         FormField = Field,
         FormRelationship = Relationship,
-        FormAction = Action
+        FormAction = Action,
+
+        // The older names of the hub's built-in Default forms.
+        Page = UserInterface,
+        PageHead = Component,
+        Section = Component,
+        Header = DataPoint,
+        Spinner = Field,
+        Screen = Relationship
     }
 }

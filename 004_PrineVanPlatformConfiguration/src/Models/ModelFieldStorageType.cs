@@ -6,6 +6,9 @@ namespace PrineVan.Platform.Configuration.Models
     public enum ModelFieldStorageType
     {
         Column = 0,
-        Attribute = 1
+        Attribute = 1,
+
+        // The name the hub's built-in Default models use for a column of the local table.
+        Local = Column
     }
 }

@@ -8,6 +8,9 @@ namespace PrineVan.Platform.Configuration.Models
         Column = 0,
         RelatedColumn = 1,
         Junction = 2,
-        Attribute = 3
+        Attribute = 3,
+
+        // The name the hub's built-in Default models use for a column of the local table.
+        Local = Column
     }
 }

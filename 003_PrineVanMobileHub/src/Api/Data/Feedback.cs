@@ -1,4 +1,3 @@
-using PrineVan.Mobile.Core.Data.Http;
 
 using Newtonsoft.Json;
 

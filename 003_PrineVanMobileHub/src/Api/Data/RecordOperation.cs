@@ -23,6 +23,11 @@ namespace PrineVan.Mobile.Hub.Api.Data {
         /// <summary>
         /// Attempts to remove a record.
         /// </summary>
-        Remove
+        Remove,
+
+        /// <summary>
+        /// Performs nothing on the record itself; it only carries its children.
+        /// </summary>
+        None
     }
 }

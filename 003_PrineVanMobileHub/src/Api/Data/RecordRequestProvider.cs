@@ -18,7 +18,11 @@ namespace PrineVan.Mobile.Hub.Api.Data
 
         #region Properties
 
-        protected bool AllowNullOperation
+        /// <summary>
+        /// When set, new requests carry the complete values of each entity (its synced data with
+        /// the local changes merged over it) instead of the local changes alone.
+        /// </summary>
+        protected bool UseCompleteEntityValues
         {
             get;
             private set;
@@ -28,9 +32,9 @@ namespace PrineVan.Mobile.Hub.Api.Data
 
         #region Constructor
 
-        public RecordRequestProvider(bool allowNullOperation = true)
+        public RecordRequestProvider(bool useCompleteEntityValues = true)
         {
-            AllowNullOperation = allowNullOperation;
+            UseCompleteEntityValues = useCompleteEntityValues;
         }
 
         #endregion
@@ -63,7 +67,7 @@ namespace PrineVan.Mobile.Hub.Api.Data
             {
                 RecordIdentifier = record.RecordId.ToString(),
                 Operation = operation,
-                Values = record.RecordData,
+                Values = UseCompleteEntityValues ? record.MergeData(DataTarget.Data | DataTarget.SyncData) : record.RecordData,
                 Records = CreateRecordsForRecord(record),
                 Lookup = CreateRecordLookupForRecord(record)
             };
@@ -354,7 +358,7 @@ namespace PrineVan.Mobile.Hub.Api.Data
             RecordRequest request = new RecordRequest()
             {
                 RecordIdentifier = relationship.RelationshipId.ToString(),
-                Values = relationship.RelationshipData,
+                Values = UseCompleteEntityValues ? relationship.MergeData(DataTarget.Data | DataTarget.SyncData) : relationship.RelationshipData,
                 Lookup = CreateRecordLookupForRelationship(relationship)
             };
 

@@ -70,7 +70,7 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
             {
                 // No work to do, as attachment doesn't exist; 
                 // this may occur if attachment is added, uploaded, and then deleted before a new attempt is made to upload the data.
-                return CommandHandlerResult.Failure;
+                return CommandHandlerResult.Failed;
             }
 
             return base.ExecuteCommand(cancellation);

@@ -1,7 +1,6 @@
 using System;
 
 using PrineVan.Mobile.Core;
-using PrineVan.Mobile.Core.Communication;
 using PrineVan.Mobile.Core.DependencyInjection;
 using PrineVan.Mobile.Core.Messaging;
 using PrineVan.Mobile.Core.Messaging.Messages;

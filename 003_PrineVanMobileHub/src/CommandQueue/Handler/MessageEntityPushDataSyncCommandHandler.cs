@@ -48,7 +48,7 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
             {
                 // No work to do, as the feedback message doesn't exist; 
                 // this may occur if feedback message is added, uploaded, and then deleted before a new attempt is made to upload the data.
-                return CommandHandlerResult.Failure;
+                return CommandHandlerResult.Failed;
             }
 
             return base.ExecuteCommand(token);

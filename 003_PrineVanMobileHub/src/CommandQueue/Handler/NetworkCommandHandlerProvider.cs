@@ -1,6 +1,5 @@
 using PrineVan.Mobile.Core;
 using PrineVan.Mobile.Core.CommandQueue.Command;
-using PrineVan.Mobile.Core.CommandQueue.Command.PullRecordCommand;
 using PrineVan.Mobile.Core.CommandQueue.Handler;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
 using PrineVan.Mobile.Hub.CommandQueue.Command.Networking;

@@ -51,7 +51,7 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
             {
                 // No work to do, as statistic entry doesn't exist; 
                 // this may occur if statistic entry is added, uploaded, and then deleted before a new attempt is made to upload the data.
-                return CommandHandlerResult.Failure;
+                return CommandHandlerResult.Failed;
             }
 
             return base.ExecuteCommand(token);

@@ -46,7 +46,7 @@ namespace PrineVan.Mobile.Hub.Configuration.Data
             {
                 // Any lookup failure, such as no match, is treated as "not found" so a new entity
                 // is created instead of aborting the sync.
-                entity = Repository.GetSingle<ChecklistEntity>(c => c.Module == primaryKey.Module, c => c.ChecklistId == primaryKey.ChecklistId);
+                entity = Repository.GetSingle<ChecklistEntity>(new EntityPredicateExpression<ChecklistEntity>(c => c.Module == primaryKey.Module), new EntityPredicateExpression<ChecklistEntity>(c => c.ChecklistId == primaryKey.ChecklistId));
             }
             catch(Exception)
             {

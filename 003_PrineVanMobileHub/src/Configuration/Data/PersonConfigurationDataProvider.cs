@@ -27,7 +27,7 @@ namespace PrineVan.Mobile.Hub.Configuration.Data
         protected override ModelDataRequest CreateRequestApiData(string languageCode, bool formConfigurationChanged, DateTime? since)
         {
             // ignore "since" when no people have user names or emails, so that the full list is requested
-            if(Repository.GetCount<PersonEntity>(p => p.UserName != null && p.UserName != string.Empty || (p.Email != null && p.Email != string.Empty)) == 0)
+            if(Repository.GetCount<PersonEntity>(new EntityPredicateExpression<PersonEntity>(p => p.UserName != null && p.UserName != string.Empty || (p.Email != null && p.Email != string.Empty))) == 0)
             {
                 since = null;
                 ApplicationUsage.Debug("Modified since date for Person Config Data request", "First request since PersonEntity update");

@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Platform = PrineVan.Platform.Configuration.Models;
 
 namespace PrineVan.Mobile.Hub.Configuration.Models
 {
+    using Platform = PrineVan.Platform.Configuration.Models;
+
     /// <summary>
     /// A model whose fields and relationships share one namespace. Field and relationship names
     /// must be unique across both lists.

@@ -1,6 +1,5 @@
 using System;
 using PrineVan.Mobile.Core.Configuration.Variables;
-using Platform = PrineVan.Platform.Configuration.Variables;
 
 namespace PrineVan.Mobile.Hub.Configuration.Variables
 {

@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SQLite;
 using PrineVan.Mobile.Core;
-using PrineVan.Mobile.Core.Environment;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Hub.Orm.Attributes;
 

@@ -10,7 +10,7 @@ namespace PrineVan.Mobile.Core.DataConversion
     /// </summary>
     public static class DataConversionUtilities
     {
-        public static string ToText<TFieldType>(TFieldType value, string defaultValue)
+        public static string ToText<TFieldType>(this TFieldType value, string defaultValue)
         {
             var converter = new TextDataConverter<TFieldType>();
             string text;
@@ -52,7 +52,7 @@ namespace PrineVan.Mobile.Core.DataConversion
         /// The non-nullable overload also uses the default when the conversion succeeds with no
         /// value, for example an empty string becoming null.
         /// </summary>
-        public static bool ToBoolean<TFieldType>(TFieldType value, bool defaultValue)
+        public static bool ToBoolean<TFieldType>(this TFieldType value, bool defaultValue)
         {
             var converter = new BooleanDataConverter<TFieldType>();
             bool? newValue;
@@ -131,6 +131,14 @@ namespace PrineVan.Mobile.Core.DataConversion
             if (converter.ConvertFrom(value, out newValue))
                 return newValue;
             return defaultValue;
+        }
+
+        /// <summary>
+        /// As above, with null as the default.
+        /// </summary>
+        public static int? ToInteger<TFieldType>(this TFieldType value)
+        {
+            return ToInteger(value, (int?)null);
         }
 
         public static TFieldType FromInteger<TFieldType>(int? value, TFieldType defaultValue)
@@ -251,6 +259,14 @@ namespace PrineVan.Mobile.Core.DataConversion
             if (converter.ConvertFrom(value, out newValue))
                 return newValue;
             return defaultValue;
+        }
+
+        /// <summary>
+        /// As above, with null as the default.
+        /// </summary>
+        public static DateTime? ToDateTime<TFieldType>(this TFieldType value)
+        {
+            return ToDateTime(value, (DateTime?)null);
         }
 
         public static TFieldType FromDateTime<TFieldType>(DateTime? value, TFieldType defaultValue)

@@ -41,6 +41,14 @@ namespace PrineVan.Mobile.Core.Usage
 		}
 
 		/// <summary>
+		/// Creates a new event instance without description.
+		/// </summary>
+		public ApplicationUsageEvent(ApplicationUsageEventType type, string name, string context)
+			: this(type, name, context, null)
+		{
+		}
+
+		/// <summary>
 		/// Creates a new event instance.
 		/// </summary>
 		/// <param name="type">The type of event.</param>

@@ -197,13 +197,13 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser {
                     if(!String.IsNullOrEmpty(bulkAnswerQuestionType)) {
                         switch(bulkAnswerQuestionType) {
                             case SETTING_BULKANSWERQUESTIONTYPE_YES_NO:
-                            question.BulkAnswerQuestionType         = ChecklistQuestionType.YESNO;
+                            question.BulkAnswerQuestionType         = ChecklistQuestionType.YesNo;
                             break;
                             case SETTING_BULKANSWERQUESTIONTYPE_SCORE:
-                            question.BulkAnswerQuestionType         = ChecklistQuestionType.SCORE;
+                            question.BulkAnswerQuestionType         = ChecklistQuestionType.Score;
                             break;
                             case SETTING_BULKANSWERQUESTIONTYPE_TEXT:
-                            question.BulkAnswerQuestionType         = ChecklistQuestionType.TEXT;
+                            question.BulkAnswerQuestionType         = ChecklistQuestionType.Text;
                             break;
                         }
                     }

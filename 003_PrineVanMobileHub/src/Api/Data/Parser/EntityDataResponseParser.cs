@@ -10,7 +10,6 @@ using PrineVan.Mobile.Core.Storage.Orm.Entity.RecordSyncInformation;
 using PrineVan.Mobile.Core.Storage.Orm.Entity.Tools;
 using PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities;
 using PrineVan.Mobile.Core.Usage;
-using PrineVan.Mobile.Hub.Api.Data.ResponseEntity;
 using PrineVan.Mobile.Hub.Configuration.Workflows;
 using PrineVan.Mobile.Hub.Orm.Entities.ValueProviders;
 using PrineVan.Platform.Configuration.Forms;
@@ -210,7 +209,7 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
             if (form != null)
             {
                 var primaryTitleContainer = form.GetContainerWithBooleanSetting("PrimaryTitle");
-                var entityData = record.MergeData(DataTarget.SyncRecordData);
+                var entityData = record.MergeData(DataTarget.SyncData);
                 // The "Title" field is used only when the form marks no PrimaryTitle container, or
                 // the data lacks that container's key.
                 if (primaryTitleContainer != null && entityData != null && entityData.ContainsKey(primaryTitleContainer.Name))
@@ -239,7 +238,7 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
             if (form != null)
             {
                 var primaryDateContainer = form.GetContainerWithBooleanSetting("PrimaryDate");
-                var entityData = record.MergeData(DataTarget.SyncRecordData);
+                var entityData = record.MergeData(DataTarget.SyncData);
                 if (primaryDateContainer != null && entityData != null && entityData.ContainsKey(primaryDateContainer.Name))
                 {
                     var value = entityData[primaryDateContainer.Name];
@@ -259,7 +258,7 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
         {
             if (record != null)
             {
-                var entityData = record.MergeData(DataTarget.SyncRecordData);
+                var entityData = record.MergeData(DataTarget.SyncData);
                 if (entityData != null && entityData.ContainsKey("Number"))
                     return entityData["Number"].ToString();
             }
@@ -378,7 +377,7 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
 
 
 
-        protected virtual bool Add(RecordSyncInformation.IRecordSyncInformation syncInfo, EntityDataResponse response, out RecordEntity record)
+        protected virtual bool Add(IRecordSyncInformation syncInfo, EntityDataResponse response, out RecordEntity record)
         {
             // Save the record
             if (!TryCreateRecord(syncInfo, response, out record) || record == null)
@@ -429,7 +428,7 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
             return true;
         }
 
-        protected virtual bool TryCreateRecord(RecordSyncInformation.IRecordSyncInformation syncInfo, EntityDataResponse response, out RecordEntity record)
+        protected virtual bool TryCreateRecord(IRecordSyncInformation syncInfo, EntityDataResponse response, out RecordEntity record)
         {
             record = new RecordEntity
             {
@@ -520,7 +519,7 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
             return attachment.Save();
         }
 
-        protected virtual bool TryGetRecord(RecordSyncInformation.IRecordSyncInformation syncInfo, string entityName, out RecordEntity record)
+        protected virtual bool TryGetRecord(IRecordSyncInformation syncInfo, string entityName, out RecordEntity record)
         {
             return new SyncedRecordEntityProvider().TryGetRecord(entityName, syncInfo.GetRawSyncInformation(), out record);
         }

@@ -1,7 +1,4 @@
 using System;
-using PrineVan.Mobile.Core.Adapter.Data.Networking;
-using PrineVan.Mobile.Core.Extensions;
-using PrineVan.Mobile.Core.Utilities;
 
 namespace PrineVan.Mobile.Hub.CommandQueue.Command.Networking {
     /// <summary>

@@ -1,8 +1,5 @@
 using System;
 using System.Net;
-using PrineVan.Mobile.Core.Adapter.Data.Networking;
-using PrineVan.Mobile.Core.Extensions;
-using PrineVan.Mobile.Core.Utilities;
 
 namespace PrineVan.Mobile.Hub.CommandQueue.Command.Networking {
     /// <summary>

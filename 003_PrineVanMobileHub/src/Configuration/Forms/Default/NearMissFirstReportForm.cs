@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using PrineVan.Core.Configuration.Expressions;
-using PrineVan.Mobile.Hub.Configuration.Forms.Native;
 using PrineVan.Mobile.Hub.Configuration.Models;
 using PrineVan.Platform.Configuration;
 using PrineVan.Platform.Configuration.Forms;
+using PrineVan.Platform.Configuration.Expressions;
 using PrineVan.Platform.Configuration.Models;
 
 namespace PrineVan.Mobile.Hub.Configuration.Forms.Default

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using PrineVan.Core.Configuration.Expressions.Parsers;
 using PrineVan.Mobile.Core.Configuration.Expressions.Converters;
-using PrineVan.Mobile.Core.Configuration.Expressions.Evaluate;
 using PrineVan.Mobile.Hub.Configuration.Models;
 using PrineVan.Platform.Configuration;
 using PrineVan.Platform.Configuration.Expressions;

@@ -1,7 +1,8 @@
-using Platform = PrineVan.Platform.Configuration.Models;
 
 namespace PrineVan.Mobile.Hub.Configuration.Models.Default
 {
+    using Platform = PrineVan.Platform.Configuration.Models;
+
     /// <summary>
     /// Built-in Agency model. It uses the same location table and columns as the Location model but
     /// has no Parent relationship.

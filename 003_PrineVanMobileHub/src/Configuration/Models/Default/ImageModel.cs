@@ -1,8 +1,9 @@
 using System;
-using Platform = PrineVan.Platform.Configuration.Models;
 
 namespace PrineVan.Mobile.Hub.Configuration.Models.Default
 {
+    using Platform = PrineVan.Platform.Configuration.Models;
+
     /// <summary>
     /// Built-in Image model stored in the attachment table.
     /// </summary>

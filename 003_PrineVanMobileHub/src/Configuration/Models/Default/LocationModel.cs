@@ -1,7 +1,8 @@
-using Platform = PrineVan.Platform.Configuration.Models;
 
 namespace PrineVan.Mobile.Hub.Configuration.Models.Default
 {
+    using Platform = PrineVan.Platform.Configuration.Models;
+
     /// <summary>
     /// Built-in Location model, defined by hand rather than loaded from XML.
     /// </summary>

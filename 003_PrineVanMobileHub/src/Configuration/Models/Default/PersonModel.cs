@@ -1,8 +1,9 @@
 using System;
-using Platform = PrineVan.Platform.Configuration.Models;
 
 namespace PrineVan.Mobile.Hub.Configuration.Models.Default
 {
+    using Platform = PrineVan.Platform.Configuration.Models;
+
     /// <summary>
     /// Built-in Person model, keyed by a Guid. This matches the Guid user id returned by the
     /// current-user variable provider.

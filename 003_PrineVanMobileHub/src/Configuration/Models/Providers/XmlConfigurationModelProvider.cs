@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using Platform = PrineVan.Platform.Configuration.Models;
 
 namespace PrineVan.Mobile.Hub.Configuration.Models.Providers
 {
+    using Platform = PrineVan.Platform.Configuration.Models;
+
     /// <summary>
     /// Builds Model instances from XML. Attributes that are missing come back as null instead of
     /// failing, except where noted.

@@ -23,7 +23,7 @@ namespace PrineVan.Mobile.Hub.Orm.Entities.Utilities
             var entityPredicate = new EntityPredicateExpression<FaqEntity>( q => q.Active );
             // Results arrive sorted by ListOrder, and the filter loop keeps that order in what it
             // yields.
-            var entities = Repository.GetCollection( entityPredicate, new EntitySortClause( "ListOrder" ) );
+            var entities = Repository.GetCollection<FaqEntity>( entityPredicate, new EntitySortClause( "ListOrder" ) );
 
             // If no filter needs to be applied then the FAQ is supported.
             foreach( var entity in entities )

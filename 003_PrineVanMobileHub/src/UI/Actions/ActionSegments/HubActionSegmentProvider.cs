@@ -4,7 +4,6 @@ using PrineVan.Mobile.Core.Storage.Orm.Entity;
 using PrineVan.Mobile.Core.UI.Actions.ActionSegments;
 using PrineVan.Mobile.Core.UI.Container.Setting;
 using PrineVan.Mobile.Core.UI.Controller;
-using PrineVan.Platform.Configuration.Extensions;
 using PrineVan.Mobile.Core.Configuration.Models;
 using PrineVan.Platform.Configuration.Forms;
 

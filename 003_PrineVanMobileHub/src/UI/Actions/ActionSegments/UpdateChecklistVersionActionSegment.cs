@@ -47,7 +47,7 @@ namespace PrineVan.Mobile.Hub.UI.Actions.ActionSegments
 
     private ChecklistEntity DetermineSelectedChecklist()
     {
-      IDictionary<string, object> mergedData = Record.MergeData( DataTarget.SyncRecordData );
+      IDictionary<string, object> mergedData = Record.MergeData( DataTarget.SyncData );
 
       if ( mergedData != null && mergedData.ContainsKey( "Checklist" ) )
       {

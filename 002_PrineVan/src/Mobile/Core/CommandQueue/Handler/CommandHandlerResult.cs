@@ -33,5 +33,10 @@ namespace PrineVan.Mobile.Core.CommandQueue.Handler
         /// The command took too long to execute and timed out.
         /// </summary>
         TimedOut,
+
+        /// <summary>
+        /// The server gave no usable answer yet; the command is to be tried again later.
+        /// </summary>
+        WaitingForResponse,
     }
 }

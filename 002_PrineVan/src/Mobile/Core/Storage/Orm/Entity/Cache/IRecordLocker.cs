@@ -7,7 +7,13 @@ namespace PrineVan.Mobile.Core.Storage.Orm.Entity.Cache
     {
         All = 0,
         Foreground,
-        Background
+        Background,
+
+        // The names the hub's command handlers use: their own lock on a record being sent or
+        // pulled is the Foreground one; the lock an open screen holds is the Background one.
+        CommandHandler = Foreground,
+        ServerUp = Foreground,
+        Auto = Background
     }
 
     public interface IRecordLocker

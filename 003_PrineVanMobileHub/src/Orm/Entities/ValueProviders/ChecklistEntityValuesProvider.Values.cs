@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.Linq;
+using PrineVan.Mobile.Core.DataConversion;
+using PrineVan.Mobile.Core.Storage.Orm;
+
+namespace PrineVan.Mobile.Hub.Orm.Entities.ValueProviders
+{
+	public partial class ChecklistEntityValuesProvider
+	{
+		/// <summary>
+		/// Loads the checklist entities whose identifiers the value holds (one id, or a collection of ids).
+		/// </summary>
+		/// <typeparam name="TVariableType">The values type.</typeparam>
+		/// <param name="value">The values to set.</param>
+		protected override void SetValues<TVariableType>( TVariableType value )
+		{
+			List<int> ids = DataConversionUtilities.ToIntegerCollection( value, Enumerable.Empty<int>() ).ToList();
+			this.Entities = Repository.GetCollection<ChecklistEntity>( new EntityPredicateExpression<ChecklistEntity>( e => ids.Contains( e.ChecklistId ) ) );
+		}
+	}
+}
