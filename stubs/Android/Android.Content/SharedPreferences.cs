@@ -1,0 +1,176 @@
+// Stand-in for the Android framework: Android.Content shared preferences, kept in memory per name.
+using System.Collections.Generic;
+using Android.Runtime;
+
+namespace Android.Content
+{
+    public interface ISharedPreferences : IJavaObject
+    {
+        bool Contains(string key);
+
+        ISharedPreferencesEditor Edit();
+
+        bool GetBoolean(string key, bool defValue);
+
+        float GetFloat(string key, float defValue);
+
+        int GetInt(string key, int defValue);
+
+        string GetString(string key, string defValue);
+    }
+
+    public interface ISharedPreferencesEditor : IJavaObject
+    {
+        void Apply();
+
+        bool Commit();
+
+        ISharedPreferencesEditor PutBoolean(string key, bool value);
+
+        ISharedPreferencesEditor PutFloat(string key, float value);
+
+        ISharedPreferencesEditor PutInt(string key, int value);
+
+        ISharedPreferencesEditor PutString(string key, string value);
+
+        ISharedPreferencesEditor Remove(string key);
+    }
+
+    /// <summary>One named preferences file: typed values in memory, changed through an editor.</summary>
+    internal sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences
+    {
+        private static readonly Dictionary<string, SharedPreferences> Files = new Dictionary<string, SharedPreferences>();
+
+        internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+
+        internal static SharedPreferences Get(string name)
+        {
+            lock (Files)
+            {
+                if (!Files.TryGetValue(name ?? "null", out SharedPreferences preferences))
+                {
+                    preferences = new SharedPreferences();
+                    Files[name ?? "null"] = preferences;
+                }
+                return preferences;
+            }
+        }
+
+        public bool Contains(string key)
+        {
+            lock (Values)
+            {
+                return Values.ContainsKey(key);
+            }
+        }
+
+        public ISharedPreferencesEditor Edit()
+        {
+            return new Editor(this);
+        }
+
+        public bool GetBoolean(string key, bool defValue)
+        {
+            return Read(key, defValue);
+        }
+
+        public float GetFloat(string key, float defValue)
+        {
+            return Read(key, defValue);
+        }
+
+        public int GetInt(string key, int defValue)
+        {
+            return Read(key, defValue);
+        }
+
+        public string GetString(string key, string defValue)
+        {
+            return Read(key, defValue);
+        }
+
+        /// <summary>The stored value, or the default when absent; a value of another type fails as a cast (Android's ClassCastException).</summary>
+        private T Read<T>(string key, T defValue)
+        {
+            lock (Values)
+            {
+                return Values.TryGetValue(key, out object value) ? (T)value : defValue;
+            }
+        }
+
+        /// <summary>Collects changes and applies them all at once on Commit or Apply; removals go first.</summary>
+        private sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
+        {
+            private readonly SharedPreferences preferences;
+            private readonly Dictionary<string, object> changes = new Dictionary<string, object>();
+            private readonly List<string> removals = new List<string>();
+
+            public Editor(SharedPreferences preferences)
+            {
+                this.preferences = preferences;
+            }
+
+            public void Apply()
+            {
+                Commit();
+            }
+
+            public bool Commit()
+            {
+                lock (preferences.Values)
+                {
+                    foreach (string key in removals)
+                    {
+                        preferences.Values.Remove(key);
+                    }
+                    foreach (KeyValuePair<string, object> change in changes)
+                    {
+                        if (change.Value == null)
+                        {
+                            preferences.Values.Remove(change.Key);
+                        }
+                        else
+                        {
+                            preferences.Values[change.Key] = change.Value;
+                        }
+                    }
+                }
+                removals.Clear();
+                changes.Clear();
+                return true;
+            }
+
+            public ISharedPreferencesEditor PutBoolean(string key, bool value)
+            {
+                return Put(key, value);
+            }
+
+            public ISharedPreferencesEditor PutFloat(string key, float value)
+            {
+                return Put(key, value);
+            }
+
+            public ISharedPreferencesEditor PutInt(string key, int value)
+            {
+                return Put(key, value);
+            }
+
+            public ISharedPreferencesEditor PutString(string key, string value)
+            {
+                return Put(key, value);
+            }
+
+            public ISharedPreferencesEditor Remove(string key)
+            {
+                removals.Add(key);
+                return this;
+            }
+
+            private ISharedPreferencesEditor Put(string key, object value)
+            {
+                changes[key] = value;
+                return this;
+            }
+        }
+    }
+}

@@ -1,0 +1,124 @@
+// Stand-in for the Android framework: Android.Views view groups and layout parameters.
+using System.Collections.Generic;
+using Android.Content;
+using Android.Util;
+
+namespace Android.Views
+{
+    /// <summary>A view that holds child views, in order.</summary>
+    public abstract class ViewGroup : View
+    {
+        private readonly List<View> children = new List<View>();
+
+        protected ViewGroup(Context context) : base(context)
+        {
+        }
+
+        protected ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
+        protected ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
+        {
+        }
+
+        protected ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes)
+        {
+        }
+
+        public virtual int ChildCount => children.Count;
+
+        public virtual void AddView(View child)
+        {
+            AddView(child, -1);
+        }
+
+        public virtual void AddView(View child, int index)
+        {
+            if (index < 0 || index > children.Count)
+            {
+                children.Add(child);
+            }
+            else
+            {
+                children.Insert(index, child);
+            }
+        }
+
+        public virtual void AddView(View child, LayoutParams @params)
+        {
+            child.LayoutParameters = @params;
+            AddView(child, -1);
+        }
+
+        public virtual View GetChildAt(int index)
+        {
+            return index >= 0 && index < children.Count ? children[index] : null;
+        }
+
+        public virtual bool OnInterceptTouchEvent(MotionEvent ev)
+        {
+            return false;
+        }
+
+        public virtual void RemoveAllViews()
+        {
+            children.Clear();
+        }
+
+        public virtual void RemoveView(View view)
+        {
+            children.Remove(view);
+        }
+
+        public virtual void RemoveViewAt(int index)
+        {
+            children.RemoveAt(index);
+        }
+
+        public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept)
+        {
+        }
+
+        internal override View Find(int id)
+        {
+            View found = base.Find(id);
+            for (int i = 0; found == null && i < children.Count; i++)
+            {
+                found = children[i].Find(id);
+            }
+            return found;
+        }
+
+        public class LayoutParams : Java.Lang.Object
+        {
+            public const int MatchParent = -1;
+            public const int WrapContent = -2;
+
+            public LayoutParams(int width, int height)
+            {
+                Width = width;
+                Height = height;
+            }
+
+            public int Height { get; set; }
+
+            public int Width { get; set; }
+        }
+
+        public class MarginLayoutParams : LayoutParams
+        {
+            public MarginLayoutParams(int width, int height) : base(width, height)
+            {
+            }
+
+            public int BottomMargin { get; set; }
+
+            public int LeftMargin { get; set; }
+
+            public int RightMargin { get; set; }
+
+            public int TopMargin { get; set; }
+        }
+    }
+}
