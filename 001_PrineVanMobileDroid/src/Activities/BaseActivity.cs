@@ -13,7 +13,7 @@ using Android.Widget;
 using PrineVan.Mobile.Core;
 using PrineVan.Mobile.Core.Usage;
 using PrineVan.Mobile.Droid.Activities.Form;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Droid.Controls;
 
 

@@ -8,6 +8,7 @@ using Android.Support.V4.Content;
 using Android.Support.V7.App;
 using Android.Views;
 using Android.Widget;
+using PrineVan.Mobile.Core;
 using PrineVan.Mobile.Core.Configuration;
 using static PrineVan.Mobile.Droid.Resource;
 namespace PrineVan.Mobile.Droid.Activities

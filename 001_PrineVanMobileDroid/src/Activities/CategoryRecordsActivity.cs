@@ -22,7 +22,6 @@ using PrineVan.Mobile.Core.Usage;
 using PrineVan.Mobile.Droid.Adapters.MainViews;
 using PrineVan.Mobile.Droid.Controls;
 using PrineVan.Mobile.Droid.Controls.Widget;
-using PrineVan.Mobile.Droid.Helpers;
 using PrineVan.Mobile.Core.CommandQueue;
 using PrineVan.Mobile.Core.CommandQueue.Command;
 using PrineVan.Mobile.Droid.Messaging.BroadcastReceivers;
@@ -171,7 +170,7 @@ namespace PrineVan.Mobile.Droid.Activities
 			actions.AddAction(CommandMessageBroadcastReceiver.COMMAND_SUCCEEDED_KEY);
 			actions.AddAction(CommandMessageBroadcastReceiver.COMMAND_RUNNING_KEY);
 
-			Context context = Application.Context;
+			Context context = Android.App.Application.Context;
 			// Local broadcasts only; OnStop unregisters from the same manager, with a null check
 			// in case OnStart never ran.
 			broadcastManager = LocalBroadcastManager.GetInstance(context);

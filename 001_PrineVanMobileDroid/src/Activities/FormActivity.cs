@@ -11,6 +11,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using PrineVan.Mobile.Core;
 using PrineVan.Mobile.Core.Configuration;
 using PrineVan.Mobile.Core.Configuration.Variables;
 using PrineVan.Mobile.Core.Data;
@@ -28,9 +29,8 @@ using PrineVan.Mobile.Droid.Controls.Form.Action;
 using PrineVan.Mobile.Hub.Configuration.Variables;
 using PrineVan.Mobile.Hub.Snapshot;
 using PrineVan.Platform.Configuration.Forms;
-using PrineVan.Platform.Configuration.Forms.Action;
 using PrineVan.Platform.Configuration.Workflows;
-using PrineVan.Platform.Configuration.Workflows.Action;
+using PrineVan.Platform.Configuration;
 
 namespace PrineVan.Mobile.Droid.Activities
 {

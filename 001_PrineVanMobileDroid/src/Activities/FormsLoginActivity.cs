@@ -11,6 +11,8 @@ using Android.Widget;
 using Android.Util;
 using Android.Views.InputMethods;
 using PrineVan.Mobile.Hub.Context;
+using PrineVan.Mobile.Core.Setting;
+using PrineVan.Mobile.Droid.Controls;
 
 namespace PrineVan.Mobile.Droid.Activities
 {
@@ -21,6 +23,14 @@ namespace PrineVan.Mobile.Droid.Activities
   [Activity(Theme = "@style/PrineVan.Login", NoHistory = true)]
   public class FormsLoginActivity : BaseActivity, IApplicationSetupActivity
   {
+    public static class Extras
+    {
+      /// <summary>
+      /// The partner ID the user entered.
+      /// </summary>
+      public const string PartnerId = "PartnerId";
+    }
+
     private ImageView viewLoginLogo;
     private TextView textboxPartnerID;
     private EditText textboxUsername;

@@ -15,8 +15,6 @@ using PrineVan.Mobile.Core.CommandQueue.Command;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Core.CommandQueue;
 using PrineVan.Mobile.Core.Configuration;
-using PrineVan.Mobile.Droid.Adapters.ChecklistViews;
-using PrineVan.Mobile.Droid.Adapters.FormViews;
 using PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities;
 using PrineVan.Mobile.Droid.Adapters.MainViews;
 

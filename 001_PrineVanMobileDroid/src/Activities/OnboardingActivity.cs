@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Views;
 using Android.Views.Animations;
 using Android.Widget;
-using PrineVan.Mobile.Core.Localization;
 using PrineVan.Mobile.Core.Onboarding;
 using PrineVan.Mobile.Core.Usage;
 

@@ -14,7 +14,7 @@ using PrineVan.Mobile.Core.Setting;
 using PrineVan.Mobile.Core.Context;
 using PrineVan.Mobile.Core.Context.Endpoint;
 using PrineVan.Mobile.Hub.Context.Endpoint;
-using PrineVan.Mobile.Hub.Hub;
+using static PrineVan.Mobile.Hub.Hub;
 using PrineVan.Mobile.Core.Usage;
 #endregion
 
@@ -219,7 +219,9 @@ namespace PrineVan.Mobile.Droid.Activities
             // screen.
             string partnerId = textboxPartnerID.Text;
             bool validatedPartner = false;
-            RemoteMobileEndpointProvider remoteEndpointProvider = new RemoteMobileEndpointProvider(true, "https://hub.example/mobile/api/", null);
+            // The EndpointUrl setting is read before the built-in endpoint, in case we are testing.
+            string endpointUrl = VelocityApplication.Settings?.GetTextValue("EndpointUrl");
+            RemoteMobileEndpointProvider remoteEndpointProvider = new RemoteMobileEndpointProvider(true, !string.IsNullOrEmpty(endpointUrl) ? endpointUrl : "https://hub.example/mobile/api/", null);
 
             IMobileEndpoint localEndpoint;
             // A failed lookup or a null endpoint leaves validatedPartner false and ends in the

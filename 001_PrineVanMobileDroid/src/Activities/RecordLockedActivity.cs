@@ -3,15 +3,12 @@ using Android.Content;
 using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
-using PrineVan.Mobile.Core.Api.ActivationCodeLookup;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
 using PrineVan.Mobile.Core.Storage.Orm.Entity.Cache;
 using PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities;
-using PrineVan.Mobile.Core.Utilities;
 using PrineVan.Mobile.Core.Usage;
 using PrineVan.Mobile.Droid.Controls;
-using PrineVan.Mobile.Droid.Helpers;
 using PrineVan.Mobile.Droid.Messaging.BroadcastReceivers;
 
 namespace PrineVan.Mobile.Droid.Activities

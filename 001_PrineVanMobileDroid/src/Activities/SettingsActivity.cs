@@ -15,7 +15,6 @@ using PrineVan.Mobile.Core.Usage;
 using PrineVan.Mobile.Droid.Application.Context;
 using PrineVan.Mobile.Droid.Controls;
 using PrineVan.Mobile.Droid.Controls.Prompt;
-using PrineVan.Mobile.Droid.Utilities;
 using PrineVan.Mobile.Hub.Orm.Entities;
 using PrineVan.Mobile.Hub.Orm.Entities.Configuration;
 using Android.Support.V7.Widget;

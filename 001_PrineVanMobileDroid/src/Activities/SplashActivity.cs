@@ -10,7 +10,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using PrineVan.Mobile.Core;
-using PrineVan.Mobile.Core.Repository;
 using PrineVan.Mobile.Core.Setting;
 using PrineVan.Mobile.Droid.Controls;
 using PrineVan.Mobile.Droid.Controls.CustomTabs;

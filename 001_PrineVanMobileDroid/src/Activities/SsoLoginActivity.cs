@@ -10,7 +10,6 @@ using Android.Support.V4.Content;
 using Android.Views;
 using Android.Widget;
 using PrineVan.Mobile.Core;
-using PrineVan.Mobile.Core.Repository;
 using PrineVan.Mobile.Core.Setting;
 using PrineVan.Mobile.Core.Usage;
 using PrineVan.Mobile.Droid;
@@ -34,6 +33,14 @@ namespace PrineVan.Mobile.Droid.Activities
     public class SsoLoginActivity : BaseActivity, IApplicationSetupActivity
     {
         #region Variable
+
+        public static class Extras
+        {
+            /// <summary>
+            /// The identity provider's URL that starts the sign-in.
+            /// </summary>
+            public const string InitiateUrl = "InitiateUrl";
+        }
 
         public const string ACTIVITY_KEY = "SsoLoginActivity";
         private CustomTabsSession session;

@@ -217,6 +217,11 @@ namespace PrineVan.Mobile.Droid.Application
 				this.ApplicationItemsHolder = new ApplicationItemsHolder();
 
 				var endpoint = "https://hub.example/mobile/api/";
+				// Load the endpoint url from settings before resorting to the default one, in case we are testing.
+				if (this.Settings.TryGetTextValue("EndpointUrl", out string endpointUrl) && !string.IsNullOrEmpty(endpointUrl))
+				{
+					endpoint = endpointUrl;
+				}
 				Hub.Client = new ApiClient(new AndroidApiClientImplementation(this), endpoint);
 			}
 
@@ -259,7 +264,7 @@ namespace PrineVan.Mobile.Droid.Application
 					bool hasInternetCapability = false;
 
 					// Loop through networks
-					foreach (Network network in this.ConnectivityManager.GetAllNetworks())
+					foreach (Android.Net.Network network in this.ConnectivityManager.GetAllNetworks())
 					{
 						NetworkCapabilities capabilities = this.ConnectivityManager.GetNetworkCapabilities(network);
 

@@ -20,7 +20,7 @@ using System.Text;
 using PrineVan.Mobile.Core.Usage;
 using PrineVan.Mobile.Droid.Activities;
 using PrineVan.Mobile.Droid.Activities.Form;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Droid.Controls.Form;
 using PrineVan.Platform.Configuration.Forms;
 using Orientation = Android.Media.Orientation;
@@ -35,12 +35,12 @@ namespace PrineVan.Mobile.Droid.Controls
     public static class AndroidControlUtility
     {
         /// <summary>
-        /// With visible false, gone picks Gone (frees the layout space) over Invisible (keeps the
+        /// With visible false, showHide picks Gone (frees the layout space) over Invisible (keeps the
         /// space); it defaults to Gone.
         /// </summary>
-        public static void SetVisible(this View view, bool visible, bool gone = true)
+        public static void SetVisible(this View view, bool visible = true, bool showHide = true)
         {
-            view.Visibility = visible ? ViewStates.Visible : (gone ? ViewStates.Gone : ViewStates.Invisible);
+            view.Visibility = visible ? ViewStates.Visible : (showHide ? ViewStates.Gone : ViewStates.Invisible);
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace PrineVan.Mobile.Droid.Controls
         /// Matching ignores case and accepts spaced and unspaced spellings; an empty or null
         /// category throws.
         /// </summary>
-        public static int GetCategoryIconResourceId(string category, IconSize size = IconSize.Default)
+        public static int GetCategoryIconResourceId(this string category, IconSize size = IconSize.Default)
         {
             if (string.IsNullOrEmpty(category))
             {

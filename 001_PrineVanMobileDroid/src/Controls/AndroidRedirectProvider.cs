@@ -1,7 +1,7 @@
 using System;
 using Android.Content;
 using PrineVan.Mobile.Core.UI.Actions.ActionSegments;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Droid.Activities;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
 

@@ -1,5 +1,5 @@
 using Android.Support.V4.App;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 
 namespace PrineVan.Mobile.Droid.Fragments
 {

@@ -4,7 +4,7 @@ using PrineVan.Mobile.Core.Service;
 using PrineVan.Mobile.Core.Service.Job;
 using PrineVan.Mobile.Core.Usage;
 using System;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 
 namespace PrineVan.Mobile.Droid.Services
 {

@@ -7,8 +7,6 @@ using Android.Support.V7.Widget;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using PrineVan.Framework;
-using PrineVan.Mobile.Core.Storage.Hub;
 using PrineVan.Mobile.Core.Usage;
 using PrineVan.Mobile.Droid.Adapters;
 using PrineVan.Mobile.Droid.Adapters.Lookup;

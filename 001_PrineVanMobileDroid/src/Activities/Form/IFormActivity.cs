@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Support.V4.App;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Droid.Controls.Form;
-using PrineVan.Platform.Common;
 
 namespace PrineVan.Mobile.Droid.Activities.Form
 {

@@ -12,8 +12,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using PrineVan.Mobile.Core.DataConversion;
 using PrineVan.Mobile.Droid.Fragments.Form.Relationship;
-using PrineVan.Platform.Common;
-using PrineVan.Platform.Common.Entity;
 using PrineVan.Platform.Configuration;
 using PrineVan.Platform.Configuration.Forms;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using PrineVan.Mobile.Core.Storage.Orm;
-using PrineVan.Mobile.Core.Util;
+using PrineVan.Mobile.Hub.Configuration.Forms;
 using PrineVan.Mobile.Droid.Adapters.EqualityComparer;
 using PrineVan.Mobile.Droid.Application.Storage.Orm.Entities;
 using PrineVan.Mobile.Hub.Orm.Entities;

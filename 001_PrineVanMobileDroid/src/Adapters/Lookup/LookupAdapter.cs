@@ -4,7 +4,6 @@ using Android.Content;
 using Android.Widget;
 using PrineVan.Platform.Configuration;
 using PrineVan.Platform.Configuration.Forms;
-using PrineVan.Mobile.Core.Storage.Orm.BuildHelpers;
 using PrineVan.Mobile.Hub.Orm.Entities;
 using PrineVan.Mobile.Hub.Configuration.Forms;
 using PrineVan.Mobile.Core.Storage.Orm;

@@ -3,7 +3,6 @@ using System.Linq;
 using Android.Content;
 using PrineVan.Platform.Configuration;
 using PrineVan.Platform.Configuration.Forms;
-using PrineVan.Mobile.Core.Storage.Orm.BuildHelpers;
 using PrineVan.Mobile.Hub.Orm.Entities;
 using PrineVan.Mobile.Hub.Configuration.Forms;
 using PrineVan.Mobile.Core.Storage.Orm;

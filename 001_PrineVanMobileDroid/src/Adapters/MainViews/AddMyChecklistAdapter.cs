@@ -8,7 +8,6 @@ using PrineVan.Mobile.Hub.Orm.Entities;
 using Android.Widget;
 using Android.Graphics.Drawables;
 using Android.Graphics;
-using PrineVan.Mobile.Core.Utilities;
 namespace PrineVan.Mobile.Droid.Adapters.MainViews
 {
 	public partial class AddMyChecklistAdapter : BaseRecyclerViewAdapter<ChecklistEntity>
@@ -81,6 +80,14 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
             get { return "Add My Checklist"; }
         }
         protected LocationEntity FilteredLocation { get; private set; }
+        /// <summary>
+        /// Filters of the checklists that can be added: the standard published, active and not
+        /// archived ones.
+        /// </summary>
+        protected IEnumerable<IEntityPredicateExpression> PredicateExpressions
+        {
+            get { return ChecklistEntityUtilities.GetStaticChecklistFilters(); }
+        }
         protected IEnumerable<int> PersistedMyChecklistIds { get; private set; }
 		/// <summary>
 		/// Working copy of the user's choices, edited by taps; the persisted ids stay unchanged

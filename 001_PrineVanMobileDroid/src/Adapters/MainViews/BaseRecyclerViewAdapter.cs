@@ -4,25 +4,11 @@ using System.Linq;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using PrineVan.Mobile.Core.Logger;
 using PrineVan.Mobile.Core.Usage;
-using PrineVan.Mobile.Core.Utilities;
-using PrineVan.Mobile.Droid.Adapters.Events;
 using PrineVan.Mobile.Droid.Adapters.ViewHolders;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
-using PrineVan.Mobile.Droid.Constants;
-using PrineVan.Mobile.Droid.Constants.DatePicker;
-using PrineVan.Mobile.Droid.Constants.Questions;
-using PrineVan.Mobile.Droid.Content;
-using PrineVan.Mobile.Droid.DateTimeHelpers;
-using PrineVan.Mobile.Droid.Events;
-using PrineVan.Mobile.Droid.FormattedTextBuilder.Constants;
-using PrineVan.Mobile.Droid.InputProcessors.Statistics;
-using PrineVan.Mobile.Droid.Renderers.LocationPicker;
-using PrineVan.Mobile.Hub.Orm.Constants;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Hub.Orm.Entities;
 using PrineVan.Mobile.Droid.Adapters.EqualityComparer;
-using PrineVan.Mobile.Hub.Orm.Entities.Extensions;
 namespace PrineVan.Mobile.Droid.Adapters.MainViews
 {
 	/// <summary>

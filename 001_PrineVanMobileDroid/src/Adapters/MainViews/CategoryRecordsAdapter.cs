@@ -13,7 +13,6 @@ using PrineVan.Mobile.Core.Storage.Orm.Entity.Cache;
 using PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities;
 using PrineVan.Mobile.Droid.Adapters.ViewHolders;
 using PrineVan.Mobile.Droid.Controls;
-using PrineVan.Mobile.Droid.Widget;
 using Android.Graphics.Drawables;
 using PrineVan.Mobile.Droid.Adapters.MainViews.Record;
 using PrineVan.Platform.Configuration.Workflows;

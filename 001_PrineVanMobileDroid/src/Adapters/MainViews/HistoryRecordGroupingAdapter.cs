@@ -22,7 +22,7 @@ using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
 using PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities;
 using PrineVan.Mobile.Droid.Adapters.ViewHolders;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Droid.Application.I18n;
 using PrineVan.Mobile.Droid.Controls;
 using PrineVan.Mobile.Hub.Api.Data;
@@ -84,7 +84,7 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
                     var provider = new AndroidStringProvider(holder.ItemView.Resources);
 
                     historyRecordHolder.ResetHolder();
-                    historyRecordHolder.RecordNameTextView.Text = string.IsNullOrEmpty(item.Record.Title) ? holder.ItemView.Resources.GetString(PrineVan.Mobile.Android.Resource.String.Home_Record_NoName) : item.Record.Title;
+                    historyRecordHolder.RecordNameTextView.Text = string.IsNullOrEmpty(item.Record.Title) ? holder.ItemView.Resources.GetString(Resource.String.Home_Record_NoName) : item.Record.Title;
                     historyRecordHolder.Category = item.Record.WorkflowEntityName;
                     historyRecordHolder.LatestEntryTitleTextView.Text = RecordEventEntityUtilities.GetEventTitle(item.LastestEntry, provider);
                     historyRecordHolder.LatestEntryDateTextView.Text = VelocityApplication.FormatDateTime(item.LastestEntry.EventDate.ToLocalTime());
@@ -123,7 +123,7 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            return new HistoryRecordViewHolder(LayoutInflater.From(parent.Context).Inflate(PrineVan.Mobile.Android.Resource.Layout.CellRecord, parent, false));
+            return new HistoryRecordViewHolder(LayoutInflater.From(parent.Context).Inflate(Resource.Layout.CellRecord, parent, false));
         }
 
         #endregion
@@ -306,20 +306,20 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
             {
                 Context = itemView.Context;
 
-                HistoryGroupContainerLayout = itemView.FindViewById<LinearLayout>(PrineVan.Mobile.Android.Resource.Id.HistoryGroupContainerLayout);
-                HistoryGroupLayout = itemView.FindViewById<LinearLayout>(PrineVan.Mobile.Android.Resource.Id.HistoryGroupLayout);
+                HistoryGroupContainerLayout = itemView.FindViewById<LinearLayout>(Resource.Id.HistoryGroupContainerLayout);
+                HistoryGroupLayout = itemView.FindViewById<LinearLayout>(Resource.Id.HistoryGroupLayout);
 
-                LatestEntryDateTextView = itemView.FindViewById<TextView>(PrineVan.Mobile.Android.Resource.Id.LatestEntryDateTextView);
-                LatestEntryTitleTextView = itemView.FindViewById<TextView>(PrineVan.Mobile.Android.Resource.Id.LatestEntryNameTextView);
-                RecordNameTextView = itemView.FindViewById<TextView>(PrineVan.Mobile.Android.Resource.Id.RecordNameTextView);
+                LatestEntryDateTextView = itemView.FindViewById<TextView>(Resource.Id.LatestEntryDateTextView);
+                LatestEntryTitleTextView = itemView.FindViewById<TextView>(Resource.Id.LatestEntryNameTextView);
+                RecordNameTextView = itemView.FindViewById<TextView>(Resource.Id.RecordNameTextView);
 
-                CategoryIconImageView = itemView.FindViewById<ImageView>(PrineVan.Mobile.Android.Resource.Id.CategoryIconImageView);
-                HistoryExpandImageView = itemView.FindViewById<ImageView>(PrineVan.Mobile.Android.Resource.Id.HistoryExpandImageView);
+                CategoryIconImageView = itemView.FindViewById<ImageView>(Resource.Id.CategoryIconImageView);
+                HistoryExpandImageView = itemView.FindViewById<ImageView>(Resource.Id.HistoryExpandImageView);
 
-                HistoryEntriesListView = itemView.FindViewById<ListView>(PrineVan.Mobile.Android.Resource.Id.HistoryEntriesListView);
+                HistoryEntriesListView = itemView.FindViewById<ListView>(Resource.Id.HistoryEntriesListView);
 
                 // Set background
-                HistoryGroupContainerLayout.Background = ContextCompat.GetDrawable(Context, PrineVan.Mobile.Android.Resource.Color.BaseGrayColor);
+                HistoryGroupContainerLayout.Background = ContextCompat.GetDrawable(Context, Resource.Color.BaseGrayColor);
             }
 
             public void ResetHolder()
@@ -335,7 +335,7 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
 
             public void SetHistoricalEntries(IEnumerable<string> entries)
             {
-                var historyRecordsArrayAdapter = new ArrayAdapter<string>(Context, PrineVan.Mobile.Android.Resource.Layout.CellHistoryRecordEvent, global::Android.Resource.Id.Text1, entries.ToArray());
+                var historyRecordsArrayAdapter = new ArrayAdapter<string>(Context, Resource.Layout.CellHistoryRecordEvent, global::Android.Resource.Id.Text1, entries.ToArray());
                 HistoryEntriesListView.Adapter = historyRecordsArrayAdapter;
 
                 // Sets an explicit height from the item count so the list fully expands inside the
@@ -370,7 +370,7 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
             void EnableExpanding()
             {
                 HistoryExpandImageView.Visibility = ViewStates.Visible;
-                HistoryExpandImageView.SetImageDrawable(ContextCompat.GetDrawable(Context, PrineVan.Mobile.Android.Resource.Mipmap.Chevron_Right));
+                HistoryExpandImageView.SetImageDrawable(ContextCompat.GetDrawable(Context, Resource.Mipmap.Chevron_Right));
                 // This re-enables long clicking for expandable rows, so a failed-row handler
                 // attached earlier in the bind becomes reachable.
                 HistoryGroupLayout.LongClickable = true;
@@ -383,12 +383,12 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
                 if (HistoryEntriesListView.Visibility == ViewStates.Gone)
                 {
                     HistoryEntriesListView.Visibility = ViewStates.Visible;
-                    HistoryExpandImageView.SetImageDrawable(ContextCompat.GetDrawable(Context, PrineVan.Mobile.Android.Resource.Mipmap.Chevron_Down));
+                    HistoryExpandImageView.SetImageDrawable(ContextCompat.GetDrawable(Context, Resource.Mipmap.Chevron_Down));
                 }
                 else
                 {
                     HistoryEntriesListView.Visibility = ViewStates.Gone;
-                    HistoryExpandImageView.SetImageDrawable(ContextCompat.GetDrawable(Context, PrineVan.Mobile.Android.Resource.Mipmap.Chevron_Right));
+                    HistoryExpandImageView.SetImageDrawable(ContextCompat.GetDrawable(Context, Resource.Mipmap.Chevron_Right));
                 }
             }
         }

@@ -64,7 +64,7 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
 
         protected override int ViewHolderLayoutResourceId
         {
-            get { return PrineVan.Mobile.Android.Resource.Layout.CellHomeRecordGrouping; }
+            get { return Resource.Layout.CellHomeRecordGrouping; }
         }
 
         protected override string AdapterLogName
@@ -156,17 +156,17 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
             switch (cellPosition)
             {
                 case 1:
-                    cellColorId = PrineVan.Mobile.Android.Resource.Color.GradientColorCellDarker;
+                    cellColorId = Resource.Color.GradientColorCellDarker;
                     break;
                 case 2:
-                    cellColorId = PrineVan.Mobile.Android.Resource.Color.GradientColorCellDark;
+                    cellColorId = Resource.Color.GradientColorCellDark;
                     break;
                 case 3:
-                    cellColorId = PrineVan.Mobile.Android.Resource.Color.GradientColorCellLight;
+                    cellColorId = Resource.Color.GradientColorCellLight;
                     break;
                 case 4:
                 default:
-                    cellColorId = PrineVan.Mobile.Android.Resource.Color.GradientColorCellLighter;
+                    cellColorId = Resource.Color.GradientColorCellLighter;
                     break;
             }
 
@@ -192,8 +192,8 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
 
             public HomeViewHolder(View itemView) : base(itemView, null)
             {
-                CategoryIconImageView = itemView.FindViewById<ImageView>(PrineVan.Mobile.Android.Resource.Id.CategoryIconImageView);
-                CategoryTitleTextView = itemView.FindViewById<TextView>(PrineVan.Mobile.Android.Resource.Id.CategoryTitleTextView);
+                CategoryIconImageView = itemView.FindViewById<ImageView>(Resource.Id.CategoryIconImageView);
+                CategoryTitleTextView = itemView.FindViewById<TextView>(Resource.Id.CategoryTitleTextView);
             }
 
             protected override void OnUpdateViewHolder()
@@ -212,7 +212,7 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
                     {
                         CategoryTitleTextView.Text = Item.GroupingDisplayName;
 
-                        CategoryIconImageView.SetImageDrawable(ContextCompat.GetDrawable(Context, PrineVan.Mobile.Android.Resource.Mipmap.Category_New_Large));
+                        CategoryIconImageView.SetImageDrawable(ContextCompat.GetDrawable(Context, Resource.Mipmap.Category_New_Large));
                     }
                 }
             }

@@ -5,11 +5,9 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using System;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Droid.Application.Attachment;
 using PrineVan.Mobile.Droid.Controls;
-using PrineVan.Mobile.Droid.Controls.Drawing;
-using PrineVan.Mobile.Hub.I18n;
 using static Android.Views.View;
 
 namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
@@ -60,9 +58,9 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
         {
             Context = itemView.Context;
 
-            PreviewIcon = itemView.FindViewById<ImageView>(Velocity.Droid.Implementation.Resource.Id.velocity_row_type_attachment_preview);
-            RemoveIcon = itemView.FindViewById<ImageView>(Velocity.Droid.Implementation.Resource.Id.velocity_row_type_attachment_remove);
-            AttachmentNameTextView = itemView.FindViewById<TextView>(Velocity.Droid.Implementation.Resource.Id.velocity_row_type_attachment_file_name);
+            PreviewIcon = itemView.FindViewById<ImageView>(Resource.Id.velocity_row_type_attachment_preview);
+            RemoveIcon = itemView.FindViewById<ImageView>(Resource.Id.velocity_row_type_attachment_remove);
+            AttachmentNameTextView = itemView.FindViewById<TextView>(Resource.Id.velocity_row_type_attachment_file_name);
 
             if(openOnClick)
             {
@@ -115,8 +113,8 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
             {
                 new AlertDialog
                     .Builder(Context)
-                    .SetMessage(Velocity.Droid.Implementation.Resource.String.Common_NotFoundInLocalStorage)
-                    .SetPositiveButton(Velocity.Droid.Implementation.Resource.String.CommonActions_Ok, (a, b) => { })
+                    .SetMessage(Resource.String.Common_NotFoundInLocalStorage)
+                    .SetPositiveButton(Resource.String.CommonActions_Ok, (a, b) => { })
                 .Show();
             }
         }

@@ -14,8 +14,8 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
 
         public AutoSuggestEntityViewHolder(View itemView) : base(itemView, default(TEntity))
         {
-            PrimaryIdentifierTextView = itemView.FindViewById<TextView>(Velocity.Droid.Implementation.Resource.Id.view_velocity_autosuggest_row_identifier_primary);
-            SecondaryIdentifierTextView = itemView.FindViewById<TextView>(Velocity.Droid.Implementation.Resource.Id.view_velocity_autosuggest_row_identifier_secondary);
+            PrimaryIdentifierTextView = itemView.FindViewById<TextView>(Resource.Id.view_velocity_autosuggest_row_identifier_primary);
+            SecondaryIdentifierTextView = itemView.FindViewById<TextView>(Resource.Id.view_velocity_autosuggest_row_identifier_secondary);
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using Android.Content;
 using Android.Support.V7.Widget;
 using Android.Views;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 
 namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
 {

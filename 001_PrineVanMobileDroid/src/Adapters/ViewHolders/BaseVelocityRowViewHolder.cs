@@ -14,9 +14,9 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
 
         public BaseVelocityRowViewHolder(View itemView) : base(itemView, default(TData))
         {
-            PrimaryTextTextView = itemView.FindViewById<TextView>(Velocity.Droid.Implementation.Resource.Id.view_velocity_row_text_primary);
-            HighlightedTextTextView = itemView.FindViewById<TextView>(Velocity.Droid.Implementation.Resource.Id.view_velocity_row_text_highlighted);
-            AdditionalTextTextView = itemView.FindViewById<TextView>(Velocity.Droid.Implementation.Resource.Id.view_velocity_row_text_additional);
+            PrimaryTextTextView = itemView.FindViewById<TextView>(Resource.Id.view_velocity_row_text_primary);
+            HighlightedTextTextView = itemView.FindViewById<TextView>(Resource.Id.view_velocity_row_text_highlighted);
+            AdditionalTextTextView = itemView.FindViewById<TextView>(Resource.Id.view_velocity_row_text_additional);
         }
     }
 }

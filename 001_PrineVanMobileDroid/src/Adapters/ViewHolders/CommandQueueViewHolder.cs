@@ -1,13 +1,10 @@
 using Android.Views;
 using PrineVan.Mobile.Core;
-using PrineVan.Mobile.Core.Application;
+using static PrineVan.Mobile.Core.Application;
 using PrineVan.Mobile.Core.Context;
-using PrineVan.Mobile.Core.Logging;
-using PrineVan.Mobile.Core.UserSite;
-using PrineVan.Mobile.Core.MenuHandler;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Core.CommandQueue;
 using PrineVan.Mobile.Core.CommandQueue.Command;
 

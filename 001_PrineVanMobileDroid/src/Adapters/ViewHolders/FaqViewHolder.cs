@@ -17,10 +17,10 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
 
         public FaqViewHolder(View itemView) : base(itemView, null)
         {
-            QuestionTextView = itemView.FindViewById<TextView>(Velocity.Droid.Implementation.Resource.Id.view_velocity_faq_row_question);
-            AnswerTextView = itemView.FindViewById<TextView>(Velocity.Droid.Implementation.Resource.Id.view_velocity_faq_row_answer);
-            ImageToggle = itemView.FindViewById<ImageView>(Velocity.Droid.Implementation.Resource.Id.view_velocity_faq_row_imagetoggle);
-            QuestionContainerLayout = itemView.FindViewById<LinearLayout>(Velocity.Droid.Implementation.Resource.Id.view_velocity_faq_row_container);
+            QuestionTextView = itemView.FindViewById<TextView>(Resource.Id.view_velocity_faq_row_question);
+            AnswerTextView = itemView.FindViewById<TextView>(Resource.Id.view_velocity_faq_row_answer);
+            ImageToggle = itemView.FindViewById<ImageView>(Resource.Id.view_velocity_faq_row_imagetoggle);
+            QuestionContainerLayout = itemView.FindViewById<LinearLayout>(Resource.Id.view_velocity_faq_row_container);
 
             // The answer's visibility is the toggle state, and the arrow icon follows it.
             QuestionContainerLayout.Click += (a, b) =>
@@ -28,12 +28,12 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
                 if (AnswerTextView.Visibility == ViewStates.Gone)
                 {
                     AnswerTextView.Visibility = ViewStates.Visible;
-                    ImageToggle.SetImageDrawable(ContextCompat.GetDrawable(Context, Velocity.Droid.Implementation.Resource.Drawable.newarrow_up_128));
+                    ImageToggle.SetImageDrawable(ContextCompat.GetDrawable(Context, Resource.Drawable.newarrow_up_128));
                 }
                 else
                 {
                     AnswerTextView.Visibility = ViewStates.Gone;
-                    ImageToggle.SetImageDrawable(ContextCompat.GetDrawable(Context, Velocity.Droid.Implementation.Resource.Drawable.newarrow_down_128));
+                    ImageToggle.SetImageDrawable(ContextCompat.GetDrawable(Context, Resource.Drawable.newarrow_down_128));
                 }
             };
         }
@@ -46,7 +46,7 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
             QuestionTextView.Text = Item.Question;
             AnswerTextView.Text = Item.Answer;
             AnswerTextView.Visibility = ViewStates.Gone;
-            ImageToggle.SetImageDrawable(ContextCompat.GetDrawable(Context, Velocity.Droid.Implementation.Resource.Drawable.newarrow_down_128));
+            ImageToggle.SetImageDrawable(ContextCompat.GetDrawable(Context, Resource.Drawable.newarrow_down_128));
         }
     }
 }

@@ -14,8 +14,8 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
 
         public LicenseViewHolder(View itemView, ILicense defaultItem = null) : base(itemView, defaultItem)
         {
-            SoftwareNameTextView = itemView.FindViewById<TextView>(Velocity.Droid.Implementation.Resource.Id.view_license_section_row_software_name);
-            LicenseTextTextView = itemView.FindViewById<TextView>(Velocity.Droid.Implementation.Resource.Id.view_license_section_row_license_text);
+            SoftwareNameTextView = itemView.FindViewById<TextView>(Resource.Id.view_license_section_row_software_name);
+            LicenseTextTextView = itemView.FindViewById<TextView>(Resource.Id.view_license_section_row_license_text);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using Android.Views;
 using Android.Widget;
 using PrineVan.Mobile.Core;
 using PrineVan.Mobile.Core.Usage;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 
 namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
 {

@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Support.Design.Widget;
 using PrineVan.Mobile.Core.Context;
 using PrineVan.Mobile.Core.I18n;
-using PrineVan.Mobile.Hub.I18n;
 using Android.Widget;
 using static Android.Views.View;
 
@@ -66,7 +65,7 @@ namespace PrineVan.Mobile.Droid.Application.Announcements
         {
             Snackbar
                 .Make(view, Message, Snackbar.LengthIndefinite)
-                .SetAction(Velocity.Droid.Implementation.Resource.String.CommonActions_Ok, (a) =>
+                .SetAction(Resource.String.CommonActions_Ok, (a) =>
                 {
                     appContext.Settings.SetBooleanValue(string.Format(ANDROIDANNOUNCEMENT_SETTING_FORMATSTRING, Key), true);
                 })

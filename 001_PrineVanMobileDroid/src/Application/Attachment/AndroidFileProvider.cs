@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Android.App;
 using PrineVan.Mobile.Droid.Application.Configuration;
-using PrineVan.Mobile.Droid.Application.Configuration.Resources;
 
 namespace PrineVan.Mobile.Droid.Application.Attachment
 {

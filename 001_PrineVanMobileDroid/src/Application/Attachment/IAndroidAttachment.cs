@@ -16,9 +16,9 @@ namespace PrineVan.Mobile.Droid.Application.Attachment
         /// <summary>
         /// Returns false when no preview bitmap can be produced at the given size.
         /// </summary>
-        bool TryGenerateBitmap(Context context, int width, int height, out Bitmap bitmap);
+        bool TryGenerateBitmap(Android.Content.Context context, int width, int height, out Bitmap bitmap);
 
-        bool TryOpenAttachment(Context context);
+        bool TryOpenAttachment(Android.Content.Context context);
 
         bool TryDelete();
     }

@@ -10,6 +10,6 @@ namespace PrineVan.Mobile.Droid.Application.Attachment
         /// Turns an activity result into an attachment. Returns false when the request code or data
         /// does not yield one.
         /// </summary>
-        bool TryHandleAttachmentResult(Context context, int requestCode, Intent data, out IAndroidAttachment attachment);
+        bool TryHandleAttachmentResult(Android.Content.Context context, int requestCode, Intent data, out IAndroidAttachment attachment);
     }
 }

@@ -36,7 +36,7 @@ namespace PrineVan.Mobile.Droid.Application.Network
             base.OnAvailable(network);
             // When a network becomes available, the application rechecks connectivity. The check
             // is skipped when there is no current application.
-            PrineVan.Mobile.Droid.AndroidApplication.VelocityApplication.Current?.IsConnected();
+            PrineVan.Mobile.Droid.Application.AndroidApplication.VelocityApplication.Current?.IsConnected();
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using Android.Content;
 using PrineVan.Mobile.Core.Security;
 using PrineVan.Mobile.Core.Setting;
+using PrineVan.Mobile.Droid.Application.Setting;
 
 namespace PrineVan.Mobile.Droid.Application.Security
 {
@@ -14,9 +15,9 @@ namespace PrineVan.Mobile.Droid.Application.Security
 		protected IDataEncryptor<string, KeyStoreEncryptionParameters, KeyStoreEncryptionData> Encryptor { get; private set; }
 		protected IDataDecryptor<string, KeyStoreEncryptionParameters, KeyStoreEncryptionData> Decryptor { get; private set; }
 		protected ISettingProvider Settings { get; private set; }
-		protected Context Context { get; private set; }
+		protected Android.Content.Context Context { get; private set; }
 
-		public AndroidSafeStorageProvider (Context context, ISettingProvider settings)
+		public AndroidSafeStorageProvider (Android.Content.Context context, ISettingProvider settings)
 		{
 			Context = context;
 			Settings = settings;

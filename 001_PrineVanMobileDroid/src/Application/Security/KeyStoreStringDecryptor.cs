@@ -13,7 +13,7 @@ namespace PrineVan.Mobile.Droid.Application.Security
 	/// </summary>
 	public class KeyStoreStringDecryptor : KeyStoreStringEncryptionBase, IDataDecryptor<string, KeyStoreEncryptionParameters, KeyStoreEncryptionData>
 	{
-		public KeyStoreStringDecryptor (Context context)
+		public KeyStoreStringDecryptor (Android.Content.Context context)
 			: base (context)
 		{}
 

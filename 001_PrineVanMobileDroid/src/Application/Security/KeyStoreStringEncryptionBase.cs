@@ -12,9 +12,9 @@ namespace PrineVan.Mobile.Droid.Application.Security
 		protected KeyStore KeyStore { get; private set; }
 		protected virtual string KeystoreInstanceType { get { return "AndroidKeyStore"; } }
 		protected virtual string Transformation { get { return "RSA/ECB/PKCS1Padding"; } }
-		protected Context Context { get; private set; }
+		protected Android.Content.Context Context { get; private set; }
 
-		public KeyStoreStringEncryptionBase (Context context)
+		public KeyStoreStringEncryptionBase (Android.Content.Context context)
 		{
 			Context = context;
 

@@ -21,7 +21,7 @@ namespace PrineVan.Mobile.Droid.Application.Security
 	/// </summary>
 	public class KeyStoreStringEncryptor : KeyStoreStringEncryptionBase, IDataEncryptor<string, KeyStoreEncryptionParameters, KeyStoreEncryptionData>
 	{
-		public KeyStoreStringEncryptor (Context context)
+		public KeyStoreStringEncryptor (Android.Content.Context context)
 			: base (context)
 		{}
 
@@ -100,7 +100,7 @@ namespace PrineVan.Mobile.Droid.Application.Security
 	/// </summary>
 	public class KeyStoreLegacyStringEncryptor : KeyStoreStringEncryptor
 	{
-		public KeyStoreLegacyStringEncryptor (Context context)
+		public KeyStoreLegacyStringEncryptor (Android.Content.Context context)
 			: base (context)
 		{}
 

@@ -130,7 +130,7 @@ namespace PrineVan.Mobile.Droid.Application.Storage
 		/// current UTC ticks in the name so that backups do not overwrite each other. If the folder
 		/// is not writable, no backup is made.
 		/// </summary>
-		public static void CreateDatabaseBackup (Context context, IApplicationContext appContext)
+		public static void CreateDatabaseBackup (Android.Content.Context context, IApplicationContext appContext)
 		{
 			Java.IO.File targetDir = context.GetExternalFilesDir (Android.OS.Environment.DirectoryDownloads);
 

@@ -10,7 +10,7 @@ using PrineVan.Mobile.Core.UI.Container;
 using PrineVan.Mobile.Core.UI.Actions;
 using PrineVan.Mobile.Core.UI.Controller;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Droid.Controls.Form.Field;
 using PrineVan.Mobile.Droid.Controls.Form.Relationship;
 using PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup;

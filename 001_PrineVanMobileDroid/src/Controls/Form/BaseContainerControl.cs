@@ -55,6 +55,11 @@ namespace PrineVan.Mobile.Droid.Controls.Form
             get { return GetEditable(); }
         }
 
+        protected bool Editable
+        {
+            get { return GetEditable(); }
+        }
+
         public IEnumerable<IContainerControl> ChildContainerControls
         {
             get

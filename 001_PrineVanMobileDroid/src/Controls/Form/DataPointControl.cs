@@ -9,7 +9,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 
-using PrineVan.Core.Business.Entities;
 using PrineVan.Mobile.Core.UI.Validation;
 using PrineVan.Mobile.Core.UI.Container;
 using PrineVan.Platform.Configuration.Forms;

@@ -18,12 +18,10 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using PrineVan.Mobile.Core.UI.Prompt;
-using PrineVan.Mobile.Core.UI.Screen;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Droid.Controls.Form;
 using PrineVan.Mobile.Droid.Controls.Form.Field;
 using PrineVan.Mobile.Droid.Controls.Form.Relationship;
-using PrineVan.Mobile.Droid.Screen;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 
 namespace PrineVan.Mobile.Droid.Controls.Prompt

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using System;
 using PrineVan.Mobile.Core.Usage;
-using PrineVan.Mobile.Droid.Screen;
 
 namespace PrineVan.Mobile.Droid.Controls.Prompt
 {

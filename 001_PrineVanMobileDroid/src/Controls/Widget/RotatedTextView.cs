@@ -2,6 +2,7 @@ using Android.Graphics;
 using Android.Content;
 using Android.Util;
 using Android.Widget;
+using Android.Text;
 using Android.Graphics.Drawables.Shapes;
 using Android.Graphics.Drawables;
 

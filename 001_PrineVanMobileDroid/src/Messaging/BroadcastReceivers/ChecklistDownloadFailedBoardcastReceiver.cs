@@ -2,7 +2,7 @@ using Android.App;
 using Android.Content;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Hub.Orm.Entities;
 
 namespace PrineVan.Mobile.Droid.Messaging.BroadcastReceivers

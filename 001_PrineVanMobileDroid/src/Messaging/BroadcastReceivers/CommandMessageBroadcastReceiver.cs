@@ -4,7 +4,7 @@ using System.Linq;
 using Android.Content;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 
 namespace PrineVan.Mobile.Droid.Messaging.BroadcastReceivers
 {
@@ -24,6 +24,10 @@ namespace PrineVan.Mobile.Droid.Messaging.BroadcastReceivers
                 Command = command;
             }
         }
+
+        public const string COMMAND_RUNNING_KEY = "CommandRunning";
+        public const string COMMAND_SUCCEEDED_KEY = "CommandSucceeded";
+        public const string COMMAND_FAILED_KEY = "CommandFailed";
 
         private EventHandler<CommandEventArgs> commandRunning;
         private EventHandler<CommandEventArgs> commandSucceeded;

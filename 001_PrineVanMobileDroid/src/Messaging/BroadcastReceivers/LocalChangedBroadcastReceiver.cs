@@ -1,6 +1,6 @@
 using Android.App;
 using Android.Content;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 
 namespace PrineVan.Mobile.Droid.Messaging.BroadcastReceivers
 {

@@ -7,7 +7,7 @@ using PrineVan.Mobile.Core.Setting;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
 using PrineVan.Mobile.Droid.Activities;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Droid.Messaging.Notifications;
 
 namespace PrineVan.Mobile.Droid.Messaging.BroadcastReceivers

@@ -12,5 +12,17 @@ namespace PrineVan.Mobile.Core
         Audit,
 
         Task,
+
+        Fire,
+
+        AloneWorker,
+
+        MyChecklists,
+
+        SiteInspections,
+
+        // Names the Android screens use for the same modules.
+        EHSAudits = Audit,
+        CorrectiveActions = Task,
     }
 }

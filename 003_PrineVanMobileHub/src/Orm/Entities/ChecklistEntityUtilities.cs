@@ -82,7 +82,7 @@ namespace PrineVan.Mobile.Hub.Orm.Entities
 			return filters;
 		}
 
-		public static IEnumerable<ChecklistEntity> FilterChecklistsByLocation(IEnumerable<ChecklistEntity> checklists, int? selectedLocation)
+		public static IEnumerable<ChecklistEntity> FilterChecklistsByLocation(this IEnumerable<ChecklistEntity> checklists, int? selectedLocation)
 		{
 			if (selectedLocation != null)
 			{

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using PrineVan.Mobile.Core.Configuration.Models;
-using PrineVan.Mobile.Droid.Application.Configuration.Resources;
 using PrineVan.Platform.Configuration.Models;
 
-using AndroidApp = AndroidApplication.VelocityApplication;
+using AndroidApp = PrineVan.Mobile.Droid.Application.AndroidApplication.VelocityApplication;
 
 namespace PrineVan.Mobile.Droid.Application.Configuration.Models
 {

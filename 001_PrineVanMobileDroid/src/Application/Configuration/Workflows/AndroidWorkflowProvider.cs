@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PrineVan.Mobile.Core.Configuration.Workflow;
-using PrineVan.Mobile.Droid.Application.Configuration.Resources;
 using PrineVan.Platform.Configuration.Workflows;
 
-using AndroidApp = AndroidApplication.VelocityApplication;
+using AndroidApp = PrineVan.Mobile.Droid.Application.AndroidApplication.VelocityApplication;
 
 namespace PrineVan.Mobile.Droid.Application.Configuration.Workflows
 {

@@ -8,7 +8,7 @@ using Android.Support.V4.Content;
 using PrineVan.Mobile.Core.UI.Container;
 using PrineVan.Platform.Configuration.Forms;
 using PrineVan.Mobile.Droid.Controls.Widget;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Core;
 using PrineVan.Mobile.Core.DataConversion;
 

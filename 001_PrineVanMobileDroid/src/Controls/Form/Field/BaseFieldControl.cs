@@ -9,12 +9,12 @@ using PrineVan.Mobile.Droid.Controls.Widget;
 using PrineVan.Platform.Configuration;
 using PrineVan.Mobile.Core.UI.Container.Setting;
 using PrineVan.Mobile.Core.DataConversion;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using Android.Views.InputMethods;
 
 namespace PrineVan.Mobile.Droid.Controls.Form.Field
 {
-    public abstract class BaseFieldControl : BaseContainerControl, IFieldContainerControl
+    public abstract class BaseFieldControl : BaseContainerControl, IFieldContainerControl, IFocusableControl
     {
         protected EventHandler ValueChangedHandler;
         protected EventHandler OnRespondedHandler;

@@ -5,15 +5,11 @@ using Android.Widget;
 using PrineVan.Mobile.Core.Configuration;
 using PrineVan.Mobile.Core.Configuration.Variables;
 using PrineVan.Mobile.Core.Data.Checklist;
-using PrineVan.Mobile.Core.Properties;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
 using PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities;
 using PrineVan.Mobile.Core.UI.Controller;
-using PrineVan.Mobile.Core.UI.Widget;
-using PrineVan.Mobile.Core.UI.Widget.Utilities;
 using PrineVan.Mobile.Droid.Activities.Form;
-using PrineVan.Mobile.Droid.Container;
 using PrineVan.Platform.Configuration;
 
 namespace PrineVan.Mobile.Droid.Fragments.Form.Relationship

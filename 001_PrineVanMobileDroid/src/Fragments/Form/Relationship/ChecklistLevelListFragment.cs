@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Android.Content;
 using Android.Widget;
 using Android.Support.V4.App;
 using Android.OS;
@@ -10,14 +11,8 @@ using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Hub.Orm.Entities;
 using PrineVan.Mobile.Droid.Adapters.ViewHolders;
 using PrineVan.Mobile.Core.Data.Checklist;
-using PrineVan.Mobile.Droid.Services.Status;
-using PrineVan.Mobile.Core.Services.Status;
 using PrineVan.Mobile.Core;
 using PrineVan.Mobile.Droid.Controls.Widget;
-using PrineVan.Mobile.Core.Helpers;
-using PrineVan.Mobile.Core.Services.Data;
-using PrineVan.Mobile.Droid.Activities.Alert;
-using PrineVan.Mobile.Core.Data.Form;
 using PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView.Checklist;
 using Android.Support.V7.App;
 using Android.Text.Method;
@@ -26,6 +21,7 @@ using Android.Support.V4.Content;
 using Android.Views.InputMethods;
 using PrineVan.Mobile.Droid.Activities.Form;
 using PrineVan.Mobile.Droid.Controls;
+using YesNoResponse = PrineVan.Mobile.Core.Data.Checklist.ChecklistAnswer.YesNoAnswer;
 
 namespace PrineVan.Mobile.Droid.Fragments.Form.Relationship
 {
@@ -210,7 +206,7 @@ namespace PrineVan.Mobile.Droid.Fragments.Form.Relationship
             {
                 // The order of these entries must match the cases in Filter_Click: 0 all, 1
                 // incomplete, 2 yes, 3 no, 4 other.
-                var items = new string[] { Resources.GetString(PrineVan.Mobile.Core.Resource.String.view_all), Resources.GetString(PrineVan.Mobile.Core.Resource.String.view_incomplete), Resources.GetString(PrineVan.Mobile.Core.Resource.String.view_yes), Resources.GetString(PrineVan.Mobile.Core.Resource.String.view_no), Resources.GetString(PrineVan.Mobile.Core.Resource.String.view_other) };
+                var items = new string[] { Resources.GetString(Resource.String.view_all), Resources.GetString(Resource.String.view_incomplete), Resources.GetString(Resource.String.view_yes), Resources.GetString(Resource.String.view_no), Resources.GetString(Resource.String.view_other) };
                 var filterDialog = new AlertDialog.Builder(Context).SetItems(items.ToArray(), Filter_Click);
                 filterDialog.Show();
             };
@@ -290,7 +286,7 @@ namespace PrineVan.Mobile.Droid.Fragments.Form.Relationship
                             scoreAnswers.AddRange(settings.Scores.OrderBy(s => s.Value).Select(s => string.Format("{0} - {1}", s.Value, s.Text)));
                             if (settings.IncludeNAForScore)
                             {
-                                scoreAnswers.Add(Resources.GetString(PrineVan.Mobile.Core.Resource.String.not_applicable_abbr));
+                                scoreAnswers.Add(Resources.GetString(Resource.String.not_applicable_abbr));
                             }
 
                             ScoreAdapter = new ArrayAdapter<string>(Context, Resource.Layout.spinner_item_light, scoreAnswers);

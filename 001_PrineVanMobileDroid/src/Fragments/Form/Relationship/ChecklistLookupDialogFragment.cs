@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PrineVan.Mobile.Hub.Orm.Entities;
 using PrineVan.Mobile.Droid.Adapters.EqualityComparer;
-using PrineVan.Mobile.Hub.Orm.Bll.Checklists;
 
 namespace PrineVan.Mobile.Droid.Fragments.Form.Relationship
 {

@@ -1,7 +1,6 @@
 using System;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Hub.Orm.Entities;
-using PrineVan.Mobile.Core.Storage.Orm.Dao;
 using Android.Support.V4.App;
 
 namespace PrineVan.Mobile.Droid.Fragments.Form.Relationship

@@ -10,7 +10,6 @@ using System.Linq;
 using Android.Views;
 using PrineVan.Mobile.Droid.Activities.Form;
 using PrineVan.Mobile.Droid.Adapters.Lookup;
-using PrineVan.Mobile.Droid.BootStrappers;
 using PrineVan.Mobile.Droid.Controls;
 using PrineVan.Mobile.Droid.Controls.Widget;
 using PrineVan.Mobile.Hub.Orm.Entities;

@@ -217,6 +217,36 @@ namespace PrineVan.Mobile.Core.CommandQueue
         }
         
         /// <summary>
+        /// Deletes the pending commands of the given types, so they never run.
+        /// </summary>
+        public static void DeletePendingCommands(string[] commandTypes)
+        {
+            int pendingStateInt = (int)CommandState.Pending;
+            List<string> types = commandTypes.ToList();
+
+            // One predicate: deletes take a single filter.
+            Repository.Delete<CommandEntity>(new EntityPredicateExpression<CommandEntity>(c => c.StateInt == pendingStateInt && types.Contains(c.CommandType)));
+        }
+
+        /// <summary>
+        /// Clears the delay of the pending commands of the given types that a handler put off, and
+        /// starts the queue so they run now.
+        /// </summary>
+        public static void RestartDelayedCommands(string[] commandTypes)
+        {
+            int pendingStateInt = (int)CommandState.Pending;
+            List<string> types = commandTypes.ToList();
+
+            foreach (CommandEntity command in Repository.GetCollection<CommandEntity>(new EntityPredicateExpression<CommandEntity>(c => c.StateInt == pendingStateInt && c.DelayUntil != null && types.Contains(c.CommandType))))
+            {
+                command.DelayUntil = null;
+                command.Save();
+            }
+
+            StartCommandQueueService();
+        }
+
+        /// <summary>
         /// While any command is marked running the service is not started again, so a stale running
         /// state left in storage stops new registrations from starting it until
         /// ResetRunningCommandsState is called.

@@ -9,5 +9,10 @@ namespace PrineVan.Mobile.Core.CommandQueue
         Running,
         Failed,
         Succeeded,
+
+        // Other names for the same states; a waiting command is a pending one with a delay.
+        Completed = Succeeded,
+        Success = Succeeded,
+        Waiting = Pending,
     }
 }

@@ -8,5 +8,8 @@ namespace PrineVan.Mobile.Core.CommandQueue
         Normal = 0,
         Low = -10,
         High = 10,
+
+        Regular = Normal,
+        MobileUserInitiated = High,
     }
 }

@@ -8,5 +8,11 @@ namespace PrineVan.Mobile.Core.CommandQueue
         Registered,
         NotRegistered,
         Duplicate,
+
+        // Other names for the same results.
+        NewCommandQueued = Registered,
+        CommandAlreadyQueued = Duplicate,
+        AlreadyExists = NotRegistered,
+        Error = NotRegistered,
     }
 }

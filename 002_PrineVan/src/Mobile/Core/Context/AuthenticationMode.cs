@@ -9,5 +9,9 @@ namespace PrineVan.Mobile.Core.Context
     {
         Forms,
         SSO,
+
+        // Other spellings of single sign-on.
+        Sso = SSO,
+        Federated = SSO,
     }
 }

@@ -10,7 +10,7 @@ namespace PrineVan.Mobile.Core.DataConversion
     /// </summary>
     public static class DataConversionUtilities
     {
-        public static string ToText<TFieldType>(this TFieldType value, string defaultValue)
+        public static string ToText<TFieldType>(this TFieldType value, string defaultValue = null)
         {
             var converter = new TextDataConverter<TFieldType>();
             string text;
@@ -19,7 +19,7 @@ namespace PrineVan.Mobile.Core.DataConversion
             return defaultValue;
         }
 
-        public static TFieldType FromText<TFieldType>(string value, TFieldType defaultValue)
+        public static TFieldType FromText<TFieldType>(this string value, TFieldType defaultValue = default)
         {
             var converter = new TextDataConverter<TFieldType>();
             TFieldType newValue;
@@ -39,7 +39,7 @@ namespace PrineVan.Mobile.Core.DataConversion
             return defaultValue;
         }
 
-        public static TFieldType FromTextCollection<TFieldType>(IEnumerable<string> value, TFieldType defaultValue)
+        public static TFieldType FromTextCollection<TFieldType>(IEnumerable<string> value, TFieldType defaultValue = default)
         {
             var converter = new TextCollectionDataConverter<TFieldType>();
             TFieldType newValue;
@@ -64,7 +64,7 @@ namespace PrineVan.Mobile.Core.DataConversion
             return defaultValue;
         }
 
-        public static TFieldType FromBoolean<TFieldType>(bool value, TFieldType defaultValue)
+        public static TFieldType FromBoolean<TFieldType>(this bool value, TFieldType defaultValue = default)
         {
             var converter = new BooleanDataConverter<TFieldType>();
             TFieldType newValue;
@@ -171,7 +171,7 @@ namespace PrineVan.Mobile.Core.DataConversion
             return ToIntegerCollection(value, Enumerable.Empty<int>());
         }
 
-        public static TFieldType FromIntegerCollection<TFieldType>(IEnumerable<int> value, TFieldType defaultValue)
+        public static TFieldType FromIntegerCollection<TFieldType>(this IEnumerable<int> value, TFieldType defaultValue = default)
         {
             var converter = new IntegerCollectionDataConverter<TFieldType>();
             TFieldType newValue;
@@ -269,7 +269,7 @@ namespace PrineVan.Mobile.Core.DataConversion
             return ToDateTime(value, (DateTime?)null);
         }
 
-        public static TFieldType FromDateTime<TFieldType>(DateTime? value, TFieldType defaultValue)
+        public static TFieldType FromDateTime<TFieldType>(DateTime? value, TFieldType defaultValue = default)
         {
             var converter = new DateTimeDataConverter<TFieldType>();
             TFieldType newValue;
@@ -294,7 +294,7 @@ namespace PrineVan.Mobile.Core.DataConversion
             return defaultValue;
         }
 
-        public static TFieldType FromGuid<TFieldType>(Guid value, TFieldType defaultValue)
+        public static TFieldType FromGuid<TFieldType>(Guid value, TFieldType defaultValue = default)
         {
             var converter = new GuidDataConverter<TFieldType>();
             TFieldType newValue;
@@ -303,7 +303,7 @@ namespace PrineVan.Mobile.Core.DataConversion
             return defaultValue;
         }
 
-        public static Guid? ToGuid<TFieldType>(TFieldType value, Guid? defaultValue)
+        public static Guid? ToGuid<TFieldType>(TFieldType value, Guid? defaultValue = null)
         {
             var converter = new GuidDataConverter<TFieldType>();
             Guid? newValue;

@@ -28,6 +28,15 @@ namespace PrineVan.Mobile.Core.Onboarding
         AuditDataCollection_1,
 
         TaskUpdate_1,
+
+        TextReminder,
+        Alerts,
+        Calendar,
+        ReceiveSms,
+        LocationAlways,
+        LocationWhenInUse,
+
+        Welcome = WelcomeToPrineVan,
     }
 
     /// <summary>

@@ -10,6 +10,14 @@ namespace PrineVan.Mobile.Core.Usage
         Information = 100,
         Warning = 110,
         Error = 120,
-        Action = 200
+        UnhandledException = 130,
+        Action = 200,
+
+        // Names the Android screens use: short level names, and screen loads and login attempts
+        // recorded as user actions.
+        Info = Information,
+        Warn = Warning,
+        Activity = Action,
+        Login = Action
     }
 }

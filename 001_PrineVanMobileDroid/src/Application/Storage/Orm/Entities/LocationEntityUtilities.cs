@@ -13,7 +13,7 @@ namespace PrineVan.Mobile.Droid.Application.Storage.Orm.Entities
 		public static IEnumerable<LocationEntity> GetChildren (this LocationEntity location)
 		{
 			int? id = location.LocationId;
-			return Repository.GetCollection<LocationEntity> (l => l.ParentId == id);
+			return Repository.GetCollection<LocationEntity> (new EntityPredicateExpression<LocationEntity> (l => l.ParentId == id));
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.AddAnother
     using Android.Support.V4.Graphics.Drawable;
     using Android.Views;
     using Android.Widget;
-    using Application.AndroidApplication;
+    using static Application.AndroidApplication;
     using Mobile.Core.Storage.Orm.Entity;
     using Mobile.Core.UI.Container;
     using Mobile.Core.UI.Controller;

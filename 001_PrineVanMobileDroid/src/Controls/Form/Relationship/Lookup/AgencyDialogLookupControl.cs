@@ -7,6 +7,7 @@ using PrineVan.Mobile.Droid.Adapters.Lookup;
 using PrineVan.Mobile.Droid.Fragments.Form.Relationship;
 using PrineVan.Mobile.Hub.Orm.Entities;
 using PrineVan.Mobile.Core.DataConversion;
+using PrineVan.Mobile.Core.Storage.Orm;
 
 namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
 {
@@ -72,6 +73,16 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
             }
 
             return default(TVariableType);
+        }
+
+        /// <summary>
+        /// Sets the value: selects the agencies whose AgencyId is in it.
+        /// </summary>
+        /// <param name="value">Value.</param>
+        protected override void SetValue<TVariableType>(TVariableType value)
+        {
+            var ids = value.ToIntegerCollection().ToList();
+            this.SelectedItems = Repository.GetCollection<AgencyEntity>(new EntityPredicateExpression<AgencyEntity>(i => ids.Contains(i.AgencyId)));
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ using PrineVan.Mobile.Core.UI.Container;
 using PrineVan.Mobile.Core.UI.Validation;
 using PrineVan.Mobile.Droid.Activities.Form;
 using PrineVan.Mobile.Droid.Adapters.Lookup;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Droid.Controls.Widget;
 using PrineVan.Mobile.Droid.Fragments.Form;
 using PrineVan.Mobile.Droid.Fragments.Form.Relationship;

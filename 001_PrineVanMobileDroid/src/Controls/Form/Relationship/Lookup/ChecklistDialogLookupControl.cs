@@ -182,6 +182,13 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
             return default(TVariableType);
         }
 
+        protected override void SetValue<TVariableType>(TVariableType value)
+        {
+            // The value holds ChecklistIds (see GetValue), not the Id key.
+            var ids = value.ToIntegerCollection().ToList();
+            SelectedItems = Repository.GetCollection<ChecklistEntity>(new EntityPredicateExpression<ChecklistEntity>(i => ids.Contains(i.ChecklistId)));
+        }
+
 		protected override void OnItemsSelected (IEnumerable<ChecklistEntity> items)
 		{
 			base.OnItemsSelected(items);
@@ -282,7 +289,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
 					break;
 
 				case RegisterCommandResult.Duplicate:
-					var registeredCommand = Repository.GetSingle<PrineVan.Mobile.Core.Storage.Orm.Entity.CommandEntity, int>(commandId);
+					IRegisteredCommand registeredCommand = Repository.GetSingle<PrineVan.Mobile.Core.Storage.Orm.Entity.CommandEntity, int>(commandId);
 
 					// A duplicate that has already completed needs no listener. Any other state is
 					// tracked through broadcasts like a new command.

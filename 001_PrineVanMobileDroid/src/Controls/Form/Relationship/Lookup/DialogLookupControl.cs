@@ -6,7 +6,7 @@ using Android.Widget;
 using PrineVan.Mobile.Core.Storage.Orm;
 using PrineVan.Mobile.Core.UI.Container;
 using PrineVan.Mobile.Core.UI.Validation;
-using PrineVan.Mobile.Droid.Application.AndroidApplication;
+using static PrineVan.Mobile.Droid.Application.AndroidApplication;
 using PrineVan.Mobile.Droid.Controls.Widget;
 using PrineVan.Mobile.Droid.Fragments.Form.Relationship;
 using PrineVan.Platform.Configuration;

@@ -7,6 +7,7 @@ using PrineVan.Mobile.Droid.Fragments.Form.Relationship;
 using PrineVan.Mobile.Hub.Orm.Entities;
 using PrineVan.Platform.Configuration;
 using PrineVan.Platform.Configuration.Forms;
+using PrineVan.Mobile.Core.Storage.Orm;
 
 namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
 {
@@ -63,6 +64,14 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
 
             // With no selection the default of the type is returned.
             return default;
+        }
+
+        /// <inheritdoc />
+        protected override void SetValue<TVariableType>(TVariableType value)
+        {
+            // The list items whose ids are in the value are selected.
+            var ids = value.ToIntegerCollection().ToList();
+            SelectedItems = Repository.GetCollection<ListItemEntity>(new EntityPredicateExpression<ListItemEntity>(i => ids.Contains(i.ListItemId)));
         }
 
         /// <inheritdoc />

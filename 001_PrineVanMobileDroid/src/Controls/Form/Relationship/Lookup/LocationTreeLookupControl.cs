@@ -6,7 +6,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
     using Android.Content;
     using Android.Support.V4.Content;
     using Android.Widget;
-    using Application.AndroidApplication;
+    using static Application.AndroidApplication;
     using Mobile.Core.DataConversion;
     using Mobile.Core.Setting;
     using Mobile.Core.Storage.Orm;
@@ -158,6 +158,13 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
         }
 
         /// <inheritdoc />
+        protected override void SetValue<TVariableType>(TVariableType value)
+        {
+            var ids = value.ToIntegerCollection().ToList();
+            SelectedItems = Repository.GetCollection<LocationEntity>(new EntityPredicateExpression<LocationEntity>(i => ids.Contains(i.LocationId)));
+        }
+
+        /// <inheritdoc />
         protected override void OnSelectedItemsSetByUser()
         {
             // The base call raises OnValueChanged before the last-used id is stored.
@@ -225,6 +232,14 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
         protected override IEnumerable<string> GetSelectedNodesAsExtra()
         {
             return SelectedItems.Select(location => location.LocationId.ToString());
+        }
+
+        /// <inheritdoc />
+        protected override IEnumerable<LocationEntity> GetSelectedNodesFromExtra(IEnumerable<string> selectedIds)
+        {
+            // A missing extra (null) selects nothing.
+            var ids = (selectedIds ?? Enumerable.Empty<string>()).Select(int.Parse).ToList();
+            return Repository.GetCollection<LocationEntity>(new EntityPredicateExpression<LocationEntity>(i => ids.Contains(i.LocationId)));
         }
 
         /// <inheritdoc />

@@ -6,7 +6,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
     using Adapters.Lookup;
     using Android.Content;
     using Android.Widget;
-    using Application.AndroidApplication;
+    using static Application.AndroidApplication;
     using Mobile.Core.DataConversion;
     using Mobile.Core.Storage.Orm;
     using Mobile.Hub.Orm.Entities;

@@ -7,7 +7,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
     using Android.App;
     using Android.Content;
     using Android.Widget;
-    using Application.AndroidApplication;
+    using static Application.AndroidApplication;
     using Controls.Widget;
     using Mobile.Core.DataConversion;
     using Mobile.Core.Storage.Orm;
@@ -15,7 +15,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
     using Mobile.Core.UI.Container.Setting;
     using Platform.Configuration;
     using Platform.Configuration.Forms;
-    using View;
+    using Adapters.Lookup;
     using IFormRelationship = Platform.Configuration.Forms.IFormRelationship;
 
     /// <summary>

@@ -7,6 +7,7 @@ using PrineVan.Mobile.Droid.Fragments.Form.Relationship;
 using PrineVan.Mobile.Hub.Orm.Entities;
 using PrineVan.Platform.Configuration;
 using PrineVan.Platform.Configuration.Forms;
+using PrineVan.Mobile.Core.Storage.Orm;
 
 namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
 {
@@ -48,6 +49,12 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
 			}
 
             return default(TVariableType);
+        }
+
+        protected override void SetValue<TVariableType>(TVariableType value)
+        {
+            var codes = DataConversionUtilities.ToTextCollection(value, Enumerable.Empty<string>()).ToList();
+            SelectedItems = Repository.GetCollection<UnitEntity>(new EntityPredicateExpression<UnitEntity>(i => codes.Contains(i.UnitCode)));
         }
 
 		protected override void OnItemsSelected (IEnumerable<UnitEntity> items)

@@ -10,6 +10,8 @@ namespace PrineVan.Mobile.Core.CommandQueue.Command
 	{
 		#region ICommand
 
+		public const string COMMAND_KEY = CommandTypes.PullRecordCommand;
+
 		public override string CommandType => "PullRecordCommand";
 
 		#endregion

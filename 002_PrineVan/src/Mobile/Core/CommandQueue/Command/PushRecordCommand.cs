@@ -25,6 +25,8 @@ namespace PrineVan.Mobile.Core.CommandQueue.Command
 		}
 
 		#region ICommand
+		public const string COMMAND_KEY = CommandTypes.PushRecordCommand;
+
 		public string CommandType => "PushRecordCommand";
 	    private Parameters commandParameters;
 		/// <summary>

@@ -12,6 +12,8 @@ namespace PrineVan.Mobile.Core.CommandQueue.Command
             get { return true; }
         }
 
+        public const string COMMAND_KEY = CommandTypes.RemoveRecordCommand;
+
         public override string CommandType => "RemoveRecordCommand";
         
         public RemoveRecordCommand (int recordId)

@@ -14,5 +14,7 @@ namespace PrineVan.Mobile.Core.Configuration.Workflow
         Audit,
 
         Task,
+
+        Tasks = Task,
     }
 }

@@ -13,6 +13,7 @@ namespace PrineVan.Mobile.Core.Data.Checklist
             Other = -1,
             Yes = 1,
             No = 0,
+            NotApplicable = Other,
         }
         [JsonProperty]
         public int QuestionId { get; set;} 

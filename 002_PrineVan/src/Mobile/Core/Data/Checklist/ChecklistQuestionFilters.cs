@@ -14,5 +14,24 @@ namespace PrineVan.Mobile.Core.Data.Checklist
         RequireActions,
 
         RequireFindings,
+
+        Yes,
+
+        NotApplicable,
+
+        OverdueActions,
+
+        PendingDueActions,
+
+        // Names the Android screens use for the filters above.
+        None = All,
+        UnansweredQuestions = Unanswer,
+        Incompleted = Unanswer,
+        MissingAnswer = Unanswer,
+        NoAnswers = NegativeAnswer,
+        No = NegativeAnswer,
+        ActionRequired = RequireActions,
+        MissingActions = RequireActions,
+        FindingRequired = RequireFindings,
     }
 }

@@ -74,11 +74,11 @@ namespace PrineVan.Mobile.Core.Data.Checklist
             }
         }
 
-        public static string GetChecklistProgressString(this ChecklistQuestionInformation info, int questionId, ChecklistSettings settings, ChecklistQuestionFilters filter = ChecklistQuestionFilters.All)
+        public static string GetChecklistProgressString(this ChecklistQuestionInformation info, int source, ChecklistSettings checklistSettings, ChecklistQuestionFilters filter = ChecklistQuestionFilters.All)
         {
             // Produces "answered/total label", e.g. "3/5 " followed by the filter's localized
             // text.
-            return $"{info.GetAnswerProgressCount(questionId, settings, filter)}/{info.GetChildQuestionCount(questionId)} {filter.GetChecklistProgressFilterString()}";
+            return $"{info.GetAnswerProgressCount(source, checklistSettings, filter)}/{info.GetChildQuestionCount(source)} {filter.GetChecklistProgressFilterString()}";
         }
 
         public static string GetChecklistProgressFilterString(this ChecklistQuestionFilters filter)

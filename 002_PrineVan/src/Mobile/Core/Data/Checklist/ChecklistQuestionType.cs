@@ -9,5 +9,12 @@ namespace PrineVan.Mobile.Core.Data.Checklist
         YesNo,
         Score,
         Text,
+        MultipleChoice,
+
+        // The checklist codes for the same types.
+        CATEGORY = Category,
+        YN = YesNo,
+        YesNoQuestion = YesNo,
+        NS = Score,
     }
 }

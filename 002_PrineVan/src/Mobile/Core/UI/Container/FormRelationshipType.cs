@@ -11,6 +11,10 @@ namespace PrineVan.Mobile.Core.UI.Container
         None = 0,
         Lookup = 1,
         View = 2,
-        Template = 4
+        Template = 4,
+
+        // A template with a view, and a template alone (add another).
+        TemplateView = Template | View,
+        AddAnother = Template
     }
 }

@@ -7,6 +7,8 @@ namespace PrineVan.Mobile.Core.UI.Prompt
     {
         Standard,
         Destroy,
-        Cancel
+        Cancel,
+
+        Ok = Standard
     }
 }

@@ -10,6 +10,8 @@ namespace PrineVan.Mobile.Core.UI.Prompt
         Warning,
         Error,
         Toast,
-        Info
+        Info,
+
+        Normal = Native
     }
 }

@@ -14,10 +14,9 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView.Checklis
 
     using PrineVan.Mobile.Core.Configuration;
     using PrineVan.Mobile.Core.Data.Checklist;
-    using PrineVan.Mobile.Core.UI.Controls;
     using PrineVan.Mobile.Droid.Adapters.TemplateView;
     using PrineVan.Mobile.Droid.Adapters.ViewHolders;
-    using PrineVan.Mobile.Droid.Application.AndroidApplication;
+    using static PrineVan.Mobile.Droid.Application.AndroidApplication;
     using PrineVan.Mobile.Droid.Controls.Widget;
     using PrineVan.Mobile.Hub.Orm.Entities;
 
@@ -79,8 +78,8 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView.Checklis
         /// Call this only once: every call adds another RecyclerView and builds a new adapter. The
         /// flags must be set before the call because they are copied into the adapter.
         /// </summary>
-        public void DataBind(int? parentQuestionId, ChecklistSettings settings, IEnumerable<QuestionEntity> questions, ChecklistQuestionInformation questionInfo, ChecklistQuestionFilters filter) {
-            this.QuestionAdapter = new QuestionAdapter(parentQuestionId, settings, questions, questionInfo);
+        public void DataBind(int? source, ChecklistSettings checklistSettings, IEnumerable<QuestionEntity> data, ChecklistQuestionInformation checklistQuestionInformation, ChecklistQuestionFilters filter) {
+            this.QuestionAdapter = new QuestionAdapter(source, checklistSettings, data, checklistQuestionInformation);
             this.QuestionAdapter.Filter = filter;
             this.QuestionAdapter.ValidationModeEnabled = this.ValidationModeEnabled;
             this.QuestionAdapter.QuestionsInitiallyExpanded = this.QuestionsInitiallyExpanded;

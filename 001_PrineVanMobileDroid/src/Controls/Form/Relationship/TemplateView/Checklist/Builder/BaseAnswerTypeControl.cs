@@ -105,7 +105,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView.Checklis
             referenceView.SetVisible(!string.IsNullOrEmpty(Question.Reference), true);
             if (this.AnswerInfo.HasDetails)
             {
-                this.AnswerAddDetails.Text = this.Resources.GetString(PrineVan.Mobility.Resource.String.checklist_field_view_details);
+                this.AnswerAddDetails.Text = this.Resources.GetString(Resource.String.checklist_field_view_details);
             }
 
             // Set help containers visibility
@@ -121,14 +121,14 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView.Checklis
                 {
                     var builder = new AndroidPromptBuilder();
 
-                    var okayButton = PromptButton.CreateButton(this.Resources.GetString(PrineVan.Mobility.Resource.String.ok), PromptButtonStyle.Ok);
+                    var okayButton = PromptButton.CreateButton(this.Resources.GetString(Resource.String.ok), PromptButtonStyle.Ok);
 
                     // The OK button only closes the prompt; it has no other work to do.
                     okayButton.ButtonClicked = () =>
                     {
                     };
 
-                    builder.BuildFormPrompt(this.Resources.GetString(PrineVan.Mobility.Resource.String.checklist_reference), Question.Reference, new PromptButton[] { okayButton }, PrineVan.Mobile.Core.UI.Prompt.PromptStyle.Normal).Display();
+                    builder.BuildFormPrompt(this.Resources.GetString(Resource.String.checklist_reference), Question.Reference, new PromptButton[] { okayButton }, PrineVan.Mobile.Core.UI.Prompt.PromptStyle.Normal).Display();
                 };
 
             this.AnswerAddDetails.Click += (a, b) =>

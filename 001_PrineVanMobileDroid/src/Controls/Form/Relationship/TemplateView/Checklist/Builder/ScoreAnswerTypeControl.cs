@@ -50,7 +50,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView.Checklis
                 //Add N/A value if settings say so
                 if (this.ChecklistSettings.IncludeNAForScore)
                 {
-                    items.Add(this.Resources.GetString(PrineVan.Mobility.Resource.String.checklist_question_nonApplicable));
+                    items.Add(this.Resources.GetString(Resource.String.checklist_question_nonApplicable));
                 }
 
                 this.ScoreAdapter = new ArrayAdapter<string>(this.Context, Resource.Layout.spinner_layout, items);

@@ -13,7 +13,14 @@ namespace PrineVan.Mobile.Core.Storage.Orm.Entity.Cache
         // pulled is the Foreground one; the lock an open screen holds is the Background one.
         CommandHandler = Foreground,
         ServerUp = Foreground,
-        Auto = Background
+        Auto = Background,
+
+        // The names the Android screens use: a record being synced (its row shows a spinner and
+        // it cannot be opened) is held by the Foreground lock; unlocking the application releases
+        // the lock the closed form held.
+        Record = Foreground,
+        WorkOffline = Foreground,
+        Unlock = Background
     }
 
     public interface IRecordLocker
