@@ -15,14 +15,15 @@ namespace Android.App
     }
 
     /// <summary>
-    /// One screen. It keeps its intent, window, focused view and result; the host creates it,
-    /// calls the lifecycle methods and acts on StartActivity, Finish and the result.
+    /// One screen. It keeps its intent, window, focused view and result; the ActivityManagerService
+    /// creates it, calls the lifecycle methods and acts on StartActivity, Finish and the result. The
+    /// base lifecycle methods tell the application's lifecycle callbacks, as Android 9 does.
     /// </summary>
     public class Activity : ContextThemeWrapper
     {
         private Window window;
 
-        /// <summary>Set by Finish; the host then destroys the activity and delivers the result.</summary>
+        /// <summary>Set by Finish and when the activity is destroyed.</summary>
         internal bool Finishing;
 
         internal Result ResultCode = Result.Canceled;
@@ -57,16 +58,24 @@ namespace Android.App
         public virtual void Finish()
         {
             Finishing = true;
+            ActivityManagerService.Finish(this);
         }
 
         public virtual void OverridePendingTransition(int enterAnim, int exitAnim)
         {
         }
 
-        /// <summary>Runs the action on the UI thread; the stand-in has no separate UI thread yet, so it runs at once.</summary>
+        /// <summary>Runs the action at once when called on the UI thread, else queues it there.</summary>
         public virtual void RunOnUiThread(Action action)
         {
-            action();
+            if (MainThread.IsCurrent)
+            {
+                action();
+            }
+            else
+            {
+                MainThread.Post(action);
+            }
         }
 
         /// <summary>Sets the content from a layout resource, inflated into the window.</summary>
@@ -88,6 +97,7 @@ namespace Android.App
 
         public virtual void StartActivityForResult(Intent intent, int requestCode)
         {
+            ActivityManagerService.Start(this, intent, requestCode);
         }
 
         public virtual void StartActivityForResult(Type activityType, int requestCode)
@@ -125,26 +135,32 @@ namespace Android.App
 
         protected internal virtual void OnCreate(Bundle savedInstanceState)
         {
+            Application.Current?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
         }
 
         protected internal virtual void OnDestroy()
         {
+            Application.Current?.Dispatch(c => c.OnActivityDestroyed(this));
         }
 
         protected internal virtual void OnPause()
         {
+            Application.Current?.Dispatch(c => c.OnActivityPaused(this));
         }
 
         protected internal virtual void OnResume()
         {
+            Application.Current?.Dispatch(c => c.OnActivityResumed(this));
         }
 
         protected internal virtual void OnStart()
         {
+            Application.Current?.Dispatch(c => c.OnActivityStarted(this));
         }
 
         protected internal virtual void OnStop()
         {
+            Application.Current?.Dispatch(c => c.OnActivityStopped(this));
         }
     }
 }

@@ -33,6 +33,20 @@ namespace Android.App
             }
         }
 
+        /// <summary>Tells each registered lifecycle callback, in the order they were registered.</summary>
+        internal void Dispatch(Action<IActivityLifecycleCallbacks> call)
+        {
+            IActivityLifecycleCallbacks[] callbacks;
+            lock (LifecycleCallbacks)
+            {
+                callbacks = LifecycleCallbacks.ToArray();
+            }
+            foreach (IActivityLifecycleCallbacks callback in callbacks)
+            {
+                call(callback);
+            }
+        }
+
         public interface IActivityLifecycleCallbacks : IJavaObject
         {
             void OnActivityCreated(Activity activity, Bundle savedInstanceState);
@@ -55,7 +69,7 @@ namespace Android.App
     {
     }
 
-    /// <summary>A service that handles each start request on a worker thread, one at a time (run by the host).</summary>
+    /// <summary>A service that handles each start request on a worker thread, one at a time (run by the ActivityManagerService).</summary>
     public abstract class IntentService : Service
     {
         protected internal abstract void OnHandleIntent(Intent intent);

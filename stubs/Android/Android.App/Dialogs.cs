@@ -1,6 +1,7 @@
 // Stand-in for the Android framework: Android.App dialogs and the alert dialog builder.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Runtime;
 using Android.Views;
@@ -11,6 +12,9 @@ namespace Android.App
     /// <summary>A window shown over the activity; it keeps its title, content and whether it is showing.</summary>
     public class Dialog : Java.Lang.Object
     {
+        /// <summary>The dialogs showing, in the order they were shown.</summary>
+        internal static readonly List<Dialog> Open = new List<Dialog>();
+
         private Window window;
 
         internal string Title;
@@ -37,7 +41,7 @@ namespace Android.App
 
         public virtual void Hide()
         {
-            Showing = false;
+            Close();
         }
 
         public virtual void SetContentView(View view)
@@ -53,6 +57,39 @@ namespace Android.App
         public virtual void Show()
         {
             Showing = true;
+            lock (Open)
+            {
+                Open.Remove(this);
+                Open.Add(this);
+            }
+        }
+
+        /// <summary>The dialog shown last that is still showing, or null.</summary>
+        internal static Dialog TopShowing()
+        {
+            lock (Open)
+            {
+                return Open.LastOrDefault();
+            }
+        }
+
+        /// <summary>Closes the dialogs of the context (its activity is going away).</summary>
+        internal static void CloseAll(Context context)
+        {
+            lock (Open)
+            {
+                Open.Where(d => d.Context == context).ToList().ForEach(d => d.Close());
+            }
+        }
+
+        /// <summary>Takes the dialog off the screen.</summary>
+        internal void Close()
+        {
+            Showing = false;
+            lock (Open)
+            {
+                Open.Remove(this);
+            }
         }
     }
 
@@ -75,6 +112,9 @@ namespace Android.App
         internal EventHandler<DialogMultiChoiceClickEventArgs> MultiChoiceHandler;
         internal View View;
         internal bool Cancelable = true;
+
+        /// <summary>True for single-choice items, which leave the dialog open when one is picked.</summary>
+        internal bool SingleChoice;
 
         internal void SetButton(int which, string text, int textId, EventHandler<DialogClickEventArgs> handler)
         {
@@ -147,6 +187,7 @@ namespace Android.App
                 alert.Items = items;
                 alert.CheckedItem = checkedItem;
                 alert.ItemsHandler = handler;
+                alert.SingleChoice = true;
                 return this;
             }
 

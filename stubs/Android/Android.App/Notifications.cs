@@ -94,6 +94,23 @@ namespace Android.App
             }
         }
 
+        /// <summary>Performs the operation: starts the activity (in a new task) or the service, or sends the broadcast.</summary>
+        internal void Send()
+        {
+            switch (Target)
+            {
+                case Kind.Activity:
+                    ActivityManagerService.Start(Context, Intent.AddFlags(ActivityFlags.NewTask), -1);
+                    break;
+                case Kind.Service:
+                    ActivityManagerService.StartService(Intent);
+                    break;
+                default:
+                    ActivityManagerService.SendBroadcast(Intent);
+                    break;
+            }
+        }
+
         private static bool SameFilter(Intent a, Intent b)
         {
             return a.Action == b.Action && a.Data?.ToString() == b.Data?.ToString() && a.MimeType == b.MimeType && a.Package == b.Package
@@ -101,7 +118,7 @@ namespace Android.App
         }
     }
 
-    /// <summary>The alarms set by the app; the host fires them.</summary>
+    /// <summary>The alarms set by the app; the ActivityManagerService fires them when due.</summary>
     public class AlarmManager : Java.Lang.Object
     {
         internal readonly List<Alarm> Alarms = new List<Alarm>();

@@ -1,5 +1,6 @@
 // Stand-in for the Android framework: Android.Content.PM package manager and permission results.
 using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 
 namespace Android.Content.PM
@@ -33,26 +34,41 @@ namespace Android.Content.PM
         public ActivityInfo ActivityInfo { get; set; }
     }
 
-    /// <summary>Answers which installed apps handle an intent; no other app is installed until the host adds one.</summary>
+    /// <summary>
+    /// Answers which installed apps handle an intent. Besides the app, the device has a browser with
+    /// a custom tabs service (com.android.chrome, for http and https) and the store (com.android.vending, for market:).
+    /// </summary>
     public class PackageManager : Java.Lang.Object
     {
+        internal const string Browser = "com.android.chrome";
+        internal const string Store = "com.android.vending";
+
         internal PackageManager()
         {
         }
 
         public virtual IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags)
         {
-            return new List<ResolveInfo>();
+            string scheme = intent.Action == Intent.ActionView ? intent.Data?.Scheme : null;
+            string package = scheme == "http" || scheme == "https" ? Browser : scheme == "market" ? Store : null;
+            List<ResolveInfo> found = new List<ResolveInfo>();
+            if (package != null && (intent.Package == null || intent.Package == package))
+            {
+                found.Add(new ResolveInfo { ActivityInfo = new ActivityInfo { PackageName = package } });
+            }
+            return found;
         }
 
         public virtual ResolveInfo ResolveActivity(Intent intent, PackageInfoFlags flags)
         {
-            return null;
+            return QueryIntentActivities(intent, flags).FirstOrDefault();
         }
 
+        /// <summary>The browser's custom tabs service answers its action.</summary>
         public virtual ResolveInfo ResolveService(Intent intent, PackageInfoFlags flags)
         {
-            return null;
+            bool customTabs = intent.Action == "android.support.customtabs.action.CustomTabsService" && (intent.Package == null || intent.Package == Browser);
+            return customTabs ? new ResolveInfo { ActivityInfo = new ActivityInfo { PackageName = Browser } } : null;
         }
     }
 }

@@ -3,7 +3,7 @@ using Android.Util;
 
 namespace Android.Content.Res
 {
-    /// <summary>The app's resource values; they are read from the app's resource files by the host.</summary>
+    /// <summary>The app's resource values, read from its resource files (see ResourceTable).</summary>
     public class Resources : Java.Lang.Object
     {
         internal readonly Theme ProcessTheme = new Theme();
@@ -17,17 +17,24 @@ namespace Android.Content.Res
 
         public virtual float GetDimension(int id)
         {
-            return 0f;
+            return ResourceTable.ToPixels(ResourceTable.GetValue(id, "Dimension"));
         }
 
         public virtual string GetString(int id)
         {
-            return null;
+            return ResourceTable.GetValue(id, "String");
         }
 
         public virtual string GetText(int id)
         {
-            return null;
+            return ResourceTable.GetValue(id, "String");
+        }
+
+        public class NotFoundException : Java.Lang.RuntimeException
+        {
+            public NotFoundException(string name) : base(name)
+            {
+            }
         }
 
         public class Theme : Java.Lang.Object

@@ -73,12 +73,15 @@ namespace Android.Content
     /// <summary>
     /// A context of the app's single process. State that Android keeps per process (system services,
     /// preferences, resources, registered receivers) is shared by every wrapper; starting activities
-    /// and services and delivering broadcasts belong to the host and do nothing here.
+    /// and services and sending broadcasts go to the ActivityManagerService.
     /// </summary>
     public class ContextWrapper : Context
     {
-        /// <summary>The app's package name, from its manifest; set by the host.</summary>
+        /// <summary>The app's package name, from its manifest; set at boot.</summary>
         internal static string ProcessPackageName;
+
+        /// <summary>The device folder that holds the app's storage; set at boot.</summary>
+        internal static string DataFolder;
         internal static readonly Resources ProcessResources = new Resources();
         internal static readonly ContentResolver ProcessContentResolver = new ContentResolver();
         internal static readonly PackageManager ProcessPackageManager = new PackageManager();
@@ -111,9 +114,11 @@ namespace Android.Content
 
         public override Resources.Theme Theme => ProcessResources.ProcessTheme;
 
+        /// <summary>The app's folder on shared storage (Android/data/package/files), or its sub-folder of the type.</summary>
         public override Java.IO.File GetExternalFilesDir(string type)
         {
-            return null;
+            string path = Path.Combine(Android.OS.Environment.ExternalStorageRoot.Path, "Android", "data", PackageName, "files", type ?? string.Empty);
+            return new Java.IO.File(Directory.CreateDirectory(path).FullName);
         }
 
         public override ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
@@ -142,19 +147,23 @@ namespace Android.Content
 
         public override void SendBroadcast(Intent intent)
         {
+            ActivityManagerService.SendBroadcast(intent);
         }
 
+        /// <summary>Delivered as SendBroadcast (receivers are taken in priority order there).</summary>
         public override void SendOrderedBroadcast(Intent intent, string receiverPermission)
         {
+            ActivityManagerService.SendBroadcast(intent);
         }
 
         public override void StartActivity(Intent intent)
         {
+            ActivityManagerService.Start(this, intent, -1);
         }
 
         public override ComponentName StartService(Intent service)
         {
-            return null;
+            return ActivityManagerService.StartService(service);
         }
 
         public override void UnbindService(IServiceConnection conn)
@@ -196,9 +205,12 @@ namespace Android.Content
         }
     }
 
-    /// <summary>Gives access to content by URI; content: URIs are served by the host, file: URIs are opened here.</summary>
+    /// <summary>Gives access to content by URI: files, the app's file provider and shared-storage documents.</summary>
     public class ContentResolver : Java.Lang.Object
     {
+        /// <summary>The authority of the documents on shared storage.</summary>
+        internal const string ExternalDocuments = "com.android.externalstorage.documents";
+
         internal ContentResolver()
         {
         }
@@ -223,9 +235,22 @@ namespace Android.Content
         {
         }
 
+        /// <summary>Opens a file: URI, a content: URI of the app's file provider, or a shared-storage document.</summary>
         private static Stream OpenFile(Android.Net.Uri uri, FileAccess access)
         {
-            return uri.Scheme == "file" ? new FileStream(uri.Path, FileMode.Open, access) : null;
+            string path = uri.Scheme == "file" ? uri.Path : uri.Scheme == "content" ? GetPath(uri) : null;
+            return path == null ? null : new FileStream(path, access == FileAccess.Read ? FileMode.Open : FileMode.OpenOrCreate, access);
+        }
+
+        /// <summary>The file of a content URI: a shared-storage document (primary:path) or a file of the app's file provider.</summary>
+        internal static string GetPath(Android.Net.Uri uri)
+        {
+            if (uri.Authority == ExternalDocuments)
+            {
+                string id = Android.Provider.DocumentsContract.GetDocumentId(uri);
+                return id != null && id.StartsWith("primary:") ? Path.Combine(Android.OS.Environment.ExternalStorageRoot.Path, id.Substring(8)) : null;
+            }
+            return Android.Support.V4.Content.FileProvider.GetPath(uri);
         }
     }
 

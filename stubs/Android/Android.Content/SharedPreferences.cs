@@ -1,5 +1,9 @@
-// Stand-in for the Android framework: Android.Content shared preferences, kept in memory per name.
+// Stand-in for the Android framework: Android.Content shared preferences, kept per name in the device's data folder.
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using Android.Runtime;
 
 namespace Android.Content
@@ -36,12 +40,20 @@ namespace Android.Content
         ISharedPreferencesEditor Remove(string key);
     }
 
-    /// <summary>One named preferences file: typed values in memory, changed through an editor.</summary>
+    /// <summary>
+    /// One named preferences file: typed values in memory, changed through an editor and written
+    /// at each commit to shared_prefs/name.xml in Android's format, from where a later run reads them.
+    /// </summary>
     internal sealed class SharedPreferences : Java.Lang.Object, ISharedPreferences
     {
         private static readonly Dictionary<string, SharedPreferences> Files = new Dictionary<string, SharedPreferences>();
 
+        /// <summary>The folder of the preferences files; null keeps them in memory only.</summary>
+        internal static string Folder;
+
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+
+        private string path;
 
         internal static SharedPreferences Get(string name)
         {
@@ -51,9 +63,57 @@ namespace Android.Content
                 {
                     preferences = new SharedPreferences();
                     Files[name ?? "null"] = preferences;
+                    if (Folder != null)
+                    {
+                        preferences.path = Path.Combine(Folder, (name ?? "null") + ".xml");
+                        preferences.Load();
+                    }
                 }
                 return preferences;
             }
+        }
+
+        private void Load()
+        {
+            if (!File.Exists(path))
+            {
+                return;
+            }
+            foreach (XElement entry in XDocument.Load(path).Root.Elements())
+            {
+                string key = (string)entry.Attribute("name");
+                string value = (string)entry.Attribute("value");
+                switch (entry.Name.LocalName)
+                {
+                    case "string":
+                        Values[key] = entry.Value;
+                        break;
+                    case "boolean":
+                        Values[key] = value == "true";
+                        break;
+                    case "int":
+                        Values[key] = int.Parse(value, CultureInfo.InvariantCulture);
+                        break;
+                    case "float":
+                        Values[key] = float.Parse(value, CultureInfo.InvariantCulture);
+                        break;
+                }
+            }
+        }
+
+        /// <summary>Writes the values (the caller holds the lock on them).</summary>
+        private void Save()
+        {
+            if (path == null)
+            {
+                return;
+            }
+            XElement map = new XElement("map", Values.Select(v => v.Value is string text
+                ? new XElement("string", new XAttribute("name", v.Key), text)
+                : new XElement(v.Value is bool ? "boolean" : v.Value is int ? "int" : "float", new XAttribute("name", v.Key),
+                    new XAttribute("value", v.Value is bool flag ? (flag ? "true" : "false") : System.Convert.ToString(v.Value, CultureInfo.InvariantCulture)))));
+            Directory.CreateDirectory(Folder);
+            File.WriteAllText(path, "<?xml version='1.0' encoding='utf-8' standalone='yes' ?>\n" + map + "\n");
         }
 
         public bool Contains(string key)
@@ -134,6 +194,7 @@ namespace Android.Content
                             preferences.Values[change.Key] = change.Value;
                         }
                     }
+                    preferences.Save();
                 }
                 removals.Clear();
                 changes.Clear();

@@ -1,5 +1,6 @@
 // Stand-in for the Android framework: Android.Net connectivity manager, networks and requests.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Android.Net
 {
@@ -84,6 +85,52 @@ namespace Android.Net
             lock (Callbacks)
             {
                 Callbacks.Add(new KeyValuePair<NetworkRequest, NetworkCallback>(request, networkCallback));
+            }
+        }
+
+        /// <summary>True when a network has internet.</summary>
+        internal bool Connected
+        {
+            get
+            {
+                lock (Networks)
+                {
+                    return Networks.Exists(n => n.Capabilities.HasCapability(NetCapability.Internet));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The device's network changes: one network with internet over the transports, or none.
+        /// Callbacks whose request takes one of its transports hear of a new network on a worker thread.
+        /// </summary>
+        internal void SetNetwork(params TransportType[] transports)
+        {
+            Network network = null;
+            if (transports.Length > 0)
+            {
+                network = new Network();
+                network.Capabilities.Transports.UnionWith(transports);
+                network.Capabilities.Capabilities.Add(NetCapability.Internet);
+            }
+            lock (Networks)
+            {
+                Networks.Clear();
+                if (network != null)
+                {
+                    Networks.Add(network);
+                }
+            }
+            if (network == null)
+            {
+                return;
+            }
+            lock (Callbacks)
+            {
+                foreach (KeyValuePair<NetworkRequest, NetworkCallback> callback in Callbacks.Where(c => c.Key.Transports.Count == 0 || c.Key.Transports.Overlaps(transports)))
+                {
+                    System.Threading.ThreadPool.QueueUserWorkItem(state => callback.Value.OnAvailable(network));
+                }
             }
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Android framework: Android.Support.CustomTabs (browser tabs opened by the app).
 using System.Collections.Generic;
 using Android.Content;
+using Android.Content.PM;
 using Android.OS;
 using Uri = Android.Net.Uri;
 
@@ -10,7 +11,7 @@ namespace Android.Support.CustomTabs
     {
     }
 
-    /// <summary>A connection to a browser's custom tabs service; the host connects it.</summary>
+    /// <summary>A connection to a browser's custom tabs service.</summary>
     public abstract class CustomTabsServiceConnection : Java.Lang.Object, IServiceConnection
     {
         public abstract void OnCustomTabsServiceConnected(ComponentName name, CustomTabsClient client);
@@ -28,10 +29,15 @@ namespace Android.Support.CustomTabs
 
         internal string PackageName { get; }
 
-        /// <summary>Binds to the browser's service; binding is done by the host, so nothing is bound here.</summary>
+        /// <summary>Binds to the browser's service: the device's browser has one, and the connection hears of it on the main thread.</summary>
         public static bool BindCustomTabsService(Context context, string packageName, CustomTabsServiceConnection connection)
         {
-            return false;
+            if (packageName != PackageManager.Browser)
+            {
+                return false;
+            }
+            MainThread.Post(() => connection.OnCustomTabsServiceConnected(new ComponentName(packageName, "CustomTabsService"), new CustomTabsClient(packageName)));
+            return true;
         }
 
         public virtual CustomTabsSession NewSession(CustomTabsCallback callback)

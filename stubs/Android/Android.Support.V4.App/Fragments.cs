@@ -1,7 +1,9 @@
 // Stand-in for the Android framework: Android.Support.V4.App activities with fragments, fragments and dialog fragments.
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
+using Android.Content.PM;
 using Android.Content.Res;
 using Android.OS;
 using Android.Views;
@@ -15,7 +17,7 @@ namespace Android.Support.V4.App
         public virtual FragmentManager SupportFragmentManager => supportFragmentManager ?? (supportFragmentManager = new FragmentManager(this));
     }
 
-    /// <summary>A part of an activity's screen; the host creates its view and adds it to its container.</summary>
+    /// <summary>A part of an activity's screen; when its transaction is applied its view is made and added to its container.</summary>
     public class Fragment : Java.Lang.Object
     {
         /// <summary>The activity the fragment was committed to.</summary>
@@ -25,6 +27,9 @@ namespace Android.Support.V4.App
         internal int ContainerViewId;
 
         internal string Tag;
+
+        /// <summary>The view made by OnCreateView, in its container.</summary>
+        internal View ContentView;
 
         public virtual FragmentActivity Activity => Host;
 
@@ -44,11 +49,15 @@ namespace Android.Support.V4.App
         }
     }
 
-    /// <summary>A fragment that shows a dialog, made by OnCreateDialog when the host shows the fragment.</summary>
+    /// <summary>A fragment that shows a dialog, made by OnCreateDialog when the fragment is added.</summary>
     public class DialogFragment : Fragment
     {
+        /// <summary>The dialog made by OnCreateDialog.</summary>
+        internal Dialog ShownDialog;
+
         public virtual void Dismiss()
         {
+            ShownDialog?.Close();
             if (Host != null)
             {
                 lock (Host.SupportFragmentManager.Fragments)
@@ -86,9 +95,59 @@ namespace Android.Support.V4.App
         {
             return new FragmentTransaction(this);
         }
+
+        /// <summary>
+        /// Applies a committed transaction on the main thread: a replace first removes the container's
+        /// fragments; a dialog fragment's dialog is made and shown, another fragment's view is made
+        /// and added to its container; then OnActivityCreated.
+        /// </summary>
+        internal void Apply(List<KeyValuePair<Fragment, bool>> operations)
+        {
+            foreach (KeyValuePair<Fragment, bool> operation in operations)
+            {
+                Fragment fragment = operation.Key;
+                if (operation.Value)
+                {
+                    List<Fragment> replaced;
+                    lock (Fragments)
+                    {
+                        replaced = Fragments.Where(f => f.ContainerViewId == fragment.ContainerViewId && f != fragment).ToList();
+                        Fragments.RemoveAll(replaced.Contains);
+                    }
+                    replaced.ForEach(f => f.ContentView?.ParentView?.RemoveView(f.ContentView));
+                }
+                fragment.Host = Activity;
+                lock (Fragments)
+                {
+                    Fragments.Add(fragment);
+                }
+                LayoutInflater inflater = LayoutInflater.From(Activity);
+                if (fragment is DialogFragment dialogFragment)
+                {
+                    dialogFragment.ShownDialog = dialogFragment.OnCreateDialog(null);
+                    View view = dialogFragment.OnCreateView(inflater, null, null);
+                    if (view != null)
+                    {
+                        dialogFragment.ShownDialog.SetContentView(view);
+                    }
+                    dialogFragment.OnActivityCreated(null);
+                    dialogFragment.ShownDialog.Show();
+                }
+                else
+                {
+                    ViewGroup container = Activity.FindViewById(fragment.ContainerViewId) as ViewGroup;
+                    fragment.ContentView = fragment.OnCreateView(inflater, container, null);
+                    if (fragment.ContentView != null)
+                    {
+                        container?.AddView(fragment.ContentView);
+                    }
+                    fragment.OnActivityCreated(null);
+                }
+            }
+        }
     }
 
-    /// <summary>Adds and replaces fragments; the changes are made at Commit, in order.</summary>
+    /// <summary>Adds and replaces fragments; Commit hands the changes, in order, to the main thread.</summary>
     public class FragmentTransaction : Java.Lang.Object
     {
         private readonly FragmentManager manager;
@@ -119,20 +178,9 @@ namespace Android.Support.V4.App
 
         public virtual int Commit()
         {
-            lock (manager.Fragments)
-            {
-                foreach (KeyValuePair<Fragment, bool> operation in operations)
-                {
-                    Fragment fragment = operation.Key;
-                    if (operation.Value)
-                    {
-                        manager.Fragments.RemoveAll(f => f.ContainerViewId == fragment.ContainerViewId);
-                    }
-                    fragment.Host = manager.Activity;
-                    manager.Fragments.Add(fragment);
-                }
-            }
+            List<KeyValuePair<Fragment, bool>> committed = operations.ToList();
             operations.Clear();
+            MainThread.Post(() => manager.Apply(committed));
             return -1;
         }
 
@@ -147,9 +195,10 @@ namespace Android.Support.V4.App
 
     public class ActivityCompat : Android.Support.V4.Content.ContextCompat
     {
-        /// <summary>Asks the user for permissions; the host answers through the activity's OnRequestPermissionsResult.</summary>
+        /// <summary>Asks the user for permissions; the stand-in's user grants them all, answering on the main thread.</summary>
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
+            MainThread.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Permission.Granted).ToArray()));
         }
     }
 }

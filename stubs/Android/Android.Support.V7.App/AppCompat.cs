@@ -161,6 +161,7 @@ namespace Android.Support.V7.App
                 alert.Items = items;
                 alert.CheckedItem = checkedItem;
                 alert.ItemsHandler = handler;
+                alert.SingleChoice = true;
                 return this;
             }
 

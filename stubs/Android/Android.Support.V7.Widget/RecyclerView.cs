@@ -1,18 +1,24 @@
 // Stand-in for the Android framework: Android.Support.V7.Widget recycler view, its adapter, holders and layout managers.
+using System;
 using System.Collections.Generic;
 using Android.Content;
 using Android.Graphics;
+using Android.OS;
 using Android.Views;
 
 namespace Android.Support.V7.Widget
 {
     /// <summary>
-    /// A scrolling list: it keeps its adapter, layout manager, decorations and scroll listeners; the
-    /// host's layout pass asks the adapter for holders and adds their item views as children.
+    /// A scrolling list: it keeps its adapter, layout manager, decorations and scroll listeners; after
+    /// each change of the adapter a layout pass on the main thread asks the adapter for a holder per
+    /// item (up to MaxItems) and adds their item views as children.
     /// </summary>
     public class RecyclerView : ViewGroup
     {
+        internal const int MaxItems = 100;
+
         private Adapter adapter;
+        private bool itemsRequested;
 
         internal readonly List<ItemDecoration> ItemDecorations = new List<ItemDecoration>();
         internal readonly List<OnScrollListener> ScrollListeners = new List<OnScrollListener>();
@@ -39,7 +45,10 @@ namespace Android.Support.V7.Widget
 
         public virtual void SetAdapter(Adapter adapter)
         {
+            this.adapter?.Observe(this, false);
             this.adapter = adapter;
+            adapter?.Observe(this, true);
+            RequestItems();
         }
 
         public virtual void SetLayoutManager(LayoutManager layout)
@@ -59,16 +68,63 @@ namespace Android.Support.V7.Widget
         {
         }
 
+        internal override ViewGroup.LayoutParams GenerateLayoutParams(int width, int height)
+        {
+            return new LayoutParams(width, height);
+        }
+
+        /// <summary>Queues a layout pass, once.</summary>
+        internal void RequestItems()
+        {
+            if (!itemsRequested)
+            {
+                itemsRequested = true;
+                MainThread.Post(LayoutItems);
+            }
+        }
+
+        private void LayoutItems()
+        {
+            itemsRequested = false;
+            RemoveAllViews();
+            for (int position = 0; adapter != null && position < Math.Min(adapter.ItemCount, MaxItems); position++)
+            {
+                ViewHolder holder = adapter.OnCreateViewHolder(this, 0);
+                adapter.OnBindViewHolder(holder, position);
+                AddView(holder.ItemView);
+            }
+        }
+
         public abstract class Adapter : Java.Lang.Object
         {
+            private readonly List<RecyclerView> observers = new List<RecyclerView>();
+
             public abstract int ItemCount { get; }
 
+            /// <summary>The recycler views that show the adapter lay their items out again.</summary>
             public void NotifyDataSetChanged()
             {
+                lock (observers)
+                {
+                    observers.ForEach(o => o.RequestItems());
+                }
             }
 
             public void NotifyItemRangeInserted(int positionStart, int itemCount)
             {
+                NotifyDataSetChanged();
+            }
+
+            internal void Observe(RecyclerView view, bool add)
+            {
+                lock (observers)
+                {
+                    observers.Remove(view);
+                    if (add)
+                    {
+                        observers.Add(view);
+                    }
+                }
             }
 
             public abstract void OnBindViewHolder(ViewHolder holder, int position);

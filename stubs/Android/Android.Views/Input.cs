@@ -103,7 +103,7 @@ namespace Android.Views
         }
     }
 
-    /// <summary>Builds view trees from layout resources for its context (the host provides the layouts).</summary>
+    /// <summary>Builds view trees from layout resources for its context.</summary>
     public class LayoutInflater : Java.Lang.Object
     {
         internal LayoutInflater(Context context)
@@ -126,7 +126,7 @@ namespace Android.Views
 
         public virtual View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
-            return null;
+            return LayoutXml.Inflate(Context, resource, root, attachToRoot);
         }
     }
 }

@@ -57,6 +57,9 @@ namespace Android.Views
         private int minimumHeight;
         private bool focused;
 
+        /// <summary>The group this view was added to, or null.</summary>
+        internal ViewGroup ParentView;
+
         /// <summary>The top and bottom padding set by SetPadding.</summary>
         internal int PaddingTopValue;
         internal int PaddingBottomValue;
@@ -186,10 +189,10 @@ namespace Android.Views
             return false;
         }
 
-        /// <summary>Queues the action for the UI thread; the stand-in has no separate UI thread yet, so it runs at once.</summary>
+        /// <summary>Queues the action for the UI thread.</summary>
         public virtual bool Post(Action action)
         {
-            action();
+            MainThread.Post(action);
             return true;
         }
 

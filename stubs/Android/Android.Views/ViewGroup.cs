@@ -33,8 +33,14 @@ namespace Android.Views
             AddView(child, -1);
         }
 
+        /// <summary>Adds the child; one without layout parameters gets this group's default ones, as in Android.</summary>
         public virtual void AddView(View child, int index)
         {
+            if (child.LayoutParameters == null)
+            {
+                child.LayoutParameters = GenerateLayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
+            }
+            child.ParentView = this;
             if (index < 0 || index > children.Count)
             {
                 children.Add(child);
@@ -63,21 +69,32 @@ namespace Android.Views
 
         public virtual void RemoveAllViews()
         {
+            children.ForEach(c => c.ParentView = null);
             children.Clear();
         }
 
         public virtual void RemoveView(View view)
         {
-            children.Remove(view);
+            if (children.Remove(view))
+            {
+                view.ParentView = null;
+            }
         }
 
         public virtual void RemoveViewAt(int index)
         {
+            children[index].ParentView = null;
             children.RemoveAt(index);
         }
 
         public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept)
         {
+        }
+
+        /// <summary>The layout parameters of this group's kind for a child of the given size.</summary>
+        internal virtual LayoutParams GenerateLayoutParams(int width, int height)
+        {
+            return new MarginLayoutParams(width, height);
         }
 
         internal override View Find(int id)

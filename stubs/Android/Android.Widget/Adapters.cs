@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using Android.Content;
+using Android.OS;
 using Android.Runtime;
 using Android.Views;
 
@@ -24,12 +25,20 @@ namespace Android.Widget
 
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
     {
+        /// <summary>The adapter views that show this adapter.</summary>
+        internal readonly List<AdapterView> Observers = new List<AdapterView>();
+
         public abstract int Count { get; }
 
         public abstract View GetView(int position, View convertView, ViewGroup parent);
 
+        /// <summary>The views that show the adapter lay their items out again.</summary>
         public virtual void NotifyDataSetChanged()
         {
+            lock (Observers)
+            {
+                Observers.ForEach(o => o.RequestItems());
+            }
         }
     }
 
@@ -89,13 +98,39 @@ namespace Android.Widget
         }
     }
 
+    /// <summary>A view whose children are the items of its adapter, laid out on the main thread after each change.</summary>
     public abstract class AdapterView : ViewGroup
     {
+        private bool itemsRequested;
+
         protected AdapterView(Context context) : base(context)
         {
         }
 
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
+
+        internal abstract IAdapter Items { get; }
+
+        /// <summary>Queues a layout of the items, once.</summary>
+        internal void RequestItems()
+        {
+            if (!itemsRequested)
+            {
+                itemsRequested = true;
+                MainThread.Post(LayoutItems);
+            }
+        }
+
+        /// <summary>Makes the item views (all of them; the stand-in's screen has no end).</summary>
+        internal virtual void LayoutItems()
+        {
+            itemsRequested = false;
+            RemoveAllViews();
+            for (int position = 0; Items != null && position < Items.Count; position++)
+            {
+                AddView(Items.GetView(position, null, this));
+            }
+        }
 
         internal void OnItemSelected(int position)
         {
@@ -115,11 +150,43 @@ namespace Android.Widget
 
     public abstract class AdapterView<T> : AdapterView where T : class, IAdapter
     {
+        private T adapter;
+
         protected AdapterView(Context context) : base(context)
         {
         }
 
-        public virtual T Adapter { get; set; }
+        public virtual T Adapter
+        {
+            get
+            {
+                return adapter;
+            }
+            set
+            {
+                Observe(adapter, false);
+                adapter = value;
+                Observe(adapter, true);
+                RequestItems();
+            }
+        }
+
+        internal override IAdapter Items => adapter;
+
+        private void Observe(T observed, bool add)
+        {
+            if (observed is BaseAdapter baseAdapter)
+            {
+                lock (baseAdapter.Observers)
+                {
+                    baseAdapter.Observers.Remove(this);
+                    if (add)
+                    {
+                        baseAdapter.Observers.Add(this);
+                    }
+                }
+            }
+        }
     }
 
     public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
@@ -141,10 +208,48 @@ namespace Android.Widget
         }
     }
 
+    /// <summary>Shows the selected item (the first once it has items); a click opens the list of items to choose from.</summary>
     public class Spinner : AbsSpinner
     {
         public Spinner(Context context) : base(context)
         {
+        }
+
+        internal override void LayoutItems()
+        {
+            base.LayoutItems();
+            if (ChildCount > 0 && SelectedPosition < 0)
+            {
+                SetSelection(0, false);
+            }
+            for (int i = 0; i < ChildCount; i++)
+            {
+                GetChildAt(i).Visibility = i == SelectedPosition ? ViewStates.Visible : ViewStates.Gone;
+            }
+        }
+
+        public override void SetSelection(int position, bool animate)
+        {
+            base.SetSelection(position, animate);
+            for (int i = 0; i < ChildCount; i++)
+            {
+                GetChildAt(i).Visibility = i == SelectedPosition ? ViewStates.Visible : ViewStates.Gone;
+            }
+        }
+
+        internal override bool PerformClick()
+        {
+            string[] items = new string[ChildCount];
+            for (int i = 0; i < items.Length; i++)
+            {
+                items[i] = (GetChildAt(i) as TextView)?.Text ?? GetChildAt(i).FindViewById<TextView>(Android.Resource.Id.Text1)?.Text ?? Adapter.GetView(i, null, this).ToString();
+            }
+            new Android.App.AlertDialog.Builder(Context).SetSingleChoiceItems(items, SelectedPosition, (sender, e) =>
+            {
+                SetSelection(e.Which, false);
+                ((Android.App.Dialog)sender).Close();
+            }).Show();
+            return true;
         }
     }
 

@@ -64,6 +64,11 @@ namespace Android.Widget
         {
         }
 
+        internal override ViewGroup.LayoutParams GenerateLayoutParams(int width, int height)
+        {
+            return new LayoutParams(width, height);
+        }
+
         public new class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height)
@@ -83,6 +88,11 @@ namespace Android.Widget
     {
         public RelativeLayout(Context context) : base(context)
         {
+        }
+
+        internal override ViewGroup.LayoutParams GenerateLayoutParams(int width, int height)
+        {
+            return new LayoutParams(width, height);
         }
 
         public new class LayoutParams : MarginLayoutParams

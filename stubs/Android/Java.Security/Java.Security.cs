@@ -1,6 +1,8 @@
 // Stand-in for the Android framework: Java.Security keys and the Android key store, with RSA from System.Security.Cryptography.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using Android.Runtime;
 using Java.Security.Cert;
@@ -52,11 +54,14 @@ namespace Java.Security
 
     /// <summary>
     /// A key store; the "AndroidKeyStore" type holds the RSA key pairs generated for it, by alias,
-    /// for the life of the process.
+    /// kept in the device's data folder (alias.pk8, PKCS#8) so that a later run finds the same keys.
     /// </summary>
     public class KeyStore : Java.Lang.Object
     {
         internal static readonly Dictionary<string, RSA> AndroidKeys = new Dictionary<string, RSA>();
+
+        /// <summary>The folder of the key files; null keeps the keys in memory only.</summary>
+        internal static string Folder;
 
         private KeyStore()
         {
@@ -73,10 +78,7 @@ namespace Java.Security
 
         public bool ContainsAlias(string alias)
         {
-            lock (AndroidKeys)
-            {
-                return AndroidKeys.ContainsKey(alias);
-            }
+            return Find(alias) != null;
         }
 
         /// <summary>The certificate of the alias's key pair (it carries the public key), or null.</summary>
@@ -101,8 +103,33 @@ namespace Java.Security
         {
             lock (AndroidKeys)
             {
-                return AndroidKeys.TryGetValue(alias, out RSA rsa) ? rsa : null;
+                if (!AndroidKeys.TryGetValue(alias, out RSA rsa) && Folder != null && File.Exists(KeyFile(alias)))
+                {
+                    rsa = RSA.Create();
+                    rsa.ImportPkcs8PrivateKey(File.ReadAllBytes(KeyFile(alias)), out int read);
+                    AndroidKeys[alias] = rsa;
+                }
+                return rsa;
             }
+        }
+
+        /// <summary>Keeps the key pair under the alias.</summary>
+        internal static void Store(string alias, RSA rsa)
+        {
+            lock (AndroidKeys)
+            {
+                AndroidKeys[alias] = rsa;
+                if (Folder != null)
+                {
+                    Directory.CreateDirectory(Folder);
+                    File.WriteAllBytes(KeyFile(alias), rsa.ExportPkcs8PrivateKey());
+                }
+            }
+        }
+
+        private static string KeyFile(string alias)
+        {
+            return Path.Combine(Folder, string.Concat(alias.Select(c => char.IsLetterOrDigit(c) || c == '.' || c == '_' || c == '-' ? c : '_')) + ".pk8");
         }
 
         public interface LoadStoreParameter : IJavaObject
@@ -140,10 +167,7 @@ namespace Java.Security
             RSA rsa = RSA.Create(2048);
             if (provider == "AndroidKeyStore" && alias != null)
             {
-                lock (KeyStore.AndroidKeys)
-                {
-                    KeyStore.AndroidKeys[alias] = rsa;
-                }
+                KeyStore.Store(alias, rsa);
             }
             return new KeyPair(rsa);
         }
