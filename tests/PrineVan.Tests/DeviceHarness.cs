@@ -1,0 +1,81 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using PrineVan.Stubs.HubServer;
+using Xunit;
+
+namespace PrineVan.Tests
+{
+    /// <summary>
+    /// A hub server started here on a loopback port with a copy of the seed data, and the device
+    /// (stubs/Device, in its own process, driven by a command script) on a phone storage folder.
+    /// </summary>
+    public sealed class DeviceHarness : IAsyncDisposable
+    {
+        private readonly WebApplication server;
+
+        public string Folder { get; }
+
+        /// <summary>The server's copy of the seed data; editing it changes what the server serves.</summary>
+        public string HubData { get; }
+
+        public string Endpoint => server.Urls.First() + HubServerApp.BasePath;
+
+        private DeviceHarness(string folder, WebApplication server)
+        {
+            Folder = folder;
+            HubData = Path.Combine(folder, "hub");
+            this.server = server;
+        }
+
+        public static async Task<DeviceHarness> StartAsync()
+        {
+            string folder = Directory.CreateTempSubdirectory("prinevan-device").FullName;
+            string hubData = Path.Combine(folder, "hub");
+            foreach (string file in Directory.GetFiles(HubServerApp.DefaultDataFolder, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(hubData, Path.GetRelativePath(HubServerApp.DefaultDataFolder, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            WebApplication server = HubServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" }, hubData);
+            await server.StartAsync();
+            return new DeviceHarness(folder, server);
+        }
+
+        /// <summary>
+        /// Runs the device on the folder's phone storage with the commands; returns the screens it
+        /// showed (the first, then one per command).
+        /// </summary>
+        public string[] RunDevice(string name, params string[] commands)
+        {
+            string script = Path.Combine(Folder, name + ".txt");
+            File.WriteAllLines(script, commands);
+            string dotnet = Path.GetFileNameWithoutExtension(Environment.ProcessPath) == "dotnet" ? Environment.ProcessPath : "dotnet";
+            ProcessStartInfo start = new ProcessStartInfo(dotnet) { RedirectStandardOutput = true };
+            foreach (string argument in new[] { Path.Combine(AppContext.BaseDirectory, "Device.dll"), "--set", "EndpointUrl=" + Endpoint, "--data", Path.Combine(Folder, "phone"), "--script", script })
+            {
+                start.ArgumentList.Add(argument);
+            }
+            using (Process device = Process.Start(start))
+            {
+                Task<string> output = device.StandardOutput.ReadToEndAsync();
+                bool exited = device.WaitForExit(120000);
+                if (!exited)
+                {
+                    device.Kill();
+                }
+                Assert.True(exited, "the device did not finish its commands");
+                return ("\n" + output.Result).Split("\n> ").Select(s => s.Substring(s.IndexOf('\n') + 1)).ToArray();
+            }
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            await server.StopAsync();
+        }
+    }
+}
