@@ -122,6 +122,13 @@ namespace Device
                     case "pull":
                         message = MainThread.Run(() => Pull(argument));
                         break;
+                    case "scroll":
+                        message = MainThread.Run(() => Scroll(argument));
+                        break;
+                    case "store":
+                        ActivityManagerService.StoreInstalled = argument != "off";
+                        message = "store app: " + (ActivityManagerService.StoreInstalled ? "on" : "off");
+                        break;
                     case "open":
                         ActivityManagerService.Start(Android.App.Application.Context, new Intent(Intent.ActionView, Android.Net.Uri.Parse(argument)).AddCategory(Intent.CategoryBrowsable).SetFlags(ActivityFlags.NewTask), -1);
                         message = null;
@@ -136,7 +143,7 @@ namespace Device
                         message = null;
                         break;
                     default:
-                        return "commands: tap <#id|@n|text>, type <#id|@n> <text>, back, menu [item|home], dialog <button|item>, pull <#id>, result <file>, open <url>, start <Activity> [name=value]..., network on|off|wifi|mobile, wait <ms|Activity>, alarms, screen, quit";
+                        return "commands: tap <#id|@n|text>, type <#id|@n> <text>, back, menu [item|home], dialog <button|item>, pull <#id>, scroll <#id>, result <file>, open <url>, start <Activity> [name=value]..., network on|off|wifi|mobile|both, store on|off, wait <ms|Activity>, alarms, screen, quit";
                 }
             }
             catch (Exception e)
@@ -410,6 +417,22 @@ namespace Device
             return null;
         }
 
+        /// <summary>Scrolls the list (the view, or the one that holds it) down to its last item.</summary>
+        private static string Scroll(string target)
+        {
+            View view = FindView(target);
+            while (view != null && !(view is Android.Support.V7.Widget.RecyclerView))
+            {
+                view = view.ParentView;
+            }
+            if (view == null)
+            {
+                return "no list at \"" + target + "\"";
+            }
+            ((Android.Support.V7.Widget.RecyclerView)view).ScrollToEnd();
+            return null;
+        }
+
         private static string Type(string argument)
         {
             string[] parts = argument.Split(new[] { ' ' }, 2);
@@ -552,11 +575,14 @@ namespace Device
                 case "mobile":
                     connectivity.SetNetwork(TransportType.Cellular);
                     return "network: mobile";
+                case "both":
+                    connectivity.SetNetwork(TransportType.Wifi, TransportType.Cellular);
+                    return "network: wifi and mobile";
                 case "off":
                     connectivity.SetNetwork();
                     return "network: off";
                 default:
-                    return "network on|off|wifi|mobile";
+                    return "network on|off|wifi|mobile|both";
             }
         }
 

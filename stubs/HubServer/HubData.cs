@@ -33,7 +33,8 @@ namespace PrineVan.Stubs.HubServer
 
     /// <summary>
     /// The data folder, read again on every request so that editing a file there changes what the hub
-    /// serves. What the hub itself keeps (sessions, the id counter, the storage-key secret) is in state.json.
+    /// serves. What the hub itself keeps (sessions, the id counter, the storage-key secret) is in state.json,
+    /// read again when it is edited: a session removed there is revoked, one whose Expires is past has expired.
     /// </summary>
     internal sealed class HubData
     {
@@ -43,6 +44,7 @@ namespace PrineVan.Stubs.HubServer
         private readonly Dictionary<string, (string PartnerId, string IdentityKey, DateTime Expires)> ssoTickets =
             new Dictionary<string, (string, string, DateTime)>();
         private JsonObject state;
+        private DateTime stateWritten;
 
         public HubData(string folder)
         {
@@ -177,9 +179,11 @@ namespace PrineVan.Stubs.HubServer
 
         private JsonObject State()
         {
-            if (state == null)
+            DateTime written = File.GetLastWriteTimeUtc(PathOf("state.json"));
+            if (state == null || written != stateWritten)
             {
-                state = Json.ReadFile(PathOf("state.json")) as JsonObject ?? new JsonObject();
+                stateWritten = written;
+                state = Json.ReadFile(PathOf("state.json")) as JsonObject ?? state ?? new JsonObject();
                 state["Secret"] ??= Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
                 state["NextId"] ??= 1000;
                 state["Sessions"] ??= new JsonObject();
@@ -190,6 +194,7 @@ namespace PrineVan.Stubs.HubServer
         private void SaveState()
         {
             File.WriteAllText(PathOf("state.json"), state.ToJsonString(Json.Options));
+            stateWritten = File.GetLastWriteTimeUtc(PathOf("state.json"));
         }
 
         #endregion

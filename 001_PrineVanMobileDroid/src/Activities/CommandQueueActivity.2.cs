@@ -122,7 +122,8 @@ namespace PrineVan.Mobile.Droid.Activities
             // A new receiver is made on every start and registered once, then unregistered in
             // OnStop, so registrations never pile up across start and stop.
             commandQueueUpdateBroadcastReceiver = new CommandQueueUpdateBroadcastReceiver(RecyclerViewCommandQueue, CommandQueueAdapter);
-            RegisterReceiver(commandQueueUpdateBroadcastReceiver, myIntentFilter);
+            // Command state changes are sent through the local broadcast manager (MessageSender).
+            LocalBroadcastManager.GetInstance(this).RegisterReceiver(commandQueueUpdateBroadcastReceiver, myIntentFilter);
         }
 
         protected override void OnStop()
@@ -132,7 +133,7 @@ namespace PrineVan.Mobile.Droid.Activities
             try
             {
                 if (commandQueueUpdateBroadcastReceiver != null)
-                    UnregisterReceiver(commandQueueUpdateBroadcastReceiver);
+                    LocalBroadcastManager.GetInstance(this).UnregisterReceiver(commandQueueUpdateBroadcastReceiver);
             }
             catch (Exception)
             {

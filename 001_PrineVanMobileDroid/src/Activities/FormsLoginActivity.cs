@@ -238,7 +238,7 @@ namespace PrineVan.Mobile.Droid.Activities
 
         this.RunOnUiThread(() =>
         {
-          Toast.MakeText(this, Resource.String.error_validation_notnull, ToastLength.Long).Show();
+          Toast.MakeText(this, Resource.String.Login_ErrorOccurredText, ToastLength.Long).Show();
         });
 
         this.isLoggingIn = false;

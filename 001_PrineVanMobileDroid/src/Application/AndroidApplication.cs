@@ -270,12 +270,12 @@ namespace PrineVan.Mobile.Droid.Application
 
 						if (capabilities.HasTransport(global::Android.Net.TransportType.Cellular))
 						{
-							hasWifiData = true;
+							hasMobileData = true;
 						}
 
 						if ((capabilities.HasTransport(global::Android.Net.TransportType.Wifi)) || (capabilities.HasTransport(global::Android.Net.TransportType.Ethernet)))
 						{
-							hasMobileData = true;
+							hasWifiData = true;
 						}
 
 						if (capabilities.HasCapability(NetCapability.Internet))

@@ -28,6 +28,9 @@ namespace Android.App
         /// <summary>What the app handed to other apps (URLs, shares, picks), oldest first.</summary>
         internal static readonly List<string> HandedOut = new List<string>();
 
+        /// <summary>Whether the phone has a store app that takes market links.</summary>
+        internal static bool StoreInstalled = true;
+
         private static readonly Dictionary<Type, Queue<Intent>> Services = new Dictionary<Type, Queue<Intent>>();
         private static Timer alarmTimer;
 
@@ -387,7 +390,7 @@ namespace Android.App
                     string scheme = intent.Data?.Scheme;
                     if (scheme == "market")
                     {
-                        return "store: " + data;
+                        return StoreInstalled ? "store: " + data : null;
                     }
                     if (scheme == "http" || scheme == "https")
                     {

@@ -101,35 +101,33 @@ namespace Android.Net
         }
 
         /// <summary>
-        /// The device's network changes: one network with internet over the transports, or none.
-        /// Callbacks whose request takes one of its transports hear of a new network on a worker thread.
+        /// The device's networks change: one network with internet per transport (none without
+        /// transports). Callbacks whose request takes a new network's transport hear of it on a
+        /// worker thread.
         /// </summary>
         internal void SetNetwork(params TransportType[] transports)
         {
-            Network network = null;
-            if (transports.Length > 0)
+            List<Network> networks = new List<Network>();
+            foreach (TransportType transport in transports)
             {
-                network = new Network();
-                network.Capabilities.Transports.UnionWith(transports);
+                Network network = new Network();
+                network.Capabilities.Transports.Add(transport);
                 network.Capabilities.Capabilities.Add(NetCapability.Internet);
+                networks.Add(network);
             }
             lock (Networks)
             {
                 Networks.Clear();
-                if (network != null)
-                {
-                    Networks.Add(network);
-                }
-            }
-            if (network == null)
-            {
-                return;
+                Networks.AddRange(networks);
             }
             lock (Callbacks)
             {
-                foreach (KeyValuePair<NetworkRequest, NetworkCallback> callback in Callbacks.Where(c => c.Key.Transports.Count == 0 || c.Key.Transports.Overlaps(transports)))
+                foreach (Network network in networks)
                 {
-                    System.Threading.ThreadPool.QueueUserWorkItem(state => callback.Value.OnAvailable(network));
+                    foreach (KeyValuePair<NetworkRequest, NetworkCallback> callback in Callbacks.Where(c => c.Key.Transports.Count == 0 || c.Key.Transports.Overlaps(network.Capabilities.Transports)))
+                    {
+                        System.Threading.ThreadPool.QueueUserWorkItem(state => callback.Value.OnAvailable(network));
+                    }
                 }
             }
         }

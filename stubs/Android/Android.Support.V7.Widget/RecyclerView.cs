@@ -11,11 +11,18 @@ namespace Android.Support.V7.Widget
     /// <summary>
     /// A scrolling list: it keeps its adapter, layout manager, decorations and scroll listeners; after
     /// each change of the adapter a layout pass on the main thread asks the adapter for a holder per
-    /// item (up to MaxItems) and adds their item views as children.
+    /// item (up to MaxItems) and adds their item views as children. The screen shows ScreenItems
+    /// items from the scroll position on.
     /// </summary>
     public class RecyclerView : ViewGroup
     {
         internal const int MaxItems = 100;
+
+        /// <summary>How many items fit on the screen at once.</summary>
+        internal const int ScreenItems = 10;
+
+        /// <summary>The adapter position of the first item on the screen.</summary>
+        internal int FirstShown;
 
         private Adapter adapter;
         private bool itemsRequested;
@@ -47,6 +54,7 @@ namespace Android.Support.V7.Widget
         {
             this.adapter?.Observe(this, false);
             this.adapter = adapter;
+            FirstShown = 0;
             adapter?.Observe(this, true);
             RequestItems();
         }
@@ -66,6 +74,18 @@ namespace Android.Support.V7.Widget
 
         public virtual void SmoothScrollToPosition(int position)
         {
+        }
+
+        /// <summary>The user scrolls down to the last item; the scroll listeners hear of it (dy in items).</summary>
+        internal void ScrollToEnd()
+        {
+            int first = Math.Max(0, (adapter?.ItemCount ?? 0) - ScreenItems);
+            int dy = first - FirstShown;
+            FirstShown = first;
+            if (dy != 0)
+            {
+                new List<OnScrollListener>(ScrollListeners).ForEach(listener => listener.OnScrolled(this, 0, dy));
+            }
         }
 
         internal override ViewGroup.LayoutParams GenerateLayoutParams(int width, int height)
@@ -197,16 +217,16 @@ namespace Android.Support.V7.Widget
 
         internal bool ReverseLayout { get; }
 
-        /// <summary>The adapter position of the first fully shown item; -1 (no position) until the host lays items out.</summary>
+        /// <summary>The adapter position of the first fully shown item; -1 (no position) without items.</summary>
         public virtual int FindFirstCompletelyVisibleItemPosition()
         {
-            return -1;
+            return ItemCount == 0 ? -1 : Math.Min(Recycler.FirstShown, ItemCount - 1);
         }
 
-        /// <summary>The adapter position of the last fully shown item; -1 (no position) until the host lays items out.</summary>
+        /// <summary>The adapter position of the last fully shown item; -1 (no position) without items.</summary>
         public virtual int FindLastCompletelyVisibleItemPosition()
         {
-            return -1;
+            return Math.Min(Recycler?.FirstShown + RecyclerView.ScreenItems ?? 0, ItemCount) - 1;
         }
     }
 

@@ -81,8 +81,10 @@ namespace PrineVan.Mobile.Droid.Adapters.Settings
 			}
 
 			// The filter is read when the query runs, so ApplyStatusFilter only takes effect at
-			// the next rebind.
+			// the next rebind. The pages shown so far are read (all rows without paging).
+			TotalEntities = Core.Storage.Orm.Repository.GetCount<CommandEntity>(criteria);
 			return Core.Storage.Orm.Repository.GetCollection<CommandEntity>(
+				PageSize <= 0 ? 0 : (CurrentPageIndex + 1) * PageSize,
 				criteria,
 				new EntitySortClause(nameof(CommandEntity.CommandId), false)
 			);

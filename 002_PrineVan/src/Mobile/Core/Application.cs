@@ -596,8 +596,9 @@ namespace PrineVan.Mobile.Core
         }
 
         /// <summary>
-        /// Cellular counts as connected unless SyncOnWifi is true. Any other connection type counts
-        /// as disconnected. A connected result also stamps LastConnected in local time.
+        /// Cellular alone counts as connected unless SyncOnWifi is true; Wi-Fi (also alongside
+        /// cellular) and Ethernet count as connected, no connection as disconnected. A connected
+        /// result also stamps LastConnected in local time.
         /// </summary>
         public bool IsConnected()
         {
@@ -609,7 +610,7 @@ namespace PrineVan.Mobile.Core
                 var wifiOnly = Context != null && Context.Settings != null ? Context.Settings.GetBooleanValue("SyncOnWifi", false) : false;
                 connected = !wifiOnly;
             }
-            else if ((connection == ConnectionType.Wifi) || (connection == ConnectionType.Ethernet))
+            else if (((connection & ConnectionType.Wifi) == ConnectionType.Wifi) || (connection == ConnectionType.Ethernet))
             {
                 connected = true;
             }
