@@ -139,11 +139,15 @@ namespace Device
                     case "alarms":
                         message = "fired " + ActivityManagerService.FireAlarms(true) + " alarm(s)";
                         break;
+                    case "settle":
+                        SettleTimeout = int.Parse(argument, CultureInfo.InvariantCulture);
+                        message = "commands wait up to " + SettleTimeout + " ms for the app to go idle";
+                        break;
                     case "screen":
                         message = null;
                         break;
                     default:
-                        return "commands: tap <#id|@n|text>, type <#id|@n> <text>, back, menu [item|home], dialog <button|item>, pull <#id>, scroll <#id>, result <file>, open <url>, start <Activity> [name=value]..., network on|off|wifi|mobile|both, store on|off, wait <ms|Activity>, alarms, screen, quit";
+                        return "commands: tap <#id|@n|text>, type <#id|@n> <text>, back, menu [item|home], dialog <button|item>, pull <#id>, scroll <#id>, result <file>, open <url>, start <Activity> [name=value]..., network on|off|wifi|mobile|both, store on|off, wait <ms|Activity>, settle <ms>, alarms, screen, quit";
                 }
             }
             catch (Exception e)
@@ -263,7 +267,9 @@ namespace Device
             bool hidden = view.Visibility != ViewStates.Visible;
             string id = view.Id == 0 ? null : ResourceTable.GetName(view.Id);
             TextView text = view as TextView;
-            bool shown = id != null || !string.IsNullOrEmpty(text?.Text) || view is EditText || view is CompoundButton;
+            // A tappable image without id (an image button) is shown by the name of its image.
+            string image = id == null && view is ImageView && view.Clickable && ((view as ImageView).Drawable ?? view.Background) is Android.Graphics.Drawables.StandInDrawable drawable ? ResourceTable.GetName(drawable.ResourceId) : null;
+            bool shown = id != null || !string.IsNullOrEmpty(text?.Text) || view is EditText || view is CompoundButton || image != null;
             if (shown)
             {
                 if (id == null && !hidden)
@@ -279,6 +285,10 @@ namespace Device
                 if (view is CompoundButton button)
                 {
                     screen.Append(button.Checked ? " [on]" : " [off]");
+                }
+                if (image != null)
+                {
+                    screen.Append(" [" + image + "]");
                 }
                 screen.AppendLine(hidden ? " (hidden)" : string.Empty);
             }

@@ -244,6 +244,12 @@ namespace PrineVan.Stubs.HubServer
             return list;
         }
 
+        /// <summary>How slow the hub is to answer an endpoint: milliseconds by endpoint name in delays.json (0 when absent).</summary>
+        public int Delay(string endpoint)
+        {
+            return Json.ReadFile(PathOf("delays.json")).Int(endpoint) ?? 0;
+        }
+
         #endregion
     }
 

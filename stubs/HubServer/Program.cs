@@ -1,5 +1,6 @@
 // Stand-in for the remote hub server: a small ASP.NET Core minimal API serving the mobile hub contract from a data folder.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -245,6 +246,13 @@ namespace PrineVan.Stubs.HubServer
                 }
                 session.Product = request.Headers["X-Product-Name"];
                 session.ProductVersion = request.Headers["X-Product-Version"];
+
+                // A slow hub: the answer waits until the endpoint's delay, read again as it waits, has passed.
+                string endpoint = request.Path.Value.Substring(request.Path.Value.LastIndexOf('/') + 1);
+                for (var waited = Stopwatch.StartNew(); waited.ElapsedMilliseconds < Locked(() => data.Delay(endpoint));)
+                {
+                    await Task.Delay(50);
+                }
 
                 JsonObject body = null;
                 if (HttpMethods.IsPost(request.Method))

@@ -355,7 +355,7 @@ namespace PrineVan.Mobile.Droid.Activities
         var provider = new RecordExplicitSaveProvider(this.Controller, RecordSnapshotProvider.Instance);
         provider.Save();
 
-        this.SendOrderedBroadcast(new Intent("DraftRecordSaved"), null);
+        Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).SendBroadcast(new Intent("DraftRecordSaved"));
 
         this.ReturnHome();
       });

@@ -34,6 +34,7 @@ namespace PrineVan.Mobile.Droid.Activities
         private RecordUpdateBroadcastReceiver<IRecordGrouping> RecordUpdateReceiver;
         private LocalBroadcastManager broadcastManager;
         private CommandMessageBroadcastReceiver RecordSyncReceiver;
+        private bool noRecordsPullQueued;
 
         protected override string ActivityKey => ACTIVITY_KEY;
 
@@ -50,8 +51,8 @@ namespace PrineVan.Mobile.Droid.Activities
         protected RelativeLayout LayoutNoRecords { get; private set; }
 
         /// <summary>
-        /// Each swipe refresh and each empty result queues a pull from the server; the adapter is
-        /// rebound at once with local data, and again when the pull broadcasts success.
+        /// Each swipe refresh and the first empty result queue a pull from the server; the adapter
+        /// is rebound at once with local data, and again when the pull broadcasts success.
         /// </summary>
         protected override void OnCreate(Bundle bundle)
         {
@@ -127,13 +128,17 @@ namespace PrineVan.Mobile.Droid.Activities
         }
 
         /// <summary>
-        /// Every time the adapter finds nothing it queues another pull, so a rebind that stays
-        /// empty queues one more pull each time.
+        /// The first time the adapter finds nothing it queues a pull; the rebind after that pull
+        /// queues no other, so an empty Home does not pull again and again.
         /// </summary>
         private void Adapter_NoRecords(object sender, EventArgs e)
         {
             // Start record pull.
-            CommandRegistrar.RegisterCommand(new PullResponsibilitiesCommand());
+            if (!noRecordsPullQueued)
+            {
+                noRecordsPullQueued = true;
+                CommandRegistrar.RegisterCommand(new PullResponsibilitiesCommand());
+            }
 
             AndroidControlUtility.SetVisible(LayoutCategories, false);
             AndroidControlUtility.SetVisible(LayoutNoRecords, true);

@@ -93,14 +93,13 @@ namespace PrineVan.Mobile.Droid.Activities
 			IntentFilter actions = new IntentFilter();
 			actions.AddAction(CommandMessageBroadcastReceiver.COMMAND_SUCCEEDED_KEY);
 
-			// Registered on the activity context, not LocalBroadcastManager as in
-			// CategoryRecordsActivity.
-			this.RegisterReceiver(RecordSyncReceiver, actions);
+			// Command state changes are sent through the local broadcast manager (MessageSender).
+			Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).RegisterReceiver(RecordSyncReceiver, actions);
 		}
 
 		protected override void OnStop()
 		{
-			UnregisterReceiver(RecordSyncReceiver);
+			Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).UnregisterReceiver(RecordSyncReceiver);
 
 			base.OnStop();
 		}

@@ -103,11 +103,14 @@ namespace Android.Support.V7.Widget
             }
         }
 
+        /// <summary>Lays out up to MaxItems items, from the scroll position on (the last MaxItems near the end).</summary>
         private void LayoutItems()
         {
             itemsRequested = false;
             RemoveAllViews();
-            for (int position = 0; adapter != null && position < Math.Min(adapter.ItemCount, MaxItems); position++)
+            int count = adapter?.ItemCount ?? 0;
+            int first = Math.Max(0, Math.Min(FirstShown, count - MaxItems));
+            for (int position = first; position < Math.Min(count, first + MaxItems); position++)
             {
                 ViewHolder holder = adapter.OnCreateViewHolder(this, 0);
                 adapter.OnBindViewHolder(holder, position);

@@ -157,6 +157,13 @@ namespace Android.Widget
         public virtual Animation InAnimation { get; set; }
 
         public virtual Animation OutAnimation { get; set; }
+
+        /// <summary>Adds the child; only the first child shows until another is displayed, as in Android.</summary>
+        public override void AddView(View child, int index)
+        {
+            base.AddView(child, index);
+            child.Visibility = ChildCount == 1 ? ViewStates.Visible : ViewStates.Gone;
+        }
     }
 
     public class ViewFlipper : ViewAnimator

@@ -221,7 +221,7 @@ namespace PrineVan.Mobile.Droid.Fragments.Form.Relationship
             TreeLookupActivity.SupportFragmentManager
                 .BeginTransaction()
                 .SetCustomAnimations(Resource.Animation.slide_in_right, Resource.Animation.slide_out_left)
-                .Replace(Resource.Id.TreeLookupListFragmentContainer, nextTreeListFragment)
+                .Replace(Resource.Id.contents_frame, nextTreeListFragment)
                 .Commit();
         }
     }

@@ -63,10 +63,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
         /// <inheritdoc />
         protected override void OnConfigurationApplied(IFormRelationship config, IConfigurationContext configContext)
         {
-            // Call at the very beginning, because we need to fetch the lookup from the relationship config.
-            base.OnConfigurationApplied(config, configContext);
-
-            // Fetch configuration values.
+            // Fetch configuration values; the base call below applies the defaults, which read them.
             if (ContainerConfig is IFormRelationship)
             {
                 var relationship = ContainerConfig as IFormRelationship;
@@ -101,11 +98,13 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
                         configContext, !DefaultFiltersIgnoresLookupFilters);
                 }
             }
+
+            base.OnConfigurationApplied(config, configContext);
             
             // Apply the configuration context to the adapter, if possible.
             if (LookupAdapter != null)
             {
-                // The adapter is built in the base call at the top, so it only exists once that
+                // The adapter is built in the base call above, so it only exists once that
                 // call has run.
                 LookupAdapter.UpdateConfigurationContext(configContext);
             }
