@@ -62,12 +62,14 @@ namespace Device
         public string TopActivity => MainThread.Run(() => ActivityManagerService.Top == null ? null : ActivityManagerService.Top.Activity?.GetType().Name ?? ActivityManagerService.Top.Outside);
 
         /// <summary>
-        /// Boots: the framework, the app's process (its [Application] with the settings written before
-        /// OnCreate, as app settings), then the launcher activity; returns the screen.
+        /// Boots: the framework with the network given (as the network command takes it), the app's
+        /// process (its [Application] with the settings written before OnCreate, as app settings), then
+        /// the launcher activity; returns the screen.
         /// </summary>
-        public string Start(IEnumerable<KeyValuePair<string, string>> settings)
+        public string Start(IEnumerable<KeyValuePair<string, string>> settings, string network = "on")
         {
             ActivityManagerService.Boot(app, Path.Combine(appFolder, "Resources"), Path.Combine(appFolder, "AndroidManifest.xml"), dataFolder);
+            Network(network);
             Android.App.Application application = ActivityManagerService.CreateApplication();
             MainThread.Run(() =>
             {
@@ -97,6 +99,9 @@ namespace Device
                     case "tap":
                         message = MainThread.Run(() => Tap(argument));
                         break;
+                    case "longpress":
+                        message = MainThread.Run(() => LongPress(argument));
+                        break;
                     case "type":
                         message = MainThread.Run(() => Type(argument));
                         break;
@@ -125,6 +130,14 @@ namespace Device
                     case "scroll":
                         message = MainThread.Run(() => Scroll(argument));
                         break;
+                    case "permissions":
+                        Android.Support.V4.Content.RuntimePermissions.Deny = argument == "deny";
+                        if (argument == "deny")
+                        {
+                            Android.Support.V4.Content.RuntimePermissions.Withdraw();
+                        }
+                        message = "permission requests: " + (argument == "deny" ? "denied (grants withdrawn)" : "granted");
+                        break;
                     case "store":
                         ActivityManagerService.StoreInstalled = argument != "off";
                         message = "store app: " + (ActivityManagerService.StoreInstalled ? "on" : "off");
@@ -136,8 +149,16 @@ namespace Device
                     case "start":
                         message = Start(argument);
                         break;
+                    case "notification":
+                        message = MainThread.Run(() => TapNotification(argument));
+                        break;
+                    case "locale":
+                        Java.Util.Locale.Default = new Java.Util.Locale(CultureInfo.GetCultureInfo(argument));
+                        ActivityManagerService.SendBroadcast(new Intent(Intent.ActionLocaleChanged));
+                        message = "locale: " + argument;
+                        break;
                     case "alarms":
-                        message = "fired " + ActivityManagerService.FireAlarms(true) + " alarm(s)";
+                        message = "fired " + ActivityManagerService.FireAlarms(true, argument.Length == 0 ? null : argument) + " alarm(s)";
                         break;
                     case "settle":
                         SettleTimeout = int.Parse(argument, CultureInfo.InvariantCulture);
@@ -147,7 +168,7 @@ namespace Device
                         message = null;
                         break;
                     default:
-                        return "commands: tap <#id|@n|text>, type <#id|@n> <text>, back, menu [item|home], dialog <button|item>, pull <#id>, scroll <#id>, result <file>, open <url>, start <Activity> [name=value]..., network on|off|wifi|mobile|both, store on|off, wait <ms|Activity>, settle <ms>, alarms, screen, quit";
+                        return "commands: tap <#id|@n|text>, longpress <#id|@n|text>, type <#id|@n> <text>, back, menu [item|home], dialog <button|item>, pull <#id>, scroll <#id>, result <file>, open <url>, start <Activity> [name=value]..., network on|off|wifi|mobile|both, permissions grant|deny, store on|off, notification <n|text>, locale <tag>, wait <ms|Activity>, settle <ms>, alarms [service], screen, quit";
                 }
             }
             catch (Exception e)
@@ -269,6 +290,9 @@ namespace Device
             TextView text = view as TextView;
             // A tappable image without id (an image button) is shown by the name of its image.
             string image = id == null && view is ImageView && view.Clickable && ((view as ImageView).Drawable ?? view.Background) is Android.Graphics.Drawables.StandInDrawable drawable ? ResourceTable.GetName(drawable.ResourceId) : null;
+            // An image shown from a bitmap (a photo) is shown by its size.
+            Android.Graphics.Bitmap bitmap = ((view as ImageView)?.Drawable as Android.Graphics.Drawables.StandInDrawable)?.Bitmap;
+            image = bitmap != null ? "bitmap " + bitmap.Width + "x" + bitmap.Height : image;
             bool shown = id != null || !string.IsNullOrEmpty(text?.Text) || view is EditText || view is CompoundButton || image != null;
             if (shown)
             {
@@ -409,6 +433,22 @@ namespace Device
                 }
             }
             return "nothing takes a tap on \"" + target + "\"";
+        }
+
+        /// <summary>Holds a finger on the view: the long press goes to it or to the nearest enclosing long-clickable view.</summary>
+        private static string LongPress(string target)
+        {
+            View view = FindView(target);
+            while (view != null && !view.LongClickable)
+            {
+                view = view.ParentView;
+            }
+            if (view == null)
+            {
+                return "nothing takes a long press on \"" + target + "\"";
+            }
+            view.PerformLongClick();
+            return null;
         }
 
         /// <summary>Pulls the list down (swipe to refresh) in the refresh layout, or in the one that holds the view.</summary>
@@ -570,6 +610,24 @@ namespace Device
                 }
             }
             ActivityManagerService.Start(Android.App.Application.Context, intent, -1);
+            return null;
+        }
+
+        /// <summary>Taps a posted notification (by its number, or by text in its title or text): its content intent is sent.</summary>
+        private static string TapNotification(string argument)
+        {
+            NotificationManager notifications = (NotificationManager)ContextWrapper.SystemServices[Context.NotificationService];
+            Notification notification;
+            lock (notifications.Posted)
+            {
+                notification = int.TryParse(argument, out int id) && notifications.Posted.ContainsKey(id) ? notifications.Posted[id]
+                    : notifications.Posted.Values.FirstOrDefault(n => (n.ContentTitle + " - " + n.ContentText).Contains(argument, StringComparison.OrdinalIgnoreCase));
+            }
+            if (notification?.ContentIntent == null)
+            {
+                return "no notification \"" + argument + "\" to tap";
+            }
+            notification.ContentIntent.Send();
             return null;
         }
 

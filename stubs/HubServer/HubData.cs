@@ -250,6 +250,24 @@ namespace PrineVan.Stubs.HubServer
             return Json.ReadFile(PathOf("delays.json")).Int(endpoint) ?? 0;
         }
 
+        /// <summary>
+        /// A hub in trouble: the next status code listed for the endpoint in statuses.json (e.g.
+        /// {"entitydata": [504, 500]}) is taken off the list and answered instead; null when none is left.
+        /// </summary>
+        public int? TakeStatus(string endpoint)
+        {
+            JsonObject statuses = Json.ReadFile(PathOf("statuses.json")) as JsonObject;
+            JsonArray codes = statuses?[endpoint] as JsonArray;
+            if (codes == null || codes.Count == 0)
+            {
+                return null;
+            }
+            int code = codes[0].GetValue<int>();
+            codes.RemoveAt(0);
+            File.WriteAllText(PathOf("statuses.json"), statuses.ToJsonString());
+            return code;
+        }
+
         #endregion
     }
 

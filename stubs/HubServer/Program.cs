@@ -254,6 +254,12 @@ namespace PrineVan.Stubs.HubServer
                     await Task.Delay(50);
                 }
 
+                int? status = Locked(() => data.TakeStatus(endpoint));
+                if (status != null)
+                {
+                    return Results.StatusCode(status.Value);
+                }
+
                 JsonObject body = null;
                 if (HttpMethods.IsPost(request.Method))
                 {

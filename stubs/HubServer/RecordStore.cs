@@ -39,7 +39,10 @@ namespace PrineVan.Stubs.HubServer
             get { return data.PathOf("attachments"); }
         }
 
-        /// <summary>The user's records with their versions; 204 when there are none.</summary>
+        /// <summary>
+        /// The user's records with their versions. The list is authoritative, so an empty one (not 204,
+        /// "nothing to change") tells the device to drop the records no longer assigned.
+        /// </summary>
         public IResult Responsibilities(Session session)
         {
             var list = new JsonArray();
@@ -47,7 +50,7 @@ namespace PrineVan.Stubs.HubServer
             {
                 list.Add(new JsonObject { ["Id"] = record.Int("Id"), ["EntityName"] = record.Text("EntityName"), ["Version"] = record.Int("Version") });
             }
-            return list.Count == 0 ? Results.NoContent() : Json.Result(list);
+            return Json.Result(list);
         }
 
         /// <summary>One stored record in the recursive shape the app reads.</summary>
@@ -105,6 +108,11 @@ namespace PrineVan.Stubs.HubServer
             string state = isNew ? request.Text("StateName") ?? config.FirstState(entity) : record.Text("StateName");
             string transition = request.Text("TransitionName");
             if (!string.IsNullOrEmpty(transition) && !Json.Same(transition, state) && !config.CanTransition(entity, state, transition))
+            {
+                return Json.Result(response);
+            }
+            // A value the record's model refuses (a text longer than its field's MaxLength) fails the push.
+            if (config.Refuses(config.ModelOf(entity), request["Values"]))
             {
                 return Json.Result(response);
             }
@@ -456,6 +464,14 @@ namespace PrineVan.Stubs.HubServer
             return Workflow(entity)?.Elements("EntityState").Where(s => Json.Same(Attribute(s, "Name"), from))
                 .SelectMany(s => s.Elements("StateTransition"))
                 .Any(t => Json.Same(Attribute(t, "To"), to) && (Attribute(t, "EntityName") == null || Json.Same(Attribute(t, "EntityName"), entity))) == true;
+        }
+
+        /// <summary>Whether a text value is longer than the MaxLength its field has in the model (the size of its column).</summary>
+        public bool Refuses(string model, JsonNode values)
+        {
+            XElement element = models?.Descendants("Model").FirstOrDefault(m => Json.Same(Attribute(m, "Name"), model));
+            return (values as JsonObject ?? new JsonObject()).Any(v => v.Value is JsonValue value && value.TryGetValue(out string text)
+                && int.TryParse(Attribute(element?.Elements("ModelField").FirstOrDefault(f => Attribute(f, "Name") == v.Key), "MaxLength"), out int maximum) && text.Length > maximum);
         }
 
         /// <summary>The model a relationship of <paramref name="model"/> points at, or null when it is a plain field.</summary>

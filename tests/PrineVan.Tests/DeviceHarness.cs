@@ -24,6 +24,9 @@ namespace PrineVan.Tests
 
         public string Endpoint => server.Urls.First() + HubServerApp.BasePath;
 
+        /// <summary>More options the device starts with, e.g. --network off (a phone started offline).</summary>
+        public string[] DeviceOptions { get; set; } = new string[0];
+
         private DeviceHarness(string folder, WebApplication server)
         {
             Folder = folder;
@@ -56,7 +59,7 @@ namespace PrineVan.Tests
             File.WriteAllLines(script, commands);
             string dotnet = Path.GetFileNameWithoutExtension(Environment.ProcessPath) == "dotnet" ? Environment.ProcessPath : "dotnet";
             ProcessStartInfo start = new ProcessStartInfo(dotnet) { RedirectStandardOutput = true };
-            foreach (string argument in new[] { Path.Combine(AppContext.BaseDirectory, "Device.dll"), "--set", "EndpointUrl=" + Endpoint, "--data", Path.Combine(Folder, "phone"), "--script", script })
+            foreach (string argument in new[] { Path.Combine(AppContext.BaseDirectory, "Device.dll"), "--set", "EndpointUrl=" + Endpoint, "--data", Path.Combine(Folder, "phone"), "--script", script }.Concat(DeviceOptions))
             {
                 start.ArgumentList.Add(argument);
             }

@@ -68,9 +68,9 @@ namespace PrineVan.Mobile.Droid.Activities
 
             RecordEventReceiver = new RecordEventBroadcastReceiver(historyAdapter);
 
-            // Uses a system-wide receiver, unlike the local manager on the home screen, so it must
-            // be removed in OnStop.
-            RegisterReceiver(RecordEventReceiver, intentFilter);
+            // Command state changes are sent through the local broadcast manager (MessageSender);
+            // the receiver is removed in OnStop.
+            Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).RegisterReceiver(RecordEventReceiver, intentFilter);
         }
 
         protected override void OnStop()
@@ -81,7 +81,7 @@ namespace PrineVan.Mobile.Droid.Activities
                 // cannot break OnStop.
                 try
                 {
-                    UnregisterReceiver(RecordEventReceiver);
+                    Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).UnregisterReceiver(RecordEventReceiver);
                 }
                 catch (Exception) {}
             }

@@ -106,16 +106,15 @@ namespace PrineVan.Mobile.Droid.Activities
 			actions.AddAction(PrineVan.Mobile.Droid.Messaging.BroadcastReceivers.CommandMessageBroadcastReceiver.COMMAND_SUCCEEDED_KEY);
 			actions.AddAction(PrineVan.Mobile.Droid.Messaging.BroadcastReceivers.CommandMessageBroadcastReceiver.COMMAND_FAILED_KEY);
 
-			// Registered on the activity context, unlike CategoryRecordsActivity which uses
-			// LocalBroadcastManager; senders must broadcast where this receiver can hear them.
-			this.RegisterReceiver(ChecklistSyncReceiver, actions);
+			// Command state changes are sent through the local broadcast manager (MessageSender).
+			Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).RegisterReceiver(ChecklistSyncReceiver, actions);
 		}
 
 		protected override void OnStop()
 		{
 			// Must pair with the registration in OnStart; unregistering a receiver that was never
 			// registered throws.
-			this.UnregisterReceiver(ChecklistSyncReceiver);
+			Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).UnregisterReceiver(ChecklistSyncReceiver);
 			base.OnStop();
 		}
 

@@ -90,6 +90,9 @@ namespace PrineVan.Mobile.Droid.Application
 			// not used otherwise.
 			NetworkMonitor monitor = NetworkMonitor.Instance;
 			this.RegisterActivityLifecycleCallbacks(new ActivityLifecycleHandler());
+			// The receiver's manifest entry cannot hear the command state changes, which MessageSender
+			// sends through the local broadcast manager, so it also listens there.
+			Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).RegisterReceiver(new Messaging.BroadcastReceivers.ChecklistDownloadFailedBoardcastReceiver(), new IntentFilter("CommandFailed"));
 		}
 
 		/// <summary>Starts the velocity application.</summary>

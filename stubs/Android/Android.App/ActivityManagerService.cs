@@ -170,7 +170,9 @@ namespace Android.App
                 string downloads = Directory.CreateDirectory(Path.Combine(Android.OS.Environment.ExternalStorageRoot.Path, Android.OS.Environment.DirectoryDownloads)).FullName;
                 File.Copy(file, Path.Combine(downloads, Path.GetFileName(file)), true);
                 string id = System.Uri.EscapeDataString("primary:" + Android.OS.Environment.DirectoryDownloads + "/" + Path.GetFileName(file));
-                data = new Intent().SetData(Android.Net.Uri.Parse("content://" + ContentResolver.ExternalDocuments + "/document/" + id));
+                // The grants the app asked for come with the document, as the picker gives them.
+                data = new Intent().SetData(Android.Net.Uri.Parse("content://" + ContentResolver.ExternalDocuments + "/document/" + id))
+                    .SetFlags(top.Intent.Flags & (ActivityFlags.GrantReadUriPermission | ActivityFlags.GrantWriteUriPermission | ActivityFlags.GrantPersistableUriPermission));
             }
             Finish(top, Result.Ok, data);
             return true;
@@ -233,15 +235,18 @@ namespace Android.App
             });
         }
 
-        /// <summary>Fires the alarms that are due (or all of them), rescheduling each by its interval; returns how many fired.</summary>
-        internal static int FireAlarms(bool all)
+        /// <summary>
+        /// Fires the alarms that are due (or all of them, or all that start the named component),
+        /// rescheduling each by its interval; returns how many fired.
+        /// </summary>
+        internal static int FireAlarms(bool all, string component = null)
         {
             AlarmManager alarms = (AlarmManager)ContextWrapper.SystemServices[Context.AlarmService];
             long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             List<PendingIntent> due = new List<PendingIntent>();
             lock (alarms.Alarms)
             {
-                foreach (AlarmManager.Alarm alarm in alarms.Alarms.Where(a => all || a.TriggerAtMillis <= now))
+                foreach (AlarmManager.Alarm alarm in alarms.Alarms.Where(a => (all || a.TriggerAtMillis <= now) && (component == null || a.Operation.Intent.ComponentType?.Name == component)))
                 {
                     due.Add(alarm.Operation);
                     alarm.TriggerAtMillis = now + Math.Max(alarm.IntervalMillis, 1000);

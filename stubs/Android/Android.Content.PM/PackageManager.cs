@@ -7,6 +7,7 @@ namespace Android.Content.PM
 {
     public enum Permission
     {
+        Denied = -1,
         Granted = 0
     }
 
@@ -36,12 +37,14 @@ namespace Android.Content.PM
 
     /// <summary>
     /// Answers which installed apps handle an intent. Besides the app, the device has a browser with
-    /// a custom tabs service (com.android.chrome, for http and https) and the store (com.android.vending, for market:).
+    /// a custom tabs service (com.android.chrome, for http and https), the store (com.android.vending, for market:)
+    /// and a camera (com.android.camera2, for image capture).
     /// </summary>
     public class PackageManager : Java.Lang.Object
     {
         internal const string Browser = "com.android.chrome";
         internal const string Store = "com.android.vending";
+        internal const string Camera = "com.android.camera2";
 
         internal PackageManager()
         {
@@ -50,7 +53,7 @@ namespace Android.Content.PM
         public virtual IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags)
         {
             string scheme = intent.Action == Intent.ActionView ? intent.Data?.Scheme : null;
-            string package = scheme == "http" || scheme == "https" ? Browser : scheme == "market" ? Store : null;
+            string package = scheme == "http" || scheme == "https" ? Browser : scheme == "market" ? Store : intent.Action == Provider.MediaStore.ActionImageCapture ? Camera : null;
             List<ResolveInfo> found = new List<ResolveInfo>();
             if (package != null && (intent.Package == null || intent.Package == package))
             {

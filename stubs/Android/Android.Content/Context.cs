@@ -215,9 +215,25 @@ namespace Android.Content
         {
         }
 
+        /// <summary>
+        /// Queries a file of the app's file provider or a shared-storage document: one row with its
+        /// display name and size. The file provider leaves out the columns it does not know; the
+        /// documents provider gives them as null. Null for other URIs, as for an unknown provider.
+        /// </summary>
         public ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
-            return null;
+            string path = uri.Scheme == "content" ? GetPath(uri) : null;
+            if (path == null || !File.Exists(path))
+            {
+                return null;
+            }
+            Dictionary<string, object> row = new Dictionary<string, object> { { Provider.IOpenableColumns.DisplayName, Path.GetFileName(path) }, { "_size", new FileInfo(path).Length } };
+            string[] columns = projection ?? new List<string>(row.Keys).ToArray();
+            if (uri.Authority != ExternalDocuments)
+            {
+                columns = Array.FindAll(columns, row.ContainsKey);
+            }
+            return new MatrixCursor(columns, Array.ConvertAll(columns, c => row.TryGetValue(c, out object value) ? value : null));
         }
 
         public ParcelFileDescriptor OpenFileDescriptor(Android.Net.Uri uri, string mode)

@@ -96,9 +96,47 @@ namespace Android.Graphics
 
     public class BitmapFactory : Java.Lang.Object
     {
-        /// <summary>Decodes an image; decoding is left to the host, so nothing is decoded here.</summary>
+        /// <summary>
+        /// Decodes a JPEG, PNG or GIF image to a bitmap of its size (reduced by the sample size); with
+        /// InJustDecodeBounds it only sets the size in the options and returns null. The descriptor's
+        /// position is kept; null (size -1) when the file is no image.
+        /// </summary>
         public static Bitmap DecodeFileDescriptor(FileDescriptor fd, Rect outPadding, Options opts)
         {
+            long position = fd.Stream.Position;
+            byte[] bytes = new byte[fd.Stream.Length];
+            fd.Stream.Position = 0;
+            fd.Stream.ReadExactly(bytes);
+            fd.Stream.Position = position;
+            int[] size = Size(bytes);
+            int sample = System.Math.Max(opts?.InSampleSize ?? 1, 1);
+            if (opts != null)
+            {
+                opts.OutWidth = size == null ? -1 : size[0] / sample;
+                opts.OutHeight = size == null ? -1 : size[1] / sample;
+            }
+            return size == null || opts?.InJustDecodeBounds == true ? null : new Bitmap(System.Math.Max(size[0] / sample, 1), System.Math.Max(size[1] / sample, 1));
+        }
+
+        /// <summary>Width and height from the image's header (PNG IHDR, GIF screen, JPEG start of frame), or null.</summary>
+        private static int[] Size(byte[] b)
+        {
+            if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
+            {
+                return new[] { b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23] };
+            }
+            if (b.Length >= 10 && b[0] == 'G' && b[1] == 'I' && b[2] == 'F')
+            {
+                return new[] { b[6] | b[7] << 8, b[8] | b[9] << 8 };
+            }
+            for (int i = 2; b.Length > 2 && b[0] == 0xFF && b[1] == 0xD8 && i + 9 < b.Length && b[i] == 0xFF; i += 2 + (b[i + 2] << 8 | b[i + 3]))
+            {
+                byte marker = b[i + 1];
+                if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                {
+                    return new[] { b[i + 7] << 8 | b[i + 8], b[i + 5] << 8 | b[i + 6] };
+                }
+            }
             return null;
         }
 

@@ -195,10 +195,15 @@ namespace Android.Support.V4.App
 
     public class ActivityCompat : Android.Support.V4.Content.ContextCompat
     {
-        /// <summary>Asks the user for permissions; the stand-in's user grants them all, answering on the main thread.</summary>
+        /// <summary>Asks the user for permissions; the phone's answer (shown among what leaves the app) comes back on the main thread.</summary>
         public static void RequestPermissions(Activity activity, string[] permissions, int requestCode)
         {
-            MainThread.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Permission.Granted).ToArray()));
+            Permission[] answers = Android.Support.V4.Content.RuntimePermissions.Answer(permissions);
+            lock (ActivityManagerService.HandedOut)
+            {
+                ActivityManagerService.HandedOut.Add("permission request: " + string.Join(", ", permissions.Select(p => p.Substring(p.LastIndexOf('.') + 1))) + (answers.All(a => a == Permission.Granted) ? " (granted)" : " (denied)"));
+            }
+            MainThread.Post(() => activity.OnRequestPermissionsResult(requestCode, permissions, answers));
         }
     }
 }

@@ -12,10 +12,10 @@ namespace Android.Support.V4.Content
 {
     public class ContextCompat : Java.Lang.Object
     {
-        /// <summary>Permissions are granted unless the host decides otherwise.</summary>
+        /// <summary>Whether the user has granted the runtime permission (none is held until the app asks for it).</summary>
         public static Permission CheckSelfPermission(Context context, string permission)
         {
-            return Permission.Granted;
+            return RuntimePermissions.IsGranted(permission) ? Permission.Granted : Permission.Denied;
         }
 
         /// <summary>The colour resource's value (ARGB) from the app's values files.</summary>
@@ -28,6 +28,48 @@ namespace Android.Support.V4.Content
         public static Drawable GetDrawable(Context context, int id)
         {
             return id == 0 ? null : new StandInDrawable(id, null);
+        }
+    }
+
+    /// <summary>
+    /// The app's runtime permissions, kept in the phone's storage as Android keeps them: the user
+    /// answers each request (the phone grants unless set to deny) and a grant holds until withdrawn.
+    /// </summary>
+    internal static class RuntimePermissions
+    {
+        /// <summary>Whether the phone's user refuses the requests.</summary>
+        internal static bool Deny;
+
+        private static string Kept => System.IO.Path.Combine(ContextWrapper.DataFolder, "runtime_permissions");
+
+        internal static bool IsGranted(string permission)
+        {
+            lock (typeof(RuntimePermissions))
+            {
+                return System.IO.File.Exists(Kept) && System.IO.File.ReadAllLines(Kept).Contains(permission);
+            }
+        }
+
+        /// <summary>The user's answer to a request: each permission granted (and kept) or refused.</summary>
+        internal static Permission[] Answer(string[] permissions)
+        {
+            lock (typeof(RuntimePermissions))
+            {
+                if (!Deny)
+                {
+                    System.IO.File.AppendAllLines(Kept, permissions.Where(p => !IsGranted(p)).Distinct());
+                }
+                return permissions.Select(p => Deny ? Permission.Denied : Permission.Granted).ToArray();
+            }
+        }
+
+        /// <summary>The user withdraws every grant (in the phone's settings for the app).</summary>
+        internal static void Withdraw()
+        {
+            lock (typeof(RuntimePermissions))
+            {
+                System.IO.File.Delete(Kept);
+            }
         }
     }
 

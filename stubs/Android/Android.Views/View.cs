@@ -50,6 +50,7 @@ namespace Android.Views
     public class View : Java.Lang.Object
     {
         private IOnClickListener clickListener;
+        private EventHandler<LongClickEventArgs> longClick;
         private ViewTreeObserver viewTreeObserver;
         private int paddingLeft;
         private int paddingRight;
@@ -95,7 +96,19 @@ namespace Android.Views
 
         public event EventHandler<FocusChangeEventArgs> FocusChange;
 
-        public event EventHandler<LongClickEventArgs> LongClick;
+        /// <summary>As Android's SetOnLongClickListener, a handler makes the view long-clickable.</summary>
+        public event EventHandler<LongClickEventArgs> LongClick
+        {
+            add
+            {
+                longClick += value;
+                LongClickable = true;
+            }
+            remove
+            {
+                longClick -= value;
+            }
+        }
 
         public event EventHandler<TouchEventArgs> Touch;
 
@@ -290,9 +303,10 @@ namespace Android.Views
 
         internal bool PerformLongClick()
         {
+            EventHandler<LongClickEventArgs> handler = longClick;
             LongClickEventArgs args = new LongClickEventArgs(true);
-            LongClick?.Invoke(this, args);
-            return LongClick != null && args.Handled;
+            handler?.Invoke(this, args);
+            return handler != null && args.Handled;
         }
 
         /// <summary>Hands a touch to the Touch handlers, then to OnTouchEvent when none handled it.</summary>

@@ -52,7 +52,7 @@ namespace Java.Util
         private static Locale defaultLocale;
         private readonly CultureInfo culture;
 
-        private Locale(CultureInfo culture)
+        internal Locale(CultureInfo culture)
         {
             this.culture = culture;
         }

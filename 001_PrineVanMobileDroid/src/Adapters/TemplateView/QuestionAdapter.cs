@@ -203,6 +203,11 @@ namespace PrineVan.Mobile.Droid.Adapters.TemplateView
 								// YesNoOther.Value throws if it has no value.
 								shouldAdd = (answerInfo.Answered && answerInfo.Answer != null && answerInfo.QuestionType == ChecklistQuestionType.YesNoQuestion && answerInfo.Answer.YesNoOther.Value == Convert.ToInt32(ChecklistAnswer.YesNoAnswer.No));
 								break;
+							case ChecklistQuestionFilters.Yes:
+							case ChecklistQuestionFilters.NotApplicable:
+								// As for No: answered yes/no questions whose answer is Yes, or Other.
+								shouldAdd = (answerInfo.Answered && answerInfo.Answer != null && answerInfo.QuestionType == ChecklistQuestionType.YesNoQuestion && answerInfo.Answer.YesNoOther == Convert.ToInt32(Filter == ChecklistQuestionFilters.Yes ? ChecklistAnswer.YesNoAnswer.Yes : ChecklistAnswer.YesNoAnswer.NotApplicable));
+								break;
 							case ChecklistQuestionFilters.ActionRequired:
 								// Kept when the answer requires an action under the settings but
 								// none has been recorded yet.

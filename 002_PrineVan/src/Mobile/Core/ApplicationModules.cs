@@ -17,12 +17,11 @@ namespace PrineVan.Mobile.Core
 
         AloneWorker,
 
-        MyChecklists,
-
         SiteInspections,
 
         // Names the Android screens use for the same modules.
         EHSAudits = Audit,
+        MyChecklists = Audit,
         CorrectiveActions = Task,
     }
 }

@@ -319,8 +319,8 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
 
 		private void ListenForChecklistCommandMessages(int commandId)
 		{
-			// A new receiver is registered with the Context on every call, and none is
-			// unregistered here.
+			// A new receiver is registered on every call, and none is unregistered here. Command
+			// state changes are sent through the local broadcast manager (MessageSender).
 			var receiver = new CommandMessageBroadcastReceiver(commandId);
 			receiver.CommandRunning += (sender, args) => MarkChecklistSyncing();
 			receiver.CommandSucceeded += (sender, args) => MarkChecklistAvailable();
@@ -331,7 +331,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
 			intentFilter.AddAction("CommandSucceeded");
 			intentFilter.AddAction("CommandFailed");
 
-			this.Context.RegisterReceiver(receiver, intentFilter);
+			LocalBroadcastManager.GetInstance(this.Context).RegisterReceiver(receiver, intentFilter);
 		}
 
 		private void MarkChecklistSyncing()

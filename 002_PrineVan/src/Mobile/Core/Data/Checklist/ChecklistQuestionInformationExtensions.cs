@@ -51,6 +51,15 @@ namespace PrineVan.Mobile.Core.Data.Checklist
                         a.Answer.YesNoOther != null &&
                         a.Answer.YesNoOther == System.Convert.ToInt32(ChecklistAnswer.YesNoAnswer.No)
                     );
+                // The same count for answers stored as Yes (1) and as Other (-1, not applicable).
+                case ChecklistQuestionFilters.Yes:
+                case ChecklistQuestionFilters.NotApplicable:
+                    var yesNoOther = System.Convert.ToInt32(filter == ChecklistQuestionFilters.Yes ? ChecklistAnswer.YesNoAnswer.Yes : ChecklistAnswer.YesNoAnswer.NotApplicable);
+                    return info.AnswersInformation.Values.Count(a =>
+                        relaventQuestions.Contains(a.QuestionID) &&
+                        a.Answer != null &&
+                        a.Answer.YesNoOther == yesNoOther
+                    );
                 // Counts answered questions that need an action under the settings but have none
                 // yet.
                 case ChecklistQuestionFilters.RequireActions:

@@ -1,0 +1,188 @@
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using PrineVan.Mobile.Core.Storage.SQLite;
+using SQLite;
+using Xunit;
+
+namespace PrineVan.Tests
+{
+    /// <summary>
+    /// The checklist lookup, filling an inspection checklist, My Checklists and adding to it (jobs 15,
+    /// 17, 22 and 23), run on the device against the hub server.
+    /// </summary>
+    public class ChecklistJobsTests
+    {
+        private static readonly string[] SignIn =
+        {
+            "type PartnerID_Textbox demo",
+            "tap PartnerID_LoginButton",
+            "type edittext_FormsLogin_Username jdoe",
+            "type edittext_FormsLogin_Password secret",
+            "tap button_FormsLogin_Login",
+            "wait OnboardingActivity",
+            "tap textbox_skip",
+        };
+
+        /// <summary>Signs in, then runs the commands; returns the screen after each of them.</summary>
+        private static string[] SignInAndRun(DeviceHarness harness, params string[] commands)
+        {
+            return harness.RunDevice("jobs", SignIn.Concat(commands).ToArray()).Skip(SignIn.Length + 1).ToArray();
+        }
+
+        /// <summary>
+        /// Lists one more checklist (id and root 44) at the locations, served as the seed checklist with
+        /// its questions renumbered, or as the content given.
+        /// </summary>
+        private static void AddChecklist(DeviceHarness harness, string locationIds, string content = null)
+        {
+            string folder = Path.Combine(harness.HubData, "checklists");
+            File.WriteAllText(Path.Combine(folder, "44.json"), content ?? Renumber(File.ReadAllText(Path.Combine(folder, "42.json")), 400));
+            File.AppendAllText(Path.Combine(harness.HubData, "modeldata", "Checklist.csv"), "Audit,44,44,9400,Inspection,Inspection,Dock Safety Audit,DSA-1,\"" + locationIds + "\",1,1,0\n");
+        }
+
+        private static string Renumber(string checklist, int offset)
+        {
+            return Regex.Replace(checklist, "\"QuestionID\": (\\d+)", m => "\"QuestionID\": " + (int.Parse(m.Groups[1].Value) + offset));
+        }
+
+        /// <summary>The questions stored on the phone under the root question (read with the storage key of the phone's session).</summary>
+        private static async Task<int> StoredQuestions(DeviceHarness harness, int rootQuestionId)
+        {
+            string preferences = File.ReadAllText(Path.Combine(harness.Folder, "phone", "shared_prefs", "com.prinevan.prinevan_preferences.xml"));
+            using HttpClient client = new HttpClient();
+            client.DefaultRequestHeaders.Add("Authorization", "Token " + Regex.Match(preferences, "name=\"Token\">([^<]*)<").Groups[1].Value);
+            string key = JsonNode.Parse(await client.GetStringAsync(harness.Endpoint + "syncinformation"))["StorageKey"].GetValue<string>();
+            using SQLiteConnection database = new SQLCipherConnection(Path.Combine(harness.Folder, "phone", "files", "ehs_demo_jdoe.db"), key);
+            return database.ExecuteScalar<int>("SELECT COUNT(*) FROM question WHERE RootQuestionId = ?", rootQuestionId);
+        }
+
+        [Fact]
+        public async Task ChecklistLookupListsTheChecklistsOfTheLocationAndItsAncestorsAndShowsTheirDownloadState()
+        {
+            await using DeviceHarness harness = await DeviceHarness.StartAsync();
+            // The dock's checklist cannot be read when it is downloaded.
+            AddChecklist(harness, "5", "null");
+            string[] s = SignInAndRun(harness, "tap main_nav_button_add", "dialog Inspection", "tap @6", "tap North Plant", "tap Warehouse 1",
+                "tap @9", "dialog Cancel", "tap @6", "back", "tap South Plant", "tap Loading Dock", "tap @9", "dialog Dock Safety Audit",
+                "dialog cancel", "network off", "tap @9", "dialog Warehouse Safety Inspection");
+            // Warehouse 1 lies under North Plant (2), the dock under South Plant (5).
+            Assert.Contains("dialog: AlertDialog \"Checklist\"\n  item 0: Warehouse Safety Inspection\n  buttons: [Cancel]", s[5]);
+            Assert.Contains("item 0: Dock Safety Audit\n  item 1: Warehouse Safety Inspection\n", s[11]);
+            // The chosen checklist's download fails, then one is chosen offline.
+            Assert.Contains("TextView \"Dock Safety Audit\"", s[12]);
+            Assert.Contains("#android:text1 TextView \"The checklist could not be downloaded.\"", s[12]);
+            Assert.Contains("#android:text1 TextView \"Connect to download the checklist.\"", s[16]);
+            Assert.DoesNotContain("! exception", string.Join("\n", s));
+        }
+
+        [Fact]
+        public async Task InspectionChecklistIsFilledThroughItsLevelsFilteredValidatedAndItsAnswersAreSubmittedWithTheRecord()
+        {
+            await using DeviceHarness harness = await DeviceHarness.StartAsync();
+            // An inspection of the dock with the seed checklist, assigned to jdoe.
+            string records = Directory.CreateDirectory(Path.Combine(harness.HubData, "records", "Inspection")).FullName;
+            File.WriteAllText(Path.Combine(records, "950.json"), "{\"Id\": 950, \"EntityName\": \"Inspection\", \"PartnerId\": \"demo\", \"CreatedBy\": \"msmith\", \"AssignedTo\": [\"jdoe\"],"
+                + " \"StateName\": \"Draft\", \"Version\": 1, \"Values\": {\"Title\": \"Dock walkthrough\", \"Location\": [6], \"Checklist\": [42]}, \"Records\": {}}");
+            string[] s = SignInAndRun(harness, "network off", "tap Inspection (1)", "tap Dock walkthrough", "back", "dialog No", "tap Inspection (1)",
+                "tap Dock walkthrough", "network on", "pull sync_refresh",
+                "tap Fire safety 0/3 answered", "tap #answer_yes", "tap Are the extinguishers inspected and tagged?", "tap #answer_no",
+                "type @7 Replace the exit sign", "tap @9", "dialog 2024-07-01", "back", "tap #FilterControl", "dialog Yes", "back",
+                "tap Submit", "dialog OK", "tap Filter", "dialog Missing answers", "tap Fire safety 1/3 unanswered", "tap #answer_score_spinner",
+                "dialog 3 - Fair", "back", "tap Housekeeping 3/3 unanswered", "tap #answer_score_spinner", "dialog 5 - Good", "tap #answer_yes",
+                "type #answer_text Pallets stacked too high", "back", "tap Filter", "dialog Show all", "tap Submit");
+            // Offline the checklist's download waits in the queue; a pull downloads it and shows its question tree.
+            Assert.Contains("#sync_refresh SwipeRefreshLayout\n        #workflow_title TextView \"Waiting for Inspection to sync\"", s[6]);
+            Assert.Contains("TextView \"0/6 answered\"", s[8]);
+            Assert.Contains("#question_title_textview TextView \"Fire safety 0/3 answered\"", s[8]);
+            Assert.Contains("#question_title_textview TextView \"Housekeeping 0/3 answered\"", s[8]);
+            // A level: Yes/No with N/A (the settings include it) and Score; a No asks for its action.
+            Assert.Contains("#answer_na ImageView\n", s[9]);
+            Assert.Contains("#answer_score_spinner Spinner", s[9]);
+            Assert.Contains("#CategoryProgressTextView TextView \"1/3 answered\"", s[10]);
+            Assert.Matches("TextView \"Findings\"[^#]*TextView \"Recommendations\"[^#]*TextView \"Corrective Actions\"", s[12]);
+            Assert.Contains("#CategoryProgressTextView TextView \"2/3 answered\"", s[16]);
+            Assert.Contains("#answer_add_details TextView \"View details\"", s[16]);
+            // The Yes filter keeps the question answered Yes.
+            Assert.Contains("#CategoryProgressTextView TextView \"1/3 \"", s[18]);
+            Assert.Contains("\"Are the extinguishers inspected and tagged?\"", s[18]);
+            Assert.DoesNotContain("\"Are the exits clear and marked?\"", s[18]);
+            // Unanswered questions block the submit; the Missing answers filter narrows the list.
+            Assert.Contains("dialog: AlertDialog \"Please complete\"", s[20]);
+            Assert.Contains("• Checklist", s[20]);
+            Assert.Contains("\"Fire safety 1/3 unanswered\"", s[23]);
+            Assert.Contains("\"Housekeeping 3/3 unanswered\"", s[23]);
+            Assert.Contains("\"Rate the condition of the sprinkler heads\"", s[24]);
+            Assert.DoesNotContain("\"Are the exits clear and marked?\"", s[24]);
+            Assert.DoesNotContain("Fire safety", s[27]);
+            Assert.Contains("TextView \"6/6 answered\"", s[35]);
+            Assert.StartsWith("[HistoryActivity]", s[36]);
+
+            // The answers went up with the record, the action under its answer.
+            JsonArray answers = JsonNode.Parse(File.ReadAllText(Path.Combine(records, "950.json")))["Records"]["Answers"].AsArray();
+            Assert.Equal(6, answers.Count);
+            JsonNode exits = answers.Single(a => (int)a["Values"]["QuestionId"] == 9102);
+            Assert.Equal(0, (int)exits["Values"]["YesNoOther"]);
+            Assert.Equal("Replace the exit sign", (string)exits["Records"]["Task"][0]["Values"]["Title"]);
+            Assert.Equal(2, (int)answers.Single(a => (int)a["Values"]["QuestionId"] == 9103)["Values"]["Score"]);
+            Assert.Equal("Pallets stacked too high", (string)answers.Single(a => (int)a["Values"]["QuestionId"] == 9203)["Values"]["Text"]);
+            Assert.DoesNotContain("! exception", string.Join("\n", s));
+        }
+
+        [Fact]
+        public async Task MyChecklistsShowTheirDownloadsDropAFailedOneFetchANewVersionAndRemoveOnRequest()
+        {
+            await using DeviceHarness harness = await DeviceHarness.StartAsync();
+            AddChecklist(harness, "2,5", "null");
+            File.WriteAllText(Path.Combine(harness.HubData, "delays.json"), "{\"checklist\": 1500}");
+            string[] s = SignInAndRun(harness, "tap main_nav_button_settings", "tap My checklists", "tap Add checklist",
+                "tap Warehouse Safety Inspection", "tap Dock Safety Audit", "settle 300", "menu Save", "settle 30000");
+            Assert.Contains("#settings_myChecklistsArea LinearLayout\n      #settings_myChecklists TextView \"My checklists\"", s[0]);
+            Assert.Contains("#ChecklistSelection TextView \"Dock Safety Audit\"\n      #ChecklistSyncProgressSpinner ProgressBar\n", s[6]);
+            Assert.Contains("#ChecklistSelection TextView \"Warehouse Safety Inspection\"\n      #ChecklistSyncProgressSpinner ProgressBar\n", s[6]);
+            // The failed download leaves the list; the other is on the phone.
+            Assert.DoesNotContain("Dock Safety Audit", s[7]);
+            Assert.Contains("#ChecklistSelection TextView \"Warehouse Safety Inspection\"\n      #ChecklistSyncProgressSpinner ProgressBar (hidden)", s[7]);
+
+            // A new published version of the favourite arrives with the next configuration.
+            File.Delete(Path.Combine(harness.HubData, "delays.json"));
+            File.WriteAllText(Path.Combine(harness.HubData, "checklists", "43.json"), Renumber(File.ReadAllText(Path.Combine(harness.HubData, "checklists", "42.json")), -1000)
+                .Replace("\"Warehouse Safety Inspection\"", "\"Warehouse Safety Inspection v2\""));
+            File.AppendAllText(Path.Combine(harness.HubData, "modeldata", "Checklist.csv"), "Audit,43,42,8000,Inspection,Inspection,Warehouse Safety Inspection v2,WSI-2,\"2,5\",1,1,0\n");
+            string[] r = harness.RunDevice("restart", "network off", "tap main_nav_button_settings", "tap My checklists", "tap RemoveChecklistIcon", "dialog Remove");
+            Assert.Equal(9, await StoredQuestions(harness, 8000));
+            Assert.Contains("#ChecklistSelection TextView \"Warehouse Safety Inspection v2\"", r[3]);
+            Assert.Contains("dialog: AlertDialog Remove this checklist from My Checklists?\n  buttons: [Cancel] [Remove]", r[4]);
+            Assert.DoesNotContain("#ChecklistSelection", r[5]);
+            Assert.DoesNotContain("! exception", string.Join("\n", s.Concat(r)));
+        }
+
+        [Fact]
+        public async Task AddChecklistsStartsAtTheSingleRootThenTheLastSiteAndSavesOnlyWithSave()
+        {
+            await using DeviceHarness harness = await DeviceHarness.StartAsync();
+            // jdoe's primary location is not on the phone, so the single root is the default site.
+            string users = Path.Combine(harness.HubData, "users.json");
+            File.WriteAllText(users, File.ReadAllText(users).Replace("\"PrimaryLocation\": 3", "\"PrimaryLocation\": 99"));
+            AddChecklist(harness, "5");
+            string[] s = SignInAndRun(harness, "tap main_nav_button_settings", "tap My checklists", "tap Add checklist", "tap TxtLocationFilter",
+                "tap South Plant", "tap Loading Dock", "tap Dock Safety Audit", "menu Save", "tap Add checklist", "tap Warehouse Safety Inspection", "back");
+            Assert.Contains("#TxtLocationFilter TextView \"Demo Corporation\"", s[2]);
+            Assert.DoesNotContain("#checklist_selection", s[2]);
+            Assert.Contains("#TreeParentTextView TextView \"Demo Corporation\"", s[3]);
+            Assert.Contains("#checklist_selection TextView \"Dock Safety Audit\"", s[5]);
+            Assert.Contains("#checklist_selection TextView \"Warehouse Safety Inspection\"", s[5]);
+            Assert.StartsWith("[MyChecklistsManageActivity]", s[7]);
+            Assert.Contains("#ChecklistSelection TextView \"Dock Safety Audit\"", s[7]);
+            Assert.Contains("#TxtLocationFilter TextView \"Loading Dock\"", s[8]);
+            // Back discards the second choice.
+            Assert.Contains("#ChecklistSelection TextView \"Dock Safety Audit\"", s[10]);
+            Assert.DoesNotContain("\"Warehouse Safety Inspection\"", s[10]);
+            Assert.Equal(9, await StoredQuestions(harness, 9400));
+            Assert.DoesNotContain("! exception", string.Join("\n", s));
+        }
+    }
+}
