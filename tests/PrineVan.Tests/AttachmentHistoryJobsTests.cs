@@ -15,17 +15,6 @@ namespace PrineVan.Tests
     /// </summary>
     public class AttachmentHistoryJobsTests
     {
-        private static readonly string[] SignIn =
-        {
-            "type PartnerID_Textbox demo",
-            "tap PartnerID_LoginButton",
-            "type edittext_FormsLogin_Username jdoe",
-            "type edittext_FormsLogin_Password secret",
-            "tap button_FormsLogin_Login",
-            "wait OnboardingActivity",
-            "tap textbox_skip",
-        };
-
         /// <summary>Trims the incident report to its title and files, signs in and runs the commands; returns the screen after each.</summary>
         private static string[] SignInAndRun(DeviceHarness harness, params string[] commands)
         {
@@ -35,7 +24,7 @@ namespace PrineVan.Tests
             report.Descendants("Component").Elements("DataPoint").Where(d => (string)d.Attribute("Name") != "Title" && (string)d.Attribute("Name") != "Files").Remove();
             report.Descendants("Component").Where(c => !c.Elements("DataPoint").Any()).Remove();
             document.Save(forms);
-            return harness.RunDevice("jobs", SignIn.Concat(commands).ToArray()).Skip(SignIn.Length + 1).ToArray();
+            return harness.SignInAndRun(commands);
         }
 
         /// <summary>A baseline JPEG of 16x8 grey pixels: quantisation table, frame, one-code Huffman tables, two empty blocks.</summary>

@@ -26,17 +26,6 @@ namespace PrineVan.Tests
     /// </summary>
     public class BackgroundJobsTests
     {
-        private static readonly string[] SignIn =
-        {
-            "type PartnerID_Textbox demo",
-            "tap PartnerID_LoginButton",
-            "type edittext_FormsLogin_Username jdoe",
-            "type edittext_FormsLogin_Password secret",
-            "tap button_FormsLogin_Login",
-            "wait OnboardingActivity",
-            "tap textbox_skip",
-        };
-
         /// <summary>Settings, the ten toolbar taps that turn diagnostics on, then the command queue.</summary>
         private static readonly string[] CommandQueue = new[] { "tap main_nav_button_settings" }.Concat(Enumerable.Repeat("tap toolbar", 10))
             .Concat(new[] { "tap settings_buttonCommandQueue" }).ToArray();
@@ -107,7 +96,7 @@ namespace PrineVan.Tests
             // The hub times out five times on the first pull, and fails the first record pull.
             string statuses = Path.Combine(harness.HubData, "statuses.json");
             File.WriteAllText(statuses, "{\"entityresponsibilities\":[504,504,504,504,504],\"entitydata\":[500]}");
-            string queue = harness.RunDevice("queue", SignIn.Concat(CommandQueue).ToArray())[^1];
+            string queue = harness.RunDevice("queue", DeviceHarness.SignIn.Concat(CommandQueue).ToArray())[^1];
             Assert.Matches(Row("PullResponsibilitiesCommand", "Failed"), queue);
             Assert.Matches(Row("PullRecordCommand", "Running"), queue);
             Assert.Equal("{\"entityresponsibilities\":[],\"entitydata\":[]}", File.ReadAllText(statuses));
@@ -123,7 +112,7 @@ namespace PrineVan.Tests
         public async Task TheFourServicesAreScheduledOnceTheAppIsReadyAndRunWhenTheirAlarmsFire()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] s = harness.RunDevice("alarms", new[] { "alarms" }.Concat(SignIn).Concat(new[] { "tap main_nav_button_more_", "alarms" }).ToArray());
+            string[] s = harness.RunDevice("alarms", new[] { "alarms" }.Concat(DeviceHarness.SignIn).Concat(new[] { "tap main_nav_button_more_", "alarms" }).ToArray());
             Assert.Contains("fired 0 alarm(s)", s[1]);
             Assert.Contains("fired 4 alarm(s)", s[^1]);
             // The log persisting service, fired by its alarm, sent what happened since it last ran.
@@ -134,7 +123,7 @@ namespace PrineVan.Tests
         public async Task TheConfigurationCheckAfterAFormsChangeReloadsThroughTheLoadingScreenAndOffersTheNewForm()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            harness.RunDevice("signin", SignIn.Concat(new[] { "alarms" }).ToArray());
+            harness.RunDevice("signin", DeviceHarness.SignIn.Concat(new[] { "alarms" }).ToArray());
             // A check is one a minute (its command names the minute); the next one comes in a later minute.
             DateTime restart = DateTime.UtcNow;
             await Task.Delay(TimeSpan.FromSeconds(60 - restart.Second));
@@ -166,10 +155,10 @@ namespace PrineVan.Tests
             Task unassign = assign.ContinueWith(t => EditWhen(harness, "name=\"AllowPushNotifications\" value=\"true\"",
                 () => EditRecord(harness, 900, r => r["AssignedTo"] = new JsonArray()), cancel.Token), cancel.Token).Unwrap();
             string[] flip = { "tap main_nav_button_settings", "tap settings_switchPushNotifications", "wait 500", "tap main_nav_button_home", "alarms PullResponsibilitiesService" };
-            string[] s = harness.RunDevice("pulls", SignIn.Concat(flip).Concat(new[] { "tap Incident (2)", "back" }).Concat(flip)
+            string[] s = harness.RunDevice("pulls", DeviceHarness.SignIn.Concat(flip).Concat(new[] { "tap Incident (2)", "back" }).Concat(flip)
                 .Concat(new[] { "tap main_nav_button_history", "tap main_nav_button_home", "tap Incident (1)" }).ToArray());
             await Task.WhenAll(assign, unassign);
-            int at = SignIn.Length;
+            int at = DeviceHarness.SignIn.Length;
             Assert.Contains("\"Incident (1)\"", s[at]);
             Assert.Contains("\"Incident (2)\"", s[at + 5]);
             Assert.Contains("#RecordNameTextView TextView \"Spill in aisle 4\"", s[at + 6]);
@@ -184,7 +173,7 @@ namespace PrineVan.Tests
         public async Task ARevokedTokenLogsOutAtTheNextCheckAndTheServicesStop()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            harness.RunDevice("signin", SignIn);
+            harness.RunDevice("signin", DeviceHarness.SignIn);
             // The hub revokes the session; the phone starts offline, so its start checks nothing remotely.
             string state = Path.Combine(harness.HubData, "state.json");
             JsonNode hub = JsonNode.Parse(File.ReadAllText(state));
@@ -202,9 +191,9 @@ namespace PrineVan.Tests
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             AddQuickReport(harness);
-            string[] s = harness.RunDevice("logs", SignIn.Concat(new[] { "tap main_nav_button_add", "dialog Quick Report", "type @2 Trip", "tap Print",
+            string[] s = harness.RunDevice("logs", DeviceHarness.SignIn.Concat(new[] { "tap main_nav_button_add", "dialog Quick Report", "type @2 Trip", "tap Print",
                 "tap Submit", "tap main_nav_button_home", "notification Record sent", "locale fr", "alarms LogPersistingService", "locale en" }).ToArray());
-            int at = SignIn.Length;
+            int at = DeviceHarness.SignIn.Length;
             Assert.StartsWith("[HistoryActivity]", s[at + 5]);
             Assert.Contains("notification 0: Report Incident - Trip - Record sent", s[at + 5]);
             Assert.StartsWith("[HomeActivity]", s[at + 6]);

@@ -1,10 +1,8 @@
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using PrineVan.Mobile.Core.Storage.SQLite;
 using SQLite;
 using Xunit;
 
@@ -16,23 +14,6 @@ namespace PrineVan.Tests
     /// </summary>
     public class ChecklistJobsTests
     {
-        private static readonly string[] SignIn =
-        {
-            "type PartnerID_Textbox demo",
-            "tap PartnerID_LoginButton",
-            "type edittext_FormsLogin_Username jdoe",
-            "type edittext_FormsLogin_Password secret",
-            "tap button_FormsLogin_Login",
-            "wait OnboardingActivity",
-            "tap textbox_skip",
-        };
-
-        /// <summary>Signs in, then runs the commands; returns the screen after each of them.</summary>
-        private static string[] SignInAndRun(DeviceHarness harness, params string[] commands)
-        {
-            return harness.RunDevice("jobs", SignIn.Concat(commands).ToArray()).Skip(SignIn.Length + 1).ToArray();
-        }
-
         /// <summary>
         /// Lists one more checklist (id and root 44) at the locations, served as the seed checklist with
         /// its questions renumbered, or as the content given.
@@ -52,11 +33,7 @@ namespace PrineVan.Tests
         /// <summary>The questions stored on the phone under the root question (read with the storage key of the phone's session).</summary>
         private static async Task<int> StoredQuestions(DeviceHarness harness, int rootQuestionId)
         {
-            string preferences = File.ReadAllText(Path.Combine(harness.Folder, "phone", "shared_prefs", "com.prinevan.prinevan_preferences.xml"));
-            using HttpClient client = new HttpClient();
-            client.DefaultRequestHeaders.Add("Authorization", "Token " + Regex.Match(preferences, "name=\"Token\">([^<]*)<").Groups[1].Value);
-            string key = JsonNode.Parse(await client.GetStringAsync(harness.Endpoint + "syncinformation"))["StorageKey"].GetValue<string>();
-            using SQLiteConnection database = new SQLCipherConnection(Path.Combine(harness.Folder, "phone", "files", "ehs_demo_jdoe.db"), key);
+            using SQLiteConnection database = await harness.OpenDatabaseAsync();
             return database.ExecuteScalar<int>("SELECT COUNT(*) FROM question WHERE RootQuestionId = ?", rootQuestionId);
         }
 
@@ -66,7 +43,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             // The dock's checklist cannot be read when it is downloaded.
             AddChecklist(harness, "5", "null");
-            string[] s = SignInAndRun(harness, "tap main_nav_button_add", "dialog Inspection", "tap @6", "tap North Plant", "tap Warehouse 1",
+            string[] s = harness.SignInAndRun("tap main_nav_button_add", "dialog Inspection", "tap @6", "tap North Plant", "tap Warehouse 1",
                 "tap @9", "dialog Cancel", "tap @6", "back", "tap South Plant", "tap Loading Dock", "tap @9", "dialog Dock Safety Audit",
                 "dialog cancel", "network off", "tap @9", "dialog Warehouse Safety Inspection");
             // Warehouse 1 lies under North Plant (2), the dock under South Plant (5).
@@ -87,7 +64,7 @@ namespace PrineVan.Tests
             string records = Directory.CreateDirectory(Path.Combine(harness.HubData, "records", "Inspection")).FullName;
             File.WriteAllText(Path.Combine(records, "950.json"), "{\"Id\": 950, \"EntityName\": \"Inspection\", \"PartnerId\": \"demo\", \"CreatedBy\": \"msmith\", \"AssignedTo\": [\"jdoe\"],"
                 + " \"StateName\": \"Draft\", \"Version\": 1, \"Values\": {\"Title\": \"Dock walkthrough\", \"Location\": [6], \"Checklist\": [42]}, \"Records\": {}}");
-            string[] s = SignInAndRun(harness, "network off", "tap Inspection (1)", "tap Dock walkthrough", "back", "dialog No", "tap Inspection (1)",
+            string[] s = harness.SignInAndRun("network off", "tap Inspection (1)", "tap Dock walkthrough", "back", "dialog No", "tap Inspection (1)",
                 "tap Dock walkthrough", "network on", "pull sync_refresh",
                 "tap Fire safety 0/3 answered", "tap #answer_yes", "tap Are the extinguishers inspected and tagged?", "tap #answer_no",
                 "type @7 Replace the exit sign", "tap @9", "dialog 2024-07-01", "back", "tap #FilterControl", "dialog Yes", "back",
@@ -138,7 +115,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             AddChecklist(harness, "2,5", "null");
             File.WriteAllText(Path.Combine(harness.HubData, "delays.json"), "{\"checklist\": 1500}");
-            string[] s = SignInAndRun(harness, "tap main_nav_button_settings", "tap My checklists", "tap Add checklist",
+            string[] s = harness.SignInAndRun("tap main_nav_button_settings", "tap My checklists", "tap Add checklist",
                 "tap Warehouse Safety Inspection", "tap Dock Safety Audit", "settle 300", "menu Save", "settle 30000");
             Assert.Contains("#settings_myChecklistsArea LinearLayout\n      #settings_myChecklists TextView \"My checklists\"", s[0]);
             Assert.Contains("#ChecklistSelection TextView \"Dock Safety Audit\"\n      #ChecklistSyncProgressSpinner ProgressBar\n", s[6]);
@@ -168,7 +145,7 @@ namespace PrineVan.Tests
             string users = Path.Combine(harness.HubData, "users.json");
             File.WriteAllText(users, File.ReadAllText(users).Replace("\"PrimaryLocation\": 3", "\"PrimaryLocation\": 99"));
             AddChecklist(harness, "5");
-            string[] s = SignInAndRun(harness, "tap main_nav_button_settings", "tap My checklists", "tap Add checklist", "tap TxtLocationFilter",
+            string[] s = harness.SignInAndRun("tap main_nav_button_settings", "tap My checklists", "tap Add checklist", "tap TxtLocationFilter",
                 "tap South Plant", "tap Loading Dock", "tap Dock Safety Audit", "menu Save", "tap Add checklist", "tap Warehouse Safety Inspection", "back");
             Assert.Contains("#TxtLocationFilter TextView \"Demo Corporation\"", s[2]);
             Assert.DoesNotContain("#checklist_selection", s[2]);

@@ -2,9 +2,14 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using PrineVan.Mobile.Core.Storage.SQLite;
 using PrineVan.Stubs.HubServer;
+using SQLite;
 using Xunit;
 
 namespace PrineVan.Tests
@@ -15,6 +20,18 @@ namespace PrineVan.Tests
     /// </summary>
     public sealed class DeviceHarness : IAsyncDisposable
     {
+        /// <summary>Partner id and forms login as jdoe, then the first-run onboarding skipped: Home.</summary>
+        public static readonly string[] SignIn =
+        {
+            "type PartnerID_Textbox demo",
+            "tap PartnerID_LoginButton",
+            "type edittext_FormsLogin_Username jdoe",
+            "type edittext_FormsLogin_Password secret",
+            "tap button_FormsLogin_Login",
+            "wait OnboardingActivity",
+            "tap textbox_skip",
+        };
+
         private readonly WebApplication server;
 
         public string Folder { get; }
@@ -74,6 +91,27 @@ namespace PrineVan.Tests
                 Assert.True(exited, "the device did not finish its commands");
                 return ("\n" + output.Result).Split("\n> ").Select(s => s.Substring(s.IndexOf('\n') + 1)).ToArray();
             }
+        }
+
+        /// <summary>Signs in, then runs the commands; returns the screen after each of them.</summary>
+        public string[] SignInAndRun(params string[] commands)
+        {
+            return RunDevice("jobs", SignIn.Concat(commands).ToArray()).Skip(SignIn.Length + 1).ToArray();
+        }
+
+        /// <summary>The storage key the hub hands out for the phone's saved session.</summary>
+        public async Task<string> StorageKeyAsync()
+        {
+            string preferences = File.ReadAllText(Path.Combine(Folder, "phone", "shared_prefs", "com.prinevan.prinevan_preferences.xml"));
+            using HttpClient client = new HttpClient();
+            client.DefaultRequestHeaders.Add("Authorization", "Token " + Regex.Match(preferences, "name=\"Token\">([^<]*)<").Groups[1].Value);
+            return JsonNode.Parse(await client.GetStringAsync(Endpoint + "syncinformation"))["StorageKey"].GetValue<string>();
+        }
+
+        /// <summary>Opens the user's encrypted database on the phone with that key.</summary>
+        public async Task<SQLiteConnection> OpenDatabaseAsync()
+        {
+            return new SQLCipherConnection(Path.Combine(Folder, "phone", "files", "ehs_demo_jdoe.db"), await StorageKeyAsync());
         }
 
         public async ValueTask DisposeAsync()

@@ -14,23 +14,6 @@ namespace PrineVan.Tests
     /// </summary>
     public class LookupJobsTests
     {
-        private static readonly string[] SignIn =
-        {
-            "type PartnerID_Textbox demo",
-            "tap PartnerID_LoginButton",
-            "type edittext_FormsLogin_Username jdoe",
-            "type edittext_FormsLogin_Password secret",
-            "tap button_FormsLogin_Login",
-            "wait OnboardingActivity",
-            "tap textbox_skip",
-        };
-
-        /// <summary>Signs in, then runs the commands; returns the screen after each of them.</summary>
-        private static string[] SignInAndRun(DeviceHarness harness, params string[] commands)
-        {
-            return harness.RunDevice("jobs", SignIn.Concat(commands).ToArray()).Skip(SignIn.Length + 1).ToArray();
-        }
-
         private static int Count(string screen, string text)
         {
             return screen.Split('\n').Count(line => line.Contains(text));
@@ -73,7 +56,7 @@ namespace PrineVan.Tests
             witness.SetAttributeValue("Minimum", 1);
             witness.SetAttributeValue("Maximum", 2);
             document.Save(forms);
-            string[] s = SignInAndRun(harness, "tap main_nav_button_add", "dialog Report Incident",
+            string[] s = harness.SignInAndRun("tap main_nav_button_add", "dialog Report Incident",
                 "tap @4", "dialog Near Miss", "tap @10", "dialog Fire Department, County", "dialog Occupational Safety and Health Administration", "dialog OK",
                 "tap @12", "dialog kg", "tap @6", "back", "tap South Plant", "tap Loading Dock",
                 "tap @8", "type autoSuggestEditText ma", "type autoSuggestEditText smi", "tap Mary Smith",
@@ -136,7 +119,7 @@ namespace PrineVan.Tests
                 await Opened(harness, "CategoryRecordsActivity", done.Token);
                 WriteRecord(harness, 1200, "Late arrival", "Submitted", "2025-03-01");
             });
-            string[] s = SignInAndRun(harness, "tap Incident (151)", "pull recyclerViewCategoryRecords", "scroll recyclerViewCategoryRecords",
+            string[] s = harness.SignInAndRun("tap Incident (151)", "pull recyclerViewCategoryRecords", "scroll recyclerViewCategoryRecords",
                 "tap control_header_filter", "dialog Draft", "tap Round 140");
             done.Cancel();
             Assert.Equal(100, Count(s[0], "#RecordNameTextView"));
@@ -170,7 +153,7 @@ namespace PrineVan.Tests
                 await Task.Delay(2000, done.Token);
                 File.WriteAllText(delays, "{}");
             });
-            string[] s = SignInAndRun(harness, "tap Incident (1)", "settle 500", "pull recyclerViewCategoryRecords", "wait 1000",
+            string[] s = harness.SignInAndRun("tap Incident (1)", "settle 500", "pull recyclerViewCategoryRecords", "wait 1000",
                 "tap Forklift struck a rack in Warehouse 1", "settle 30000");
             done.Cancel();
             Assert.Contains("#RecordInProgressSyncSpinner ProgressBar\n", s[3]);

@@ -6,7 +6,6 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using PrineVan.Mobile.Core.Storage.SQLite;
 using SQLite;
 using Xunit;
 
@@ -18,34 +17,13 @@ namespace PrineVan.Tests
     /// </summary>
     public class RecordJobsTests
     {
-        private static readonly string[] SignIn =
-        {
-            "type PartnerID_Textbox demo",
-            "tap PartnerID_LoginButton",
-            "type edittext_FormsLogin_Username jdoe",
-            "type edittext_FormsLogin_Password secret",
-            "tap button_FormsLogin_Login",
-            "wait OnboardingActivity",
-            "tap textbox_skip",
-        };
-
         /// <summary>A new incident report (the fields are numbered as on a blank form's first tab).</summary>
         private static readonly string[] NewIncident = { "tap main_nav_button_add", "dialog Report Incident" };
 
         /// <summary>Signs in, then runs the commands; returns Home, then the screen after each of them.</summary>
         private static string[] SignInAndRun(DeviceHarness harness, params string[] commands)
         {
-            return harness.RunDevice("jobs", SignIn.Concat(commands).ToArray()).Skip(SignIn.Length).ToArray();
-        }
-
-        /// <summary>Opens the user's database with the storage key the hub hands out for the phone's session.</summary>
-        private static async Task<SQLiteConnection> OpenDatabase(DeviceHarness harness)
-        {
-            string preferences = File.ReadAllText(Path.Combine(harness.Folder, "phone", "shared_prefs", "com.prinevan.prinevan_preferences.xml"));
-            using HttpClient client = new HttpClient();
-            client.DefaultRequestHeaders.Add("Authorization", "Token " + Regex.Match(preferences, "name=\"Token\">([^<]*)<").Groups[1].Value);
-            string key = JsonNode.Parse(await client.GetStringAsync(harness.Endpoint + "syncinformation"))["StorageKey"].GetValue<string>();
-            return new SQLCipherConnection(Path.Combine(harness.Folder, "phone", "files", "ehs_demo_jdoe.db"), key);
+            return harness.RunDevice("jobs", DeviceHarness.SignIn.Concat(commands).ToArray()).Skip(DeviceHarness.SignIn.Length).ToArray();
         }
 
         private static int Count(SQLiteConnection database, string sql, params object[] arguments)
@@ -71,7 +49,7 @@ namespace PrineVan.Tests
                     await Task.Delay(200, done.Token);
                     try
                     {
-                        using SQLiteConnection database = await OpenDatabase(harness);
+                        using SQLiteConnection database = await harness.OpenDatabaseAsync();
                         if (Count(database, "SELECT count(*) FROM RecordEventEntity WHERE Title = 'Saved'") > 0)
                         {
                             File.Move(Path.Combine(harness.Folder, "900.json"), assigned);
@@ -95,7 +73,7 @@ namespace PrineVan.Tests
             Assert.Contains("dialog: AlertDialog \"Choose a form\"", s[6]);
             Assert.True(assign.IsCompletedSuccessfully, "the hub assigned the record before the refresh");
             Assert.Contains("\"Incident (2)\"", s[^1]);
-            using SQLiteConnection phone = await OpenDatabase(harness);
+            using SQLiteConnection phone = await harness.OpenDatabaseAsync();
             // A pull when the app is ready, one per empty Home shown and one for the refresh: an empty Home pulls once, not on and on.
             Assert.InRange(Count(phone, "SELECT count(*) FROM CommandEntity WHERE CommandType = 'PullResponsibilitiesCommand'"), 3, 5);
         }
@@ -164,7 +142,7 @@ namespace PrineVan.Tests
             JsonNode record = JsonNode.Parse(File.ReadAllText(Path.Combine(harness.HubData, "records", "Incident", "900.json")));
             Assert.Equal("Rack replaced", record["Values"]["Description"].GetValue<string>());
             Assert.Equal(2, record["Version"].GetValue<int>());
-            using SQLiteConnection phone = await OpenDatabase(harness);
+            using SQLiteConnection phone = await harness.OpenDatabaseAsync();
             Assert.Equal(1, Count(phone, "SELECT count(*) FROM RecordEventEntity e JOIN RecordEntity r ON r.RecordId = e.RecordId WHERE r.Title = 'Trip' AND e.Title = 'Saved'"));
             Assert.Equal(1, Count(phone, "SELECT count(*) FROM CommandEntity WHERE CommandType = 'PushRecordCommand'"));
         }
@@ -186,7 +164,7 @@ namespace PrineVan.Tests
             Assert.Equal("12.50", record["Values"]["EstimatedCost"].ToString());
             Assert.True(record["Values"]["MedicalTreatment"].GetValue<bool>());
             Assert.Equal("76281dcf-d7bf-4058-a19b-6cb26f4b57e1", record["Records"]["Witness"][0]["Values"]["WitnessPerson"].GetValue<string>());
-            using SQLiteConnection phone = await OpenDatabase(harness);
+            using SQLiteConnection phone = await harness.OpenDatabaseAsync();
             RecordEntityRow row = phone.Query<RecordEntityRow>("SELECT SyncId, SyncVersion, WorkflowEntityStateName FROM RecordEntity WHERE Title = 'Slip in hall'").Single();
             Assert.Equal(record["Id"].GetValue<int>(), row.SyncId);
             Assert.Equal(record["Version"].GetValue<int>(), row.SyncVersion);
@@ -207,7 +185,7 @@ namespace PrineVan.Tests
             Assert.StartsWith("[HomeActivity]", s[^1]);
             Assert.Contains("\"Incident (1)\"", s[^1]);
             Assert.Equal(new[] { "900.json" }, Directory.GetFiles(Path.Combine(harness.HubData, "records", "Incident")).Select(Path.GetFileName));
-            using SQLiteConnection phone = await OpenDatabase(harness);
+            using SQLiteConnection phone = await harness.OpenDatabaseAsync();
             // The unsaved draft is gone; the saved one stays inactive with its events.
             Assert.Equal(1, Count(phone, "SELECT count(*) FROM RecordEntity WHERE SyncId IS NULL"));
             Assert.Equal(0, Count(phone, "SELECT count(*) FROM RecordEntity WHERE Title = 'Trip' AND Active"));

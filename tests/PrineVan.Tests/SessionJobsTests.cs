@@ -3,9 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using PrineVan.Mobile.Core.Storage.SQLite;
 using SQLite;
 using Xunit;
 
@@ -41,15 +39,11 @@ namespace PrineVan.Tests
             return File.ReadAllText(Path.Combine(harness.Folder, "phone", "shared_prefs", name + ".xml"));
         }
 
-        /// <summary>Opens the user's database with the storage key the hub hands out for the phone's session.</summary>
+        /// <summary>Opens the user's database with the storage key the hub hands out; the key is not kept in plain text.</summary>
         private static async Task<SQLiteConnection> OpenDatabase(DeviceHarness harness)
         {
-            string token = Regex.Match(Preferences(harness, "com.prinevan.prinevan_preferences"), "name=\"Token\">([^<]*)<").Groups[1].Value;
-            using HttpClient client = new HttpClient();
-            client.DefaultRequestHeaders.Add("Authorization", "Token " + token);
-            string key = JsonNode.Parse(await client.GetStringAsync(harness.Endpoint + "syncinformation"))["StorageKey"].GetValue<string>();
-            Assert.DoesNotContain(key, Preferences(harness, "com.velocity.demo.jdoe.settings"));
-            return new SQLCipherConnection(Path.Combine(harness.Folder, "phone", "files", "ehs_demo_jdoe.db"), key);
+            Assert.DoesNotContain(await harness.StorageKeyAsync(), Preferences(harness, "com.velocity.demo.jdoe.settings"));
+            return await harness.OpenDatabaseAsync();
         }
 
         [Fact]

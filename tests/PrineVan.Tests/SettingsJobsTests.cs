@@ -13,25 +13,8 @@ namespace PrineVan.Tests
     /// </summary>
     public class SettingsJobsTests
     {
-        private static readonly string[] SignIn =
-        {
-            "type PartnerID_Textbox demo",
-            "tap PartnerID_LoginButton",
-            "type edittext_FormsLogin_Username jdoe",
-            "type edittext_FormsLogin_Password secret",
-            "tap button_FormsLogin_Login",
-            "wait OnboardingActivity",
-            "tap textbox_skip",
-        };
-
         /// <summary>Settings, then the ten toolbar taps that turn diagnostics on.</summary>
         private static readonly string[] Diagnostics = new[] { "tap main_nav_button_settings" }.Concat(Enumerable.Repeat("tap toolbar", 10)).ToArray();
-
-        /// <summary>Signs in, then runs the commands; returns the screen after each of them.</summary>
-        private static string[] SignInAndRun(DeviceHarness harness, params string[] commands)
-        {
-            return harness.RunDevice("jobs", SignIn.Concat(commands).ToArray()).Skip(SignIn.Length + 1).ToArray();
-        }
 
         private static int Count(string screen, string text)
         {
@@ -51,7 +34,7 @@ namespace PrineVan.Tests
                 + "<Action Name=\"Submit\" Title=\"Submit\"><Settings Category=\"Primary\" ActionType=\"Submit\" Argument=\"Submitted\"/></Action></MobileForm></Forms>"));
             string[] quickReport = { "tap main_nav_button_add", "dialog Quick Report", "type @2 ", "tap Submit" };
 
-            string[] first = SignInAndRun(harness, new[] { "tap main_nav_button_settings", "tap settings_switchPushNotifications" }
+            string[] first = harness.SignInAndRun(new[] { "tap main_nav_button_settings", "tap settings_switchPushNotifications" }
                 .Concat(quickReport.Select(c => c == "type @2 " ? c + "Trip" : c)).ToArray());
             Assert.Matches("#settings_textviewPartnerID TextView \"demo\"[^#]*#settings_textviewUsername TextView \"jdoe\"[^#]*#settings_textviewPrimaryLocation TextView \"Warehouse 1\"", first[0]);
             Assert.Matches("#settings_textviewLastConnected TextView \"\\d{4}-\\d\\d-\\d\\d ", first[0]);
@@ -95,7 +78,7 @@ namespace PrineVan.Tests
                 string forms = Path.Combine(harness.HubData, "forms.xml");
                 File.WriteAllText(forms, File.ReadAllText(forms).Replace("<Forms Version=\"2024.1\">", "<Forms Version=\"2024.2\">"));
             });
-            string[] s = SignInAndRun(harness, Diagnostics.Concat(new[] { "wait 1000", "tap main_nav_button_home", "tap main_nav_button_settings",
+            string[] s = harness.SignInAndRun(Diagnostics.Concat(new[] { "wait 1000", "tap main_nav_button_home", "tap main_nav_button_settings",
                 "tap settings_buttonConfigurationCheckVersionButton", "wait HomeActivity", "tap main_nav_button_settings" }).ToArray());
             done.Cancel();
             Assert.Contains("#settings_configurationArea LinearLayout (hidden)", s[0]);
@@ -115,7 +98,7 @@ namespace PrineVan.Tests
         public async Task UsageListsTheMonitorsEventsNewestFirst()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            SignInAndRun(harness);
+            harness.SignInAndRun();
             // The log persisting service empties the monitor once the app is ready; then two screens load.
             string[] s = harness.RunDevice("usage", new[] { "wait 2000" }.Concat(Diagnostics).Concat(new[] { "tap settings_buttonUsage" }).ToArray());
             string usage = s[^1];
@@ -129,7 +112,7 @@ namespace PrineVan.Tests
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             // Each screen loaded becomes a statistic pushed through the queue when the logs are persisted.
-            string[] s = SignInAndRun(harness, Enumerable.Range(0, 26).SelectMany(i => new[] { "tap main_nav_button_settings", "tap main_nav_button_more_" })
+            string[] s = harness.SignInAndRun(Enumerable.Range(0, 26).SelectMany(i => new[] { "tap main_nav_button_settings", "tap main_nav_button_more_" })
                 .Concat(new[] { "alarms" }).Concat(Diagnostics).Concat(new[] { "tap settings_buttonCommandQueue", "scroll RecyclerViewCommandQueue",
                     "tap FilterText", "dialog PullResponsibilitiesCommand", "alarms" }).ToArray());
             string[] statistics = s[^5].Split('\n').SkipWhile(l => !l.Contains("\"StatisticEntityPushDataSyncCommand\"")).Take(6).ToArray();
@@ -146,7 +129,7 @@ namespace PrineVan.Tests
         public async Task DesignGuideShowsTheDisplayMetrics()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] s = SignInAndRun(harness, Diagnostics.Concat(new[] { "tap settings_buttonDesignGuide" }).ToArray());
+            string[] s = harness.SignInAndRun(Diagnostics.Concat(new[] { "tap settings_buttonDesignGuide" }).ToArray());
             Assert.StartsWith("[DesignGuideActivity]", s[^1]);
             Assert.Contains("#metricDescription TextView \"Display Metric Density: 320, DPI: 320x320, Pixels: 720x1280\"", s[^1]);
         }
@@ -160,7 +143,7 @@ namespace PrineVan.Tests
             XDocument document = XDocument.Load(workflows);
             document.Root.Elements("WorkflowEntity").Single(e => (string)e.Attribute("Name") == "Inspection").Remove();
             document.Save(workflows);
-            string[] s = SignInAndRun(harness, "tap main_nav_button_more_", "tap LayoutFAQ", "tap Can I add photos?");
+            string[] s = harness.SignInAndRun("tap main_nav_button_more_", "tap LayoutFAQ", "tap Can I add photos?");
             Assert.Contains("#LayoutFAQ TextView \"FAQ\"", s[0]);
             string[] questions = s[1].Split('\n').Where(l => l.Contains("#view_velocity_faq_row_question")).Select(l => l.Split('"')[1]).ToArray();
             Assert.Equal(8, questions.Length);
@@ -175,7 +158,7 @@ namespace PrineVan.Tests
         public async Task ContactNeedsSubjectBodyAndConnectionAndTheMessageReachesTheServer()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] s = SignInAndRun(harness, "tap main_nav_button_more_", "tap BtnMoreActivity_Contact", "tap contactActivity_feedbackSubject", "dialog Other",
+            string[] s = harness.SignInAndRun("tap main_nav_button_more_", "tap BtnMoreActivity_Contact", "tap contactActivity_feedbackSubject", "dialog Other",
                 "tap contactActivity_button_sendFeedback", "type contactActivityFeedbackText Sync stops", "network off",
                 "tap contactActivity_button_sendFeedback", "network on", "tap contactActivity_button_sendFeedback");
             Assert.Contains("item 0: EHS audits", s[2]);
@@ -195,7 +178,7 @@ namespace PrineVan.Tests
         public async Task FeedbackSentOfflineWaitsInTheQueue()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] s = SignInAndRun(harness, new[] { "tap main_nav_button_more_", "tap BtnMoreActivity_Feedback", "tap contactActivity_feedbackSubject",
+            string[] s = harness.SignInAndRun(new[] { "tap main_nav_button_more_", "tap BtnMoreActivity_Feedback", "tap contactActivity_feedbackSubject",
                 "dialog Performance", "type contactActivityFeedbackText Lists load slowly", "network off", "tap contactActivity_button_sendFeedback", "network on", "back" }
                 .Concat(Diagnostics).Concat(new[] { "tap settings_buttonCommandQueue" }).ToArray());
             Assert.Contains("item 0: General", s[2]);
@@ -210,7 +193,7 @@ namespace PrineVan.Tests
         public async Task LicencesListTheSixNotices()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] s = SignInAndRun(harness, "tap main_nav_button_more_", "tap layout_more_list_licensing");
+            string[] s = harness.SignInAndRun("tap main_nav_button_more_", "tap layout_more_list_licensing");
             string[] names = s[1].Split('\n').Where(l => l.Contains("#view_license_section_row_software_name")).Select(l => l.Split('"')[1]).ToArray();
             Assert.Equal(new[] { "Android", "Mono", "OpenSSL", "SQL Cipher", "SQLite-net", "SQLiteNET-PCL" }, names);
             Assert.Equal(6, Count(s[1], "#view_license_section_row_license_text TextView \"(http"));
@@ -220,7 +203,7 @@ namespace PrineVan.Tests
         public async Task TermsRateAndShareHandTheirLinksToOtherApps()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] s = SignInAndRun(harness, "tap main_nav_button_more_", "tap BtnMoreActivity_Terms", "back", "tap BtnMoreActivity_PlayStore", "back",
+            string[] s = harness.SignInAndRun("tap main_nav_button_more_", "tap BtnMoreActivity_Terms", "back", "tap BtnMoreActivity_PlayStore", "back",
                 "store off", "tap BtnMoreActivity_PlayStore", "back", "tap BtnMoreActivity_ShareAndEarn");
             Assert.Contains("handed out: browser: https://www.company.example/wp-content/uploads/2017/07/Terms-and-Conditions.txt", s[1]);
             Assert.Contains("handed out: store: market://details?id=com.prinevan.prinevan", s[3]);
