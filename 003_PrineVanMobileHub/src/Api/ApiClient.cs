@@ -83,15 +83,14 @@ namespace PrineVan.Mobile.Hub.Api
             baseUri = new Uri(baseUrl);
         }
 
-        public async Task<ApiResult<string>> GetAsync(string endpoint, bool silent = false)
+        public Task<ApiResult<string>> GetAsync(string endpoint, bool silent = false)
         {
-            using (var response = await SendAsync(HttpMethod.Get, endpoint, null, true, HttpCompletionOption.ResponseContentRead, silent).ConfigureAwait(false))
-                return new ApiResult<string> { StatusCode = response.StatusCode, Result = await response.Content.ReadAsStringAsync().ConfigureAwait(false) };
+            return SendForTextAsync(HttpMethod.Get, endpoint, null, true, silent);
         }
 
         public Task<ApiResult<string>> PostJsonAsync<TData>(string endpoint, TData data, bool silent = false)
         {
-            return PostAsync(endpoint, data, true, silent);
+            return SendForTextAsync(HttpMethod.Post, endpoint, data, true, silent);
         }
 
         /// <summary>
@@ -99,7 +98,7 @@ namespace PrineVan.Mobile.Hub.Api
         /// </summary>
         public Task<ApiResult<string>> PostJsonAsyncUnauthenticated<TData>(string endpoint, TData data, bool silent = false)
         {
-            return PostAsync(endpoint, data, false, silent);
+            return SendForTextAsync(HttpMethod.Post, endpoint, data, false, silent);
         }
 
         /// <summary>
@@ -136,9 +135,9 @@ namespace PrineVan.Mobile.Hub.Api
             return headers;
         }
 
-        private async Task<ApiResult<string>> PostAsync(string endpoint, object data, bool authenticated, bool silent)
+        private async Task<ApiResult<string>> SendForTextAsync(HttpMethod method, string endpoint, object data, bool authenticated, bool silent)
         {
-            using (var response = await SendAsync(HttpMethod.Post, endpoint, data, authenticated, HttpCompletionOption.ResponseContentRead, silent).ConfigureAwait(false))
+            using (var response = await SendAsync(method, endpoint, data, authenticated, HttpCompletionOption.ResponseContentRead, silent).ConfigureAwait(false))
                 return new ApiResult<string> { StatusCode = response.StatusCode, Result = await response.Content.ReadAsStringAsync().ConfigureAwait(false) };
         }
 

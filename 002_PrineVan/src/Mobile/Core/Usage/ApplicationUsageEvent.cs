@@ -33,29 +33,13 @@ namespace PrineVan.Mobile.Core.Usage
 		public string Description { get; private set; }
 
 		/// <summary>
-		/// Creates a new event instance without context or description.
-		/// </summary>
-		public ApplicationUsageEvent(ApplicationUsageEventType type, string name)
-			: this(type, name, null, null)
-		{
-		}
-
-		/// <summary>
-		/// Creates a new event instance without description.
-		/// </summary>
-		public ApplicationUsageEvent(ApplicationUsageEventType type, string name, string context)
-			: this(type, name, context, null)
-		{
-		}
-
-		/// <summary>
 		/// Creates a new event instance.
 		/// </summary>
 		/// <param name="type">The type of event.</param>
 		/// <param name="name">The name of the event.</param>
 		/// <param name="context">The context of the event, if any.</param>
 		/// <param name="description">The description of the event, if any.</param>
-		public ApplicationUsageEvent(ApplicationUsageEventType type, string name, string context, string description)
+		public ApplicationUsageEvent(ApplicationUsageEventType type, string name, string context = null, string description = null)
 			: this(type, DateTime.UtcNow, name, context, description)
 		{
 		}

@@ -14,7 +14,7 @@ namespace PrineVan.Mobile.Hub.Orm.Entities.ValueProviders
 		/// <param name="value">The values to set.</param>
 		protected override void SetValues<TVariableType>( TVariableType value )
 		{
-			List<int> ids = DataConversionUtilities.ToIntegerCollection( value, Enumerable.Empty<int>() ).ToList();
+			List<int> ids = value.ToIntegerCollection().ToList();
 			this.Entities = Repository.GetCollection<LocationEntity>( new EntityPredicateExpression<LocationEntity>( e => ids.Contains( e.LocationId ) ) );
 		}
 	}
