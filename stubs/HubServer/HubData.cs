@@ -166,8 +166,9 @@ namespace PrineVan.Stubs.HubServer
         /// <summary>Hands out the next server id for records, child rows and files.</summary>
         public int NextId()
         {
-            int id = State()["NextId"].GetValue<int>();
-            State()["NextId"] = id + 1;
+            JsonObject state = State();
+            int id = state["NextId"].GetValue<int>();
+            state["NextId"] = id + 1;
             SaveState();
             return id;
         }

@@ -302,14 +302,10 @@ namespace PrineVan.Stubs.HubServer
         private IResult ConfigurationXml(string file, JsonObject body)
         {
             string path = data.PathOf(file);
-            if (!File.Exists(path))
+            IResult unchanged = MissingOrUnchanged(path, body);
+            if (unchanged != null)
             {
-                return Results.NotFound();
-            }
-            DateTime? since = body.Date("ModifiedSince");
-            if (since != null && File.GetLastWriteTimeUtc(path) <= since.Value)
-            {
-                return Results.NoContent();
+                return unchanged;
             }
 
             XElement root = XDocument.Load(path).Root;
@@ -321,16 +317,25 @@ namespace PrineVan.Stubs.HubServer
         {
             string model = body.Text("Model");
             string path = model == null || model.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 ? null : data.PathOf(Path.Combine("modeldata", model + ".csv"));
+            IResult unchanged = MissingOrUnchanged(path, body);
+            if (unchanged != null)
+            {
+                return unchanged;
+            }
+            return Results.Text(Csv.Page(File.ReadAllText(path), body.Int("PageNumber"), body.Int("PageSize")), "text/csv; charset=utf-8");
+        }
+
+        /// <summary>
+        /// 404 when there is no such file, 204 when it has not changed since <c>ModifiedSince</c>, else null.
+        /// </summary>
+        private static IResult MissingOrUnchanged(string path, JsonObject body)
+        {
             if (path == null || !File.Exists(path))
             {
                 return Results.NotFound();
             }
             DateTime? since = body.Date("ModifiedSince");
-            if (since != null && File.GetLastWriteTimeUtc(path) <= since.Value)
-            {
-                return Results.NoContent();
-            }
-            return Results.Text(Csv.Page(File.ReadAllText(path), body.Int("PageNumber"), body.Int("PageSize")), "text/csv; charset=utf-8");
+            return since != null && File.GetLastWriteTimeUtc(path) <= since.Value ? Results.NoContent() : null;
         }
 
         /// <summary>

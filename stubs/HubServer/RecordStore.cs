@@ -176,10 +176,14 @@ namespace PrineVan.Stubs.HubServer
             int? id = LookupId(request);
             JsonArray owner = null;
             JsonObject existing = null;
-            foreach (var group in Groups(parent).Where(g => id != null && existing == null))
+            foreach (var group in Groups(parent))
             {
-                existing = group.Value.OfType<JsonObject>().FirstOrDefault(c => c.Int("Id") == id);
-                owner = group.Value;
+                existing = id == null ? null : group.Value.OfType<JsonObject>().FirstOrDefault(c => c.Int("Id") == id);
+                if (existing != null)
+                {
+                    owner = group.Value;
+                    break;
+                }
             }
 
             if (operation == OperationRemove)
@@ -469,7 +473,7 @@ namespace PrineVan.Stubs.HubServer
         /// <summary>Whether a text value is longer than the MaxLength its field has in the model (the size of its column).</summary>
         public bool Refuses(string model, JsonNode values)
         {
-            XElement element = models?.Descendants("Model").FirstOrDefault(m => Json.Same(Attribute(m, "Name"), model));
+            XElement element = Model(model);
             return (values as JsonObject ?? new JsonObject()).Any(v => v.Value is JsonValue value && value.TryGetValue(out string text)
                 && int.TryParse(Attribute(element?.Elements("ModelField").FirstOrDefault(f => Attribute(f, "Name") == v.Key), "MaxLength"), out int maximum) && text.Length > maximum);
         }
@@ -477,9 +481,13 @@ namespace PrineVan.Stubs.HubServer
         /// <summary>The model a relationship of <paramref name="model"/> points at, or null when it is a plain field.</summary>
         public string RelatedModel(string model, string relationship)
         {
-            XElement element = models?.Descendants("Model").FirstOrDefault(m => Json.Same(Attribute(m, "Name"), model))?
-                .Elements("ModelRelationship").FirstOrDefault(r => Attribute(r, "Name") == relationship);
+            XElement element = Model(model)?.Elements("ModelRelationship").FirstOrDefault(r => Attribute(r, "Name") == relationship);
             return Attribute(element, "Model");
+        }
+
+        private XElement Model(string name)
+        {
+            return models?.Descendants("Model").FirstOrDefault(m => Json.Same(Attribute(m, "Name"), name));
         }
 
         private XElement Workflow(string entity)
