@@ -240,15 +240,7 @@ namespace Device
                     string title = (top.Activity as AppCompatActivity)?.SupportActionBar?.Title ?? (label == null ? null : ResourceTable.Resolve(label, "String"));
                     screen.AppendLine("[" + top.Activity.GetType().Name + "]" + (string.IsNullOrEmpty(title) ? string.Empty : " " + title));
                 }
-                List<View> numbered = new List<View>();
-                if (top?.Activity != null)
-                {
-                    Describe(top.Activity.Window.DecorView, screen, 1, numbered);
-                }
-                lock (Dialog.Open)
-                {
-                    Dialog.Open.ForEach(dialog => DescribeDialog(dialog, screen, numbered));
-                }
+                NumberedViews(screen);
                 lock (Toast.Shown)
                 {
                     Toast.Shown.Skip(toastsShown).ToList().ForEach(toast => screen.AppendLine("toast: " + toast.Text));
@@ -352,7 +344,7 @@ namespace Device
                 bool chosen = alert.CheckedItems != null ? alert.CheckedItems[i] : alert.CheckedItem == i;
                 screen.AppendLine("  item " + i + ": " + alert.Items[i] + (chosen ? " [x]" : string.Empty));
             }
-            View content = alert?.View ?? (dialog.Window.DecorView as ViewGroup)?.GetChildAt(0);
+            View content = DialogContent(dialog);
             if (content != null)
             {
                 Describe(content, screen, 1, numbered);
@@ -368,11 +360,32 @@ namespace Device
             return button.Text ?? resources.GetText(button.TextId);
         }
 
+        /// <summary>The dialog's own view, or the content of its window.</summary>
+        private static View DialogContent(Dialog dialog)
+        {
+            return dialog.Alert?.View ?? (dialog.Window.DecorView as ViewGroup)?.GetChildAt(0);
+        }
+
+        /// <summary>Writes the top activity's views and the open dialogs; returns the views numbered @1, @2... in that order.</summary>
+        private static List<View> NumberedViews(StringBuilder screen)
+        {
+            List<View> numbered = new List<View>();
+            if (ActivityManagerService.Top?.Activity != null)
+            {
+                Describe(ActivityManagerService.Top.Activity.Window.DecorView, screen, 1, numbered);
+            }
+            lock (Dialog.Open)
+            {
+                Dialog.Open.ForEach(dialog => DescribeDialog(dialog, screen, numbered));
+            }
+            return numbered;
+        }
+
         /// <summary>The top dialog's content, or the top activity's window.</summary>
         private static View ScreenRoot()
         {
             Dialog dialog = Dialog.TopShowing();
-            View content = dialog == null ? null : dialog.Alert?.View ?? (dialog.Window.DecorView as ViewGroup)?.GetChildAt(0);
+            View content = dialog == null ? null : DialogContent(dialog);
             return content ?? (dialog == null ? ActivityManagerService.Top?.Activity?.Window.DecorView : null);
         }
 
@@ -381,16 +394,7 @@ namespace Device
         {
             if (target.StartsWith("@") && int.TryParse(target.Substring(1), out int number))
             {
-                List<View> numbered = new List<View>();
-                StringBuilder ignored = new StringBuilder();
-                if (ActivityManagerService.Top?.Activity != null)
-                {
-                    Describe(ActivityManagerService.Top.Activity.Window.DecorView, ignored, 1, numbered);
-                }
-                lock (Dialog.Open)
-                {
-                    Dialog.Open.ForEach(dialog => DescribeDialog(dialog, ignored, numbered));
-                }
+                List<View> numbered = NumberedViews(new StringBuilder());
                 return number >= 1 && number <= numbered.Count ? numbered[number - 1] : null;
             }
             target = target.StartsWith("#") ? target.Substring(1) : target;
@@ -438,11 +442,7 @@ namespace Device
         /// <summary>Holds a finger on the view: the long press goes to it or to the nearest enclosing long-clickable view.</summary>
         private static string LongPress(string target)
         {
-            View view = FindView(target);
-            while (view != null && !view.LongClickable)
-            {
-                view = view.ParentView;
-            }
+            View view = Enclosing(FindView(target), v => v.LongClickable);
             if (view == null)
             {
                 return "nothing takes a long press on \"" + target + "\"";
@@ -454,11 +454,7 @@ namespace Device
         /// <summary>Pulls the list down (swipe to refresh) in the refresh layout, or in the one that holds the view.</summary>
         private static string Pull(string target)
         {
-            View view = FindView(target);
-            while (view != null && !(view is Android.Support.V4.Widget.SwipeRefreshLayout))
-            {
-                view = view.ParentView;
-            }
+            View view = Enclosing(FindView(target), v => v is Android.Support.V4.Widget.SwipeRefreshLayout);
             if (view == null)
             {
                 return "nothing to pull at \"" + target + "\"";
@@ -470,17 +466,23 @@ namespace Device
         /// <summary>Scrolls the list (the view, or the one that holds it) down to its last item.</summary>
         private static string Scroll(string target)
         {
-            View view = FindView(target);
-            while (view != null && !(view is Android.Support.V7.Widget.RecyclerView))
-            {
-                view = view.ParentView;
-            }
+            View view = Enclosing(FindView(target), v => v is Android.Support.V7.Widget.RecyclerView);
             if (view == null)
             {
                 return "no list at \"" + target + "\"";
             }
             ((Android.Support.V7.Widget.RecyclerView)view).ScrollToEnd();
             return null;
+        }
+
+        /// <summary>The view, or the nearest view that holds it, that matches; or null.</summary>
+        private static View Enclosing(View view, Func<View, bool> matches)
+        {
+            while (view != null && !matches(view))
+            {
+                view = view.ParentView;
+            }
+            return view;
         }
 
         private static string Type(string argument)

@@ -53,7 +53,7 @@ namespace Android.Content.PM
         public virtual IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags)
         {
             string scheme = intent.Action == Intent.ActionView ? intent.Data?.Scheme : null;
-            string package = scheme == "http" || scheme == "https" ? Browser : scheme == "market" ? Store : intent.Action == Provider.MediaStore.ActionImageCapture ? Camera : null;
+            string package = scheme == "http" || scheme == "https" ? Browser : scheme == "market" && App.ActivityManagerService.StoreInstalled ? Store : intent.Action == Provider.MediaStore.ActionImageCapture ? Camera : null;
             List<ResolveInfo> found = new List<ResolveInfo>();
             if (package != null && (intent.Package == null || intent.Package == package))
             {

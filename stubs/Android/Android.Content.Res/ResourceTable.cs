@@ -135,15 +135,20 @@ namespace Android.Content.Res
             return name == null ? null : LoadFile("layout", name);
         }
 
-        /// <summary>The XML file of the folder ("layout", "xml") with the name, any case, or null.</summary>
+        /// <summary>The XML file of the folder ("layout", "xml") with the name, any case, or null; each file is read once.</summary>
         internal static XDocument LoadFile(string folder, string name)
         {
-            string directory = Path.Combine(Folder, folder);
-            string path = Directory.Exists(directory)
-                ? Directory.GetFiles(directory, "*.xml").FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase))
-                : null;
-            return path == null ? null : XDocument.Load(path);
+            return Files.GetOrAdd(folder + "/" + name.ToLowerInvariant(), key =>
+            {
+                string directory = Path.Combine(Folder, folder);
+                string path = Directory.Exists(directory)
+                    ? Directory.GetFiles(directory, "*.xml").FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase))
+                    : null;
+                return path == null ? null : XDocument.Load(path);
+            });
         }
+
+        private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, XDocument> Files = new System.Collections.Concurrent.ConcurrentDictionary<string, XDocument>();
 
         private static void Add(Type resourceClass, string prefix)
         {

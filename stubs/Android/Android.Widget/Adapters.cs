@@ -218,14 +218,7 @@ namespace Android.Widget
         internal override void LayoutItems()
         {
             base.LayoutItems();
-            if (ChildCount > 0 && SelectedPosition < 0)
-            {
-                SetSelection(0, false);
-            }
-            for (int i = 0; i < ChildCount; i++)
-            {
-                GetChildAt(i).Visibility = i == SelectedPosition ? ViewStates.Visible : ViewStates.Gone;
-            }
+            SetSelection(ChildCount > 0 && SelectedPosition < 0 ? 0 : SelectedPosition, false);
         }
 
         public override void SetSelection(int position, bool animate)
