@@ -26,10 +26,6 @@ namespace PrineVan.Tests
     /// </summary>
     public class BackgroundJobsTests
     {
-        /// <summary>Settings, the ten toolbar taps that turn diagnostics on, then the command queue.</summary>
-        private static readonly string[] CommandQueue = new[] { "tap main_nav_button_settings" }.Concat(Enumerable.Repeat("tap toolbar", 10))
-            .Concat(new[] { "tap settings_buttonCommandQueue" }).ToArray();
-
         /// <summary>A form with a title, an action of a type the app does not know, and Submit (then History).</summary>
         private const string QuickReport = "<MobileForm Name=\"Quick Report\" Title=\"Quick Report\"><Settings EntityName=\"Incident\" StateNames=\"Draft;Submitted\"/>"
             + "<UserInterface Name=\"Incident\" Title=\"Incident\"><Component Name=\"General\" Title=\"General\"><DataPoint Name=\"Title\" Title=\"Title\">"
@@ -42,12 +38,6 @@ namespace PrineVan.Tests
         {
             string forms = Path.Combine(harness.HubData, "forms.xml");
             File.WriteAllText(forms, File.ReadAllText(forms).Replace("</Forms>", QuickReport));
-        }
-
-        private static string Received(DeviceHarness harness, string kind)
-        {
-            string path = Path.Combine(harness.HubData, "received", kind + ".jsonl");
-            return File.Exists(path) ? File.ReadAllText(path) : string.Empty;
         }
 
         private static string UserSettingsFile(DeviceHarness harness)
@@ -96,13 +86,13 @@ namespace PrineVan.Tests
             // The hub times out five times on the first pull, and fails the first record pull.
             string statuses = Path.Combine(harness.HubData, "statuses.json");
             File.WriteAllText(statuses, "{\"entityresponsibilities\":[504,504,504,504,504],\"entitydata\":[500]}");
-            string queue = harness.RunDevice("queue", DeviceHarness.SignIn.Concat(CommandQueue).ToArray())[^1];
+            string queue = harness.RunDevice("queue", DeviceHarness.SignIn.Concat(DeviceHarness.CommandQueue).ToArray())[^1];
             Assert.Matches(Row("PullResponsibilitiesCommand", "Failed"), queue);
             Assert.Matches(Row("PullRecordCommand", "Running"), queue);
             Assert.Equal("{\"entityresponsibilities\":[],\"entitydata\":[]}", File.ReadAllText(statuses));
 
             // Started again, the app runs the held pull anew; the record reaches Home.
-            string[] next = harness.RunDevice("next", CommandQueue);
+            string[] next = harness.RunDevice("next", DeviceHarness.CommandQueue);
             Assert.Contains("\"Incident (1)\"", next[0]);
             Assert.Matches(Row("PullRecordCommand", "Succeeded"), next[^1]);
             Assert.DoesNotContain("\"Running\"", next[^1]);
@@ -116,7 +106,7 @@ namespace PrineVan.Tests
             Assert.Contains("fired 0 alarm(s)", s[1]);
             Assert.Contains("fired 4 alarm(s)", s[^1]);
             // The log persisting service, fired by its alarm, sent what happened since it last ran.
-            Assert.Contains("\"Name\":\"Activity Loaded: MoreActivity\"", Received(harness, "statistic"));
+            Assert.Contains("\"Name\":\"Activity Loaded: MoreActivity\"", harness.Received("statistic"));
         }
 
         [Fact]
@@ -137,7 +127,7 @@ namespace PrineVan.Tests
             Assert.Contains("item 2: Quick Report", s[2]);
             // Scheduled again once the reloaded app is ready; the start and the reload each showed the loading screen.
             Assert.Contains("fired 4 alarm(s)", s[4]);
-            Assert.Equal(2, Received(harness, "statistic").Split('\n').Where(l => l.Length > 0).Select(l => JsonNode.Parse(l))
+            Assert.Equal(2, harness.Received("statistic").Split('\n').Where(l => l.Length > 0).Select(l => JsonNode.Parse(l))
                 .Count(e => e["Name"].GetValue<string>() == "Activity Loaded: ConfigurationLoadingActivity" && e["EventDate"].GetValue<DateTime>() > restart));
         }
 
@@ -175,10 +165,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             harness.RunDevice("signin", DeviceHarness.SignIn);
             // The hub revokes the session; the phone starts offline, so its start checks nothing remotely.
-            string state = Path.Combine(harness.HubData, "state.json");
-            JsonNode hub = JsonNode.Parse(File.ReadAllText(state));
-            hub["Sessions"] = new JsonObject();
-            File.WriteAllText(state, hub.ToJsonString());
+            harness.RevokeSessions();
             harness.DeviceOptions = new[] { "--network", "off" };
             string[] s = harness.RunDevice("revoked", "network on", "alarms TokenVerficiationService", "alarms");
             Assert.StartsWith("[HomeActivity]", s[0]);
@@ -200,8 +187,8 @@ namespace PrineVan.Tests
             Assert.StartsWith("[HistoryActivity]", s[at + 7]);
             // The new language's configuration was loaded, from History back to Home.
             Assert.Contains("\n[HomeActivity]", s[at + 8]);
-            Assert.Matches("\"Severity\":\"WARN\"[^\n]*Empty Action Control was called", Received(harness, "logentry"));
-            Assert.Contains("\"Name\":\"User Logged In\"", Received(harness, "statistic"));
+            Assert.Matches("\"Severity\":\"WARN\"[^\n]*Empty Action Control was called", harness.Received("logentry"));
+            Assert.Contains("\"Name\":\"User Logged In\"", harness.Received("statistic"));
 
             // The phone, offline since long ago, notes the connection when the network comes back.
             SetUserDate(harness, "LastConnected", "2000-01-01 12:00 AM");

@@ -32,6 +32,12 @@ namespace PrineVan.Tests
             "tap textbox_skip",
         };
 
+        /// <summary>Settings, then the ten toolbar taps that turn diagnostics on.</summary>
+        public static readonly string[] Diagnostics = new[] { "tap main_nav_button_settings" }.Concat(Enumerable.Repeat("tap toolbar", 10)).ToArray();
+
+        /// <summary>Diagnostics on, then the command queue.</summary>
+        public static readonly string[] CommandQueue = Diagnostics.Concat(new[] { "tap settings_buttonCommandQueue" }).ToArray();
+
         private readonly WebApplication server;
 
         public string Folder { get; }
@@ -97,6 +103,28 @@ namespace PrineVan.Tests
         public string[] SignInAndRun(params string[] commands)
         {
             return RunDevice("jobs", SignIn.Concat(commands).ToArray()).Skip(SignIn.Length + 1).ToArray();
+        }
+
+        /// <summary>How many lines of the screen hold the text.</summary>
+        public static int Count(string screen, string text)
+        {
+            return screen.Split('\n').Count(line => line.Contains(text));
+        }
+
+        /// <summary>What the hub has received of a kind (feedback, logentry, statistic), one JSON line each; empty when nothing.</summary>
+        public string Received(string kind)
+        {
+            string path = Path.Combine(HubData, "received", kind + ".jsonl");
+            return File.Exists(path) ? File.ReadAllText(path) : string.Empty;
+        }
+
+        /// <summary>The hub revokes every session (an administrator's edit of its state file).</summary>
+        public void RevokeSessions()
+        {
+            string state = Path.Combine(HubData, "state.json");
+            JsonNode hub = JsonNode.Parse(File.ReadAllText(state));
+            hub["Sessions"] = new JsonObject();
+            File.WriteAllText(state, hub.ToJsonString());
         }
 
         /// <summary>The storage key the hub hands out for the phone's saved session.</summary>

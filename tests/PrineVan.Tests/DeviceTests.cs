@@ -14,14 +14,7 @@ namespace PrineVan.Tests
         public async Task NewUserReachesHomeAndTheNextStartResumesTheSession()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] screens = harness.RunDevice("login",
-                "type PartnerID_Textbox demo",
-                "tap PartnerID_LoginButton",
-                "type edittext_FormsLogin_Username jdoe",
-                "type edittext_FormsLogin_Password secret",
-                "tap button_FormsLogin_Login",
-                "wait OnboardingActivity",
-                "tap textbox_skip");
+            string[] screens = harness.RunDevice("login", DeviceHarness.SignIn);
             Assert.StartsWith("[PartnerIdActivity]", screens[0]);
             Assert.StartsWith("[FormsLoginActivity]", screens[2]);
             Assert.StartsWith("[HomeActivity]", screens[7]);

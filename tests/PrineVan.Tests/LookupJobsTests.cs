@@ -14,11 +14,6 @@ namespace PrineVan.Tests
     /// </summary>
     public class LookupJobsTests
     {
-        private static int Count(string screen, string text)
-        {
-            return screen.Split('\n').Count(line => line.Contains(text));
-        }
-
         /// <summary>Waits until the app has opened the activity (the last activity it keeps in its settings).</summary>
         private static async Task Opened(DeviceHarness harness, string activity, CancellationToken token)
         {
@@ -81,8 +76,8 @@ namespace PrineVan.Tests
             Assert.Contains("@6 FormEditText \"Loading Dock\"", s[13]);
             // Suggestions from the third letter on.
             Assert.DoesNotContain("row_identifier_primary", s[15]);
-            Assert.Equal(1, Count(s[16], "row_identifier_primary TextView \"Mary Smith\""));
-            Assert.Equal(1, Count(s[16], "row_identifier_primary"));
+            Assert.Equal(1, DeviceHarness.Count(s[16], "row_identifier_primary TextView \"Mary Smith\""));
+            Assert.Equal(1, DeviceHarness.Count(s[16], "row_identifier_primary"));
             Assert.Contains("@8 FormEditText \"Mary Smith\"", s[17]);
             Assert.Contains("@15 FormEditText \"Bob Builder\"", s[20]);
             // One witness at the minimum (no remove), two at the maximum (no add).
@@ -100,7 +95,7 @@ namespace PrineVan.Tests
             Assert.Contains("@12 FormEditText \"kg\"", form);
             Assert.Contains("@6 FormEditText \"Loading Dock\"", form);
             Assert.Contains("@8 FormEditText \"Mary Smith\"", form);
-            Assert.Equal(1, Count(form, "TextView \"Relationship\""));
+            Assert.Equal(1, DeviceHarness.Count(form, "TextView \"Relationship\""));
             Assert.Contains("@15 FormEditText \"Bob Builder\"", form);
         }
 
@@ -122,15 +117,15 @@ namespace PrineVan.Tests
             string[] s = harness.SignInAndRun("tap Incident (151)", "pull recyclerViewCategoryRecords", "scroll recyclerViewCategoryRecords",
                 "tap control_header_filter", "dialog Draft", "tap Round 140");
             done.Cancel();
-            Assert.Equal(100, Count(s[0], "#RecordNameTextView"));
+            Assert.Equal(100, DeviceHarness.Count(s[0], "#RecordNameTextView"));
             Assert.Contains("#RecordNameTextView TextView \"Round 150\"", s[0]);
             Assert.DoesNotContain("\"Round 050\"", s[0]);
             Assert.Contains("#RecordNameTextView TextView \"Late arrival\"", s[1]);
             Assert.Contains("#RecordNameTextView TextView \"Round 001\"", s[2]);
             Assert.Contains("#RecordNameTextView TextView \"Forklift struck a rack in Warehouse 1\"", s[2]);
             Assert.Contains("item 0: Any\n  item 1: Draft\n  item 2: Submitted", s[3]);
-            Assert.Equal(15, Count(s[4], "#RecordStatusTextView TextView \"Draft\""));
-            Assert.Equal(15, Count(s[4], "#RecordNameTextView"));
+            Assert.Equal(15, DeviceHarness.Count(s[4], "#RecordStatusTextView TextView \"Draft\""));
+            Assert.Equal(15, DeviceHarness.Count(s[4], "#RecordNameTextView"));
             Assert.StartsWith("[FormActivity] Report Incident (Draft)", s[5]);
             Assert.Contains("FormEditText \"Round 140\"", s[5]);
         }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using SQLite;
 using Xunit;
@@ -15,23 +14,12 @@ namespace PrineVan.Tests
     /// </summary>
     public class SessionJobsTests
     {
-        private static readonly string[] SignIn =
-        {
-            "type PartnerID_Textbox demo",
-            "tap PartnerID_LoginButton",
-            "type edittext_FormsLogin_Username jdoe",
-            "type edittext_FormsLogin_Password secret",
-            "tap button_FormsLogin_Login"
-        };
+        /// <summary>The shared sign-in up to the login button, before onboarding.</summary>
+        private static readonly string[] SignIn = DeviceHarness.SignIn.TakeWhile(command => command != "wait OnboardingActivity").ToArray();
 
         private static string[] Then(params string[] commands)
         {
             return SignIn.Concat(commands).ToArray();
-        }
-
-        private static string Statistics(DeviceHarness harness)
-        {
-            return File.ReadAllText(Path.Combine(harness.HubData, "received", "statistic.jsonl"));
         }
 
         private static string Preferences(DeviceHarness harness, string name)
@@ -82,7 +70,7 @@ namespace PrineVan.Tests
             Assert.StartsWith("[FormsLoginActivity]", screens[6]);
             Assert.Contains("toast: An error occurred while logging in.", screens[6]);
             Assert.StartsWith("[OnboardingActivity]", screens[9]);
-            Assert.Contains("\"Name\":\"User Login Failed\",\"Context\":\"Username: jdoe\"", Statistics(harness));
+            Assert.Contains("\"Name\":\"User Login Failed\",\"Context\":\"Username: jdoe\"", harness.Received("statistic"));
         }
 
         [Fact]
@@ -120,11 +108,7 @@ namespace PrineVan.Tests
                 Assert.True(database.ExecuteScalar<int>("SELECT count(*) FROM sqlite_master") > 0);
             }
 
-            // The hub revokes every session (an admin edit of its state file).
-            string state = Path.Combine(harness.HubData, "state.json");
-            JsonNode hub = JsonNode.Parse(File.ReadAllText(state));
-            hub["Sessions"] = new JsonObject();
-            File.WriteAllText(state, hub.ToJsonString());
+            harness.RevokeSessions();
             Assert.StartsWith("[PartnerIdActivity]", harness.RunDevice("revoked")[0]);
         }
 
@@ -134,7 +118,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             string[] screens = harness.RunDevice("configuration", Then("wait OnboardingActivity", "tap textbox_skip", "alarms"));
             Assert.Contains("\"Incident (1)\"", screens[^1]);
-            string statistics = Statistics(harness);
+            string statistics = harness.Received("statistic");
             int loading = statistics.IndexOf("Activity Loaded: ConfigurationLoadingActivity", StringComparison.Ordinal);
             Assert.InRange(loading, 0, statistics.IndexOf("Activity Loaded: HomeActivity", StringComparison.Ordinal));
             using SQLiteConnection database = await OpenDatabase(harness);
@@ -169,11 +153,11 @@ namespace PrineVan.Tests
             Assert.DoesNotContain("name=\"Token\"", Preferences(harness, "com.prinevan.prinevan_preferences"));
 
             // The events persisted at logout are queued in the user's database and sent once they sign in again.
-            Assert.DoesNotContain("User Logged Out", Statistics(harness));
+            Assert.DoesNotContain("User Logged Out", harness.Received("statistic"));
             string[] again = harness.RunDevice("again", "tap PartnerID_LoginButton", "type edittext_FormsLogin_Password secret", "tap button_FormsLogin_Login");
             Assert.StartsWith("[PartnerIdActivity]", again[0]);
             Assert.StartsWith("[HomeActivity]", again[3]);
-            Assert.Contains("\"Name\":\"User Logged Out\"", Statistics(harness));
+            Assert.Contains("\"Name\":\"User Logged Out\"", harness.Received("statistic"));
         }
 
         [Fact]

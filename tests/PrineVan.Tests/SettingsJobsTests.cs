@@ -13,14 +13,6 @@ namespace PrineVan.Tests
     /// </summary>
     public class SettingsJobsTests
     {
-        /// <summary>Settings, then the ten toolbar taps that turn diagnostics on.</summary>
-        private static readonly string[] Diagnostics = new[] { "tap main_nav_button_settings" }.Concat(Enumerable.Repeat("tap toolbar", 10)).ToArray();
-
-        private static int Count(string screen, string text)
-        {
-            return screen.Split('\n').Count(line => line.Contains(text));
-        }
-
         [Fact]
         public async Task SettingsShowTheAccountAndTheirSwitchesPersistAndRuleSyncAndNotifications()
         {
@@ -78,7 +70,7 @@ namespace PrineVan.Tests
                 string forms = Path.Combine(harness.HubData, "forms.xml");
                 File.WriteAllText(forms, File.ReadAllText(forms).Replace("<Forms Version=\"2024.1\">", "<Forms Version=\"2024.2\">"));
             });
-            string[] s = harness.SignInAndRun(Diagnostics.Concat(new[] { "wait 1000", "tap main_nav_button_home", "tap main_nav_button_settings",
+            string[] s = harness.SignInAndRun(DeviceHarness.Diagnostics.Concat(new[] { "wait 1000", "tap main_nav_button_home", "tap main_nav_button_settings",
                 "tap settings_buttonConfigurationCheckVersionButton", "wait HomeActivity", "tap main_nav_button_settings" }).ToArray());
             done.Cancel();
             Assert.Contains("#settings_configurationArea LinearLayout (hidden)", s[0]);
@@ -100,7 +92,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             harness.SignInAndRun();
             // The log persisting service empties the monitor once the app is ready; then two screens load.
-            string[] s = harness.RunDevice("usage", new[] { "wait 2000" }.Concat(Diagnostics).Concat(new[] { "tap settings_buttonUsage" }).ToArray());
+            string[] s = harness.RunDevice("usage", new[] { "wait 2000" }.Concat(DeviceHarness.Diagnostics).Concat(new[] { "tap settings_buttonUsage" }).ToArray());
             string usage = s[^1];
             Assert.StartsWith("[UsageActivity]", usage);
             int settings = usage.IndexOf("\"Activity Loaded: SettingsActivity\"");
@@ -113,23 +105,23 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             // Each screen loaded becomes a statistic pushed through the queue when the logs are persisted.
             string[] s = harness.SignInAndRun(Enumerable.Range(0, 26).SelectMany(i => new[] { "tap main_nav_button_settings", "tap main_nav_button_more_" })
-                .Concat(new[] { "alarms" }).Concat(Diagnostics).Concat(new[] { "tap settings_buttonCommandQueue", "scroll RecyclerViewCommandQueue",
+                .Concat(new[] { "alarms" }).Concat(DeviceHarness.CommandQueue).Concat(new[] { "scroll RecyclerViewCommandQueue",
                     "tap FilterText", "dialog PullResponsibilitiesCommand", "alarms" }).ToArray());
             string[] statistics = s[^5].Split('\n').SkipWhile(l => !l.Contains("\"StatisticEntityPushDataSyncCommand\"")).Take(6).ToArray();
             Assert.Contains("\"Succeeded\"", statistics[1]);
             Assert.True(int.Parse(statistics[2].Split('"')[1]) > int.Parse(statistics[5].Split('"')[1]), "newest first");
-            Assert.Equal(50, Count(s[^5], "#view_velocity_row_text_primary"));
-            Assert.True(Count(s[^4], "#view_velocity_row_text_primary") > 50, "more rows after the scroll");
-            int pulls = Count(s[^2], "#view_velocity_row_text_primary");
-            Assert.Equal(pulls, Count(s[^2], "\"PullResponsibilitiesCommand\""));
-            Assert.Equal(pulls + 1, Count(s[^1], "\"PullResponsibilitiesCommand\""));
+            Assert.Equal(50, DeviceHarness.Count(s[^5], "#view_velocity_row_text_primary"));
+            Assert.True(DeviceHarness.Count(s[^4], "#view_velocity_row_text_primary") > 50, "more rows after the scroll");
+            int pulls = DeviceHarness.Count(s[^2], "#view_velocity_row_text_primary");
+            Assert.Equal(pulls, DeviceHarness.Count(s[^2], "\"PullResponsibilitiesCommand\""));
+            Assert.Equal(pulls + 1, DeviceHarness.Count(s[^1], "\"PullResponsibilitiesCommand\""));
         }
 
         [Fact]
         public async Task DesignGuideShowsTheDisplayMetrics()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] s = harness.SignInAndRun(Diagnostics.Concat(new[] { "tap settings_buttonDesignGuide" }).ToArray());
+            string[] s = harness.SignInAndRun(DeviceHarness.Diagnostics.Concat(new[] { "tap settings_buttonDesignGuide" }).ToArray());
             Assert.StartsWith("[DesignGuideActivity]", s[^1]);
             Assert.Contains("#metricDescription TextView \"Display Metric Density: 320, DPI: 320x320, Pixels: 720x1280\"", s[^1]);
         }
@@ -168,7 +160,7 @@ namespace PrineVan.Tests
             Assert.Contains("toast: Thank you, your message has been sent.", s[9]);
             Assert.Contains("#contactActivitySubjectText TextView\n", s[9]);
             Assert.Contains("#contactActivityFeedbackText EditText hint", s[9]);
-            string feedback = File.ReadAllText(Path.Combine(harness.HubData, "received", "feedback.jsonl"));
+            string feedback = harness.Received("feedback");
             Assert.Contains("\"Category\":\"TechnicalSupport\"", feedback);
             Assert.Contains("Subject:\\r\\nOther\\r\\nMessage:\\r\\nSync stops", feedback);
             Assert.Contains("PartnerID: demo\\r\\nUsername: jdoe\\r\\nDevice: Stand-in device", feedback);
@@ -180,7 +172,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             string[] s = harness.SignInAndRun(new[] { "tap main_nav_button_more_", "tap BtnMoreActivity_Feedback", "tap contactActivity_feedbackSubject",
                 "dialog Performance", "type contactActivityFeedbackText Lists load slowly", "network off", "tap contactActivity_button_sendFeedback", "network on", "back" }
-                .Concat(Diagnostics).Concat(new[] { "tap settings_buttonCommandQueue" }).ToArray());
+                .Concat(DeviceHarness.CommandQueue).ToArray());
             Assert.Contains("item 0: General", s[2]);
             Assert.Contains("item 2: Accessibility", s[2]);
             Assert.Contains("toast: Thank you, your message has been sent.", s[6]);
@@ -196,7 +188,7 @@ namespace PrineVan.Tests
             string[] s = harness.SignInAndRun("tap main_nav_button_more_", "tap layout_more_list_licensing");
             string[] names = s[1].Split('\n').Where(l => l.Contains("#view_license_section_row_software_name")).Select(l => l.Split('"')[1]).ToArray();
             Assert.Equal(new[] { "Android", "Mono", "OpenSSL", "SQL Cipher", "SQLite-net", "SQLiteNET-PCL" }, names);
-            Assert.Equal(6, Count(s[1], "#view_license_section_row_license_text TextView \"(http"));
+            Assert.Equal(6, DeviceHarness.Count(s[1], "#view_license_section_row_license_text TextView \"(http"));
         }
 
         [Fact]
