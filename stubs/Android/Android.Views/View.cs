@@ -65,12 +65,6 @@ namespace Android.Views
         internal int PaddingTopValue;
         internal int PaddingBottomValue;
 
-        /// <summary>The position within the parent, set by the host's layout pass.</summary>
-        internal int LayoutLeft;
-        internal int LayoutTop;
-        internal int LayoutRight;
-        internal int LayoutBottom;
-
         /// <summary>The position set by SetX and SetY.</summary>
         internal float X;
         internal float Y;
@@ -114,7 +108,8 @@ namespace Android.Views
 
         public virtual Drawable Background { get; set; }
 
-        public int Bottom => LayoutBottom;
+        /// <summary>The stand-in lays nothing out: a view's position and size are 0.</summary>
+        public int Bottom => 0;
 
         public virtual bool Clickable { get; set; }
 
@@ -124,14 +119,14 @@ namespace Android.Views
 
         public virtual bool Focusable { get; set; }
 
-        public int Height => LayoutBottom - LayoutTop;
+        public int Height => 0;
 
         /// <summary>The id FindViewById looks for; set from the layout's android:id.</summary>
         public virtual int Id { get; set; }
 
         public virtual ViewGroup.LayoutParams LayoutParameters { get; set; }
 
-        public int Left => LayoutLeft;
+        public int Left => 0;
 
         public virtual bool LongClickable { get; set; }
 
@@ -153,7 +148,7 @@ namespace Android.Views
 
         public virtual ViewStates Visibility { get; set; }
 
-        public int Width => LayoutRight - LayoutLeft;
+        public int Width => 0;
 
         public virtual IBinder WindowToken => null;
 
@@ -386,11 +381,7 @@ namespace Android.Views
         {
         }
 
-        public event EventHandler GlobalLayout;
-
-        internal void DispatchGlobalLayout()
-        {
-            GlobalLayout?.Invoke(this, EventArgs.Empty);
-        }
+        /// <summary>The stand-in runs no layout pass, so this never fires.</summary>
+        public event EventHandler GlobalLayout { add { } remove { } }
     }
 }
