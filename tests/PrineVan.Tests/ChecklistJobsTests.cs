@@ -60,50 +60,65 @@ namespace PrineVan.Tests
         public async Task InspectionChecklistIsFilledThroughItsLevelsFilteredValidatedAndItsAnswersAreSubmittedWithTheRecord()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            // An inspection of the dock with the seed checklist, assigned to jdoe.
-            string records = Directory.CreateDirectory(Path.Combine(harness.HubData, "records", "Inspection")).FullName;
-            File.WriteAllText(Path.Combine(records, "950.json"), "{\"Id\": 950, \"EntityName\": \"Inspection\", \"PartnerId\": \"demo\", \"CreatedBy\": \"msmith\", \"AssignedTo\": [\"jdoe\"],"
-                + " \"StateName\": \"Draft\", \"Version\": 1, \"Values\": {\"Title\": \"Dock walkthrough\", \"Location\": [6], \"Checklist\": [42]}, \"Records\": {}}");
-            string[] s = harness.SignInAndRun("network off", "tap Inspection (1)", "tap Dock walkthrough", "back", "dialog No", "tap Inspection (1)",
-                "tap Dock walkthrough", "network on", "pull sync_refresh",
+            AddChecklist(harness, "2,5");
+            string overdue = System.DateTime.Today.AddDays(-5).ToString("yyyy-MM-dd"), due = System.DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
+            string[] s = harness.SignInAndRun("tap main_nav_button_add", "dialog Inspection", "type @2 Dock walkthrough", "tap @6", "tap North Plant",
+                "tap Warehouse 1", "tap @9", "dialog Warehouse Safety Inspection", "network off", "tap @9", "dialog Dock Safety Audit", "back", "back",
+                "dialog Yes", "tap Inspection (1)", "tap Dock walkthrough", "network on", "pull sync_refresh", "tap @9", "dialog Warehouse Safety Inspection",
                 "tap Fire safety 0/3 answered", "tap #answer_yes", "tap Are the extinguishers inspected and tagged?", "tap #answer_no",
-                "type @7 Replace the exit sign", "tap @9", "dialog 2024-07-01", "back", "tap #FilterControl", "dialog Yes", "back",
+                "type @7 Replace the exit sign", "tap @9", "dialog " + overdue, "tap Add Action", "type @12 Repaint the floor marks", "tap @15", "dialog " + due,
+                "back", "tap #FilterControl", "dialog Yes", "back", "tap Filter", "dialog Overdue", "tap Fire safety 1/3 overdue", "back", "tap Filter", "dialog Due",
                 "tap Submit", "dialog OK", "tap Filter", "dialog Missing answers", "tap Fire safety 1/3 unanswered", "tap #answer_score_spinner",
                 "dialog 3 - Fair", "back", "tap Housekeeping 3/3 unanswered", "tap #answer_score_spinner", "dialog 5 - Good", "tap #answer_yes",
                 "type #answer_text Pallets stacked too high", "back", "tap Filter", "dialog Show all", "tap Submit");
-            // Offline the checklist's download waits in the queue; a pull downloads it and shows its question tree.
-            Assert.Contains("#sync_refresh SwipeRefreshLayout\n        #workflow_title TextView \"Waiting for Inspection to sync\"", s[6]);
-            Assert.Contains("TextView \"0/6 answered\"", s[8]);
-            Assert.Contains("#question_title_textview TextView \"Fire safety 0/3 answered\"", s[8]);
-            Assert.Contains("#question_title_textview TextView \"Housekeeping 0/3 answered\"", s[8]);
+            // A new inspection shows the picked checklist's questions at once.
+            Assert.Contains("TextView \"Warehouse Safety Inspection\"\n      @13 TextView \"0/6 answered\"", s[7]);
+            Assert.Contains("#question_title_textview TextView \"Fire safety 0/3 answered\"", s[7]);
+            // Offline another checklist's download waits in the queue; a pull downloads it and shows its question tree.
+            Assert.Contains("#sync_refresh SwipeRefreshLayout\n        #workflow_title TextView \"Waiting for Inspection to sync\"", s[15]);
+            Assert.Contains("TextView \"Dock Safety Audit\"\n      @13 TextView \"0/6 answered\"", s[17]);
+            Assert.Contains("#question_title_textview TextView \"Housekeeping 0/3 answered\"", s[17]);
+            // Picking the first again rebinds its questions in the same list.
+            Assert.Contains("TextView \"Warehouse Safety Inspection\"\n      @13 TextView \"0/6 answered\"", s[19]);
+            Assert.Equal(1, DeviceHarness.Count(s[19], "\"Fire safety 0/3 answered\""));
             // A level: Yes/No with N/A (the settings include it) and Score; a No asks for its action.
-            Assert.Contains("#answer_na ImageView\n", s[9]);
-            Assert.Contains("#answer_score_spinner Spinner", s[9]);
-            Assert.Contains("#CategoryProgressTextView TextView \"1/3 answered\"", s[10]);
-            Assert.Matches("TextView \"Findings\"[^#]*TextView \"Recommendations\"[^#]*TextView \"Corrective Actions\"", s[12]);
-            Assert.Contains("#CategoryProgressTextView TextView \"2/3 answered\"", s[16]);
-            Assert.Contains("#answer_add_details TextView \"View details\"", s[16]);
+            Assert.Contains("#answer_na ImageView\n", s[20]);
+            Assert.Contains("#answer_score_spinner Spinner", s[20]);
+            Assert.Contains("#CategoryProgressTextView TextView \"1/3 answered\"", s[21]);
+            Assert.Matches("TextView \"Findings\"[^#]*TextView \"Recommendations\"[^#]*TextView \"Corrective Actions\"", s[23]);
+            Assert.Contains("#CategoryProgressTextView TextView \"2/3 answered\"", s[31]);
+            Assert.Contains("#answer_add_details TextView \"View details\"", s[31]);
             // The Yes filter keeps the question answered Yes.
-            Assert.Contains("#CategoryProgressTextView TextView \"1/3 \"", s[18]);
-            Assert.Contains("\"Are the extinguishers inspected and tagged?\"", s[18]);
-            Assert.DoesNotContain("\"Are the exits clear and marked?\"", s[18]);
+            Assert.Contains("#CategoryProgressTextView TextView \"1/3 \"", s[33]);
+            Assert.Contains("\"Are the extinguishers inspected and tagged?\"", s[33]);
+            Assert.DoesNotContain("\"Are the exits clear and marked?\"", s[33]);
+            // The question with an action due five days ago is overdue, and with one due in ten days it is due; the others are neither.
+            foreach (string filtered in new[] { s[36], s[40] })
+            {
+                Assert.DoesNotContain("Housekeeping", filtered);
+            }
+            Assert.Contains("TextView \"1/6 overdue\"", s[36]);
+            Assert.Contains("\"Are the exits clear and marked?\"", s[37]);
+            Assert.DoesNotContain("\"Are the extinguishers inspected and tagged?\"", s[37]);
+            Assert.Contains("#question_title_textview TextView \"Fire safety 1/3 due\"", s[40]);
             // Unanswered questions block the submit; the Missing answers filter narrows the list.
-            Assert.Contains("dialog: AlertDialog \"Please complete\"", s[20]);
-            Assert.Contains("• Checklist", s[20]);
-            Assert.Contains("\"Fire safety 1/3 unanswered\"", s[23]);
-            Assert.Contains("\"Housekeeping 3/3 unanswered\"", s[23]);
-            Assert.Contains("\"Rate the condition of the sprinkler heads\"", s[24]);
-            Assert.DoesNotContain("\"Are the exits clear and marked?\"", s[24]);
-            Assert.DoesNotContain("Fire safety", s[27]);
-            Assert.Contains("TextView \"6/6 answered\"", s[35]);
-            Assert.StartsWith("[HistoryActivity]", s[36]);
+            Assert.Contains("dialog: AlertDialog \"Please complete\"", s[41]);
+            Assert.Contains("• Checklist", s[41]);
+            Assert.Contains("\"Fire safety 1/3 unanswered\"", s[44]);
+            Assert.Contains("\"Housekeeping 3/3 unanswered\"", s[44]);
+            Assert.Contains("\"Rate the condition of the sprinkler heads\"", s[45]);
+            Assert.DoesNotContain("\"Are the exits clear and marked?\"", s[45]);
+            Assert.DoesNotContain("Fire safety", s[48]);
+            Assert.Contains("TextView \"6/6 answered\"", s[56]);
+            Assert.StartsWith("[HistoryActivity]", s[57]);
 
-            // The answers went up with the record, the action under its answer.
-            JsonArray answers = JsonNode.Parse(File.ReadAllText(Path.Combine(records, "950.json")))["Records"]["Answers"].AsArray();
+            // The answers went up with the record, the actions under their answer.
+            JsonArray answers = JsonNode.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(harness.HubData, "records", "Inspection")).Single()))["Records"]["Answers"].AsArray();
             Assert.Equal(6, answers.Count);
             JsonNode exits = answers.Single(a => (int)a["Values"]["QuestionId"] == 9102);
             Assert.Equal(0, (int)exits["Values"]["YesNoOther"]);
             Assert.Equal("Replace the exit sign", (string)exits["Records"]["Task"][0]["Values"]["Title"]);
+            Assert.Equal(2, exits["Records"]["Task"].AsArray().Count);
             Assert.Equal(2, (int)answers.Single(a => (int)a["Values"]["QuestionId"] == 9103)["Values"]["Score"]);
             Assert.Equal("Pallets stacked too high", (string)answers.Single(a => (int)a["Values"]["QuestionId"] == 9203)["Values"]["Text"]);
             Assert.DoesNotContain("! exception", string.Join("\n", s));

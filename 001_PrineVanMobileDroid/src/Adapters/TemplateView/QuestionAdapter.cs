@@ -213,6 +213,12 @@ namespace PrineVan.Mobile.Droid.Adapters.TemplateView
 								// none has been recorded yet.
 								shouldAdd = (answerInfo.Answered && answerInfo.Answer != null && !answerInfo.HasAction && Core.Storage.Orm.Entity.Utilities.AnswerUtilities.RequiresAction(answerInfo, Settings));
 								break;
+							case ChecklistQuestionFilters.OverdueActions:
+							case ChecklistQuestionFilters.PendingDueActions:
+								// Kept when an action of the answer is due before today (overdue),
+								// or today or later (due).
+								shouldAdd = Core.Storage.Orm.Entity.Utilities.AnswerUtilities.HasActionDueViaRelationship(answerInfo, Filter);
+								break;
 							case ChecklistQuestionFilters.FindingRequired:
 								// Kept when the answer requires a finding under the settings but
 								// none has been recorded yet.

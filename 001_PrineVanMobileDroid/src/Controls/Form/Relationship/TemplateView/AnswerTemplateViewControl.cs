@@ -311,7 +311,14 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView
 
 		public void ConsumeValueChange(string key)
 		{
-
+			int? checklistId;
+			// A checklist picked or defaulted after the data bind, or another one picked later,
+			// is loaded and bound in place of the one held.
+			if (this.ConfigurationContext.GetVariableValue<int?>("Checklist", "Id", out checklistId) && checklistId.HasValue && checklistId.Value != this.Checklist?.Id)
+			{
+				this.Checklist = Repository.GetSingle<ChecklistEntity, int>(checklistId.Value);
+				this.DataBindChecklist();
+			}
 		}
 		private void ChecklistLevelControl_CategoryClicked(object sender, ViewHolderEventArgs<QuestionEntity> e)
 		{
@@ -506,8 +513,8 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView
 
 		private void ListenForChecklistCommandMessages(int commandId)
 		{
-			// This control sets up only one set of receivers. The flag is never cleared here, so
-			// later calls keep the first command id.
+			// This control sets up one set of receivers at a time. The flag is cleared when they
+			// are unregistered, so the download of a checklist picked later is listened for.
 			if (!this.ListeningForCommand)
 			{
 				Android.Content.Context context = Android.App.Application.Context;
@@ -519,12 +526,14 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView
 					this.ChecklistAvailable();
 					if (broadcastManager != null && messageBroadcastReceiver != null)
 						broadcastManager.UnregisterReceiver(messageBroadcastReceiver);
+					this.ListeningForCommand = false;
 				};
 				messageBroadcastReceiver.CommandFailed += (o, e) =>
 				{
 					this.ChecklistSyncFailed();
 					if (broadcastManager != null && messageBroadcastReceiver != null)
 						broadcastManager.UnregisterReceiver(messageBroadcastReceiver);
+					this.ListeningForCommand = false;
 				};
 
 				IntentFilter intentFilter = new IntentFilter();

@@ -70,6 +70,14 @@ namespace PrineVan.Mobile.Core.Data.Checklist
                         !a.HasAction &&
                         a.RequiresAction(settings)
                     );
+                // Counts questions with an action due before today (overdue), or due today or
+                // later (due).
+                case ChecklistQuestionFilters.OverdueActions:
+                case ChecklistQuestionFilters.PendingDueActions:
+                    return info.AnswersInformation.Values.Count(a =>
+                        relaventQuestions.Contains(a.QuestionID) &&
+                        a.HasActionDueViaRelationship(filter)
+                    );
                 case ChecklistQuestionFilters.RequireFindings:
                     return info.AnswersInformation.Values.Count(a =>
                         relaventQuestions.Contains(a.QuestionID) &&
@@ -104,6 +112,10 @@ namespace PrineVan.Mobile.Core.Data.Checklist
                     return ApplicationStringProvider.GetString("Form_Checklist_Category_Progress_RequireActions");
                 case ChecklistQuestionFilters.RequireFindings:
                     return ApplicationStringProvider.GetString("Form_Checklist_Category_Progress_RequireFindings");
+                case ChecklistQuestionFilters.OverdueActions:
+                    return ApplicationStringProvider.GetString("Form_Checklist_Category_Progress_OverdueActions");
+                case ChecklistQuestionFilters.PendingDueActions:
+                    return ApplicationStringProvider.GetString("Form_Checklist_Category_Progress_PendingDueActions");
             }
             // An unlisted filter gives null, which then shows as empty text in the progress
             // string.

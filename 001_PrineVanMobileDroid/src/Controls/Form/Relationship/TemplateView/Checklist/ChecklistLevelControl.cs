@@ -75,8 +75,9 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView.Checklis
         }
 
         /// <summary>
-        /// Call this only once: every call adds another RecyclerView and builds a new adapter. The
-        /// flags must be set before the call because they are copied into the adapter.
+        /// Every call builds a new adapter; the RecyclerView is added by the first call and reused
+        /// by later ones. The flags must be set before the call because they are copied into the
+        /// adapter.
         /// </summary>
         public void DataBind(int? source, ChecklistSettings checklistSettings, IEnumerable<QuestionEntity> data, ChecklistQuestionInformation checklistQuestionInformation, ChecklistQuestionFilters filter) {
             this.QuestionAdapter = new QuestionAdapter(source, checklistSettings, data, checklistQuestionInformation);
@@ -87,6 +88,12 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView.Checklis
             this.QuestionAdapter.CategoryClicked                += this.Adapter_CategoryClicked;
             this.QuestionAdapter.QuestionAnswered               += this.Adapter_QuestionAnswered;
             this.QuestionAdapter.AnswerDetailsClicked           += this.Adapter_AnswerDetailsClicked;
+
+            if (this.QuestionRecyclerView != null) {
+                this.QuestionRecyclerView.SetAdapter(this.QuestionAdapter);
+                this.QuestionAdapter.DataBind();
+                return;
+            }
 
             var layoutManager = new LinearLayoutManager(this.Context);
             // The listener is given a threshold of 5 along with the layout manager. It raises
@@ -107,6 +114,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView.Checklis
             list.SetAdapter(this.QuestionAdapter);
             list.AddOnScrollListener(recyclerOnScrollListener);
             this.AddView(list, new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
+            this.QuestionRecyclerView = list;
 
             // The adapter loads its data only after it is attached to the list.
             this.QuestionAdapter.DataBind();

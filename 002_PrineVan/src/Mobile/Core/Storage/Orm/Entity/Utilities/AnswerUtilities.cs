@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PrineVan.Mobile.Core.Data.Checklist;
+using PrineVan.Mobile.Core.DataConversion;
 using PrineVan.Mobile.Core.Storage.Orm.Entity;
 using PrineVan.Mobile.Core.UI.Controller;
 
@@ -525,6 +526,32 @@ namespace PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities
 
 
             return false;
+        }
+
+
+        /// <summary>
+        /// Determines if a given question instance has an action, of its own or of one of its findings as in HasActionViaRelationship, that is due before today (overdue) or due today or later (pending due)
+        /// </summary>
+        /// <param name="answerInfo"> Supplies information about an answer </param>
+        /// <param name="filter"> Supplies <see cref="ChecklistQuestionFilters.OverdueActions"/> or <see cref="ChecklistQuestionFilters.PendingDueActions"/> </param>
+        /// <returns> <c>True</c> if such an action exists for the question, <c>false</c> otherwise </returns>
+        public static bool HasActionDueViaRelationship(this ChecklistQuestionInformation.AnswerInformation answerInfo, ChecklistQuestionFilters filter)
+        {
+            if (!answerInfo.RelationshipID.HasValue)
+            {
+                return false;
+            }
+
+
+            // The answer's own tasks, then those of its findings (valid or not).
+            var parentType = EntityParentUtilities.GetParentType<RelationshipEntity>();
+            var parentIds = new List<int> { answerInfo.RelationshipID.Value };
+            parentIds.AddRange(Repository.GetCollection<RelationshipEntity>(
+                GetAnswerRelationshipFilters(parentType, answerInfo.RelationshipID.Value, "Finding", false)).Select(f => f.RelationshipId));
+            // As for overdue records, only the day counts: an action due today is due, not overdue.
+            return parentIds.SelectMany(id => Repository.GetCollection<RelationshipEntity>(GetAnswerRelationshipFilters(parentType, id, "Task")))
+                .Select(task => DataEntityUtilities.MergeData(task, DataTarget.All).TryGetValue("DueDate", out object dueDate) ? dueDate.ToDateTime() : null)
+                .Any(dueDate => dueDate.HasValue && (dueDate.Value.Date < DateTime.Today) == (filter == ChecklistQuestionFilters.OverdueActions));
         }
 
 
