@@ -33,22 +33,22 @@ namespace PrineVan.Tests
             Assert.Contains("#settings_textviewAppVersion TextView \"1.0.0.0\"", first[0]);
             Assert.Contains("#settings_textviewDeviceModel TextView \"Stand-in device\"", first[0]);
             Assert.Contains("#settings_textviewDatabaseVersion TextView \"10\"", first[0]);
-            Assert.Contains("#settings_switchSyncOnWifi Switch [off]", first[0]);
-            Assert.Contains("#settings_switchPushNotifications Switch [on]", first[0]);
+            Assert.Contains("#settings_switchSyncOnWifi Switch \"Sync over Wi-Fi only\" [off]", first[0]);
+            Assert.Contains("#settings_switchPushNotifications Switch \"Push notifications\" [on]", first[0]);
             // Notifications off: the record is sent, and no notification is posted.
             Assert.Contains(Directory.GetFiles(Path.Combine(harness.HubData, "records", "Incident")), f => File.ReadAllText(f).Contains("Trip"));
             Assert.DoesNotContain("notification", first[^1]);
 
             string[] second = harness.RunDevice("notify", new[] { "tap main_nav_button_settings", "tap settings_switchPushNotifications", "tap settings_switchSyncOnWifi" }
                 .Concat(quickReport.Select(c => c == "type @2 " ? c + "Fall" : c)).ToArray());
-            Assert.Contains("#settings_switchPushNotifications Switch [off]", second[1]);
+            Assert.Contains("#settings_switchPushNotifications Switch \"Push notifications\" [off]", second[1]);
             Assert.Contains("notification 0: Report Incident - Fall - Record sent", second[^1]);
 
             // Wi-Fi only: mobile data alone counts as offline; Wi-Fi next to mobile data is online.
             string[] third = harness.RunDevice("wifi", "tap main_nav_button_settings", "network mobile", "tap main_nav_button_more_", "tap BtnMoreActivity_Contact",
                 "tap contactActivity_feedbackSubject", "dialog Other", "type contactActivityFeedbackText Hello",
                 "tap contactActivity_button_sendFeedback", "network both", "tap contactActivity_button_sendFeedback");
-            Assert.Contains("#settings_switchSyncOnWifi Switch [on]", third[1]);
+            Assert.Contains("#settings_switchSyncOnWifi Switch \"Sync over Wi-Fi only\" [on]", third[1]);
             Assert.Contains("toast: A network connection is required.", third[8]);
             Assert.Contains("toast: Thank you, your message has been sent.", third[10]);
             Assert.DoesNotContain("! exception", string.Join("\n", first.Concat(second).Concat(third)));
