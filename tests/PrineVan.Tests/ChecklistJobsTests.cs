@@ -79,6 +79,7 @@ namespace PrineVan.Tests
             // A level: Yes/No with N/A (the settings include it) and Score; a No asks for its action.
             Assert.Contains("#answer_na ImageView\n", s[9]);
             Assert.Contains("#answer_score_spinner Spinner", s[9]);
+            Assert.Contains("#answer_add_details TextView \"Add details\"", s[9]);
             Assert.Contains("#CategoryProgressTextView TextView \"1/3 answered\"", s[10]);
             Assert.Matches("TextView \"Findings\"[^#]*TextView \"Recommendations\"[^#]*TextView \"Corrective Actions\"", s[12]);
             Assert.Contains("#CategoryProgressTextView TextView \"2/3 answered\"", s[16]);

@@ -51,6 +51,7 @@ namespace PrineVan.Tests
                 "type PartnerID_Textbox nosuch", "tap PartnerID_LoginButton",
                 "type PartnerID_Textbox old", "tap PartnerID_LoginButton", "dialog Yes", "back",
                 "network off", "type PartnerID_Textbox demo", "tap PartnerID_LoginButton", "network on", "tap PartnerID_LoginButton");
+            Assert.Contains("#PartnerID_LoginButton Button \"Log in\"", screens[0]);
             Assert.Contains("toast: Please enter your partner ID.", screens[1]);
             Assert.Contains("toast: This partner ID is not valid.", screens[3]);
             Assert.Contains("dialog: AlertDialog \"Update required\"", screens[5]);
@@ -66,6 +67,7 @@ namespace PrineVan.Tests
             string[] screens = harness.RunDevice("forms", "type PartnerID_Textbox demo", "tap PartnerID_LoginButton", "tap button_FormsLogin_Login",
                 "type edittext_FormsLogin_Username jdoe", "type edittext_FormsLogin_Password wrong", "tap button_FormsLogin_Login",
                 "type edittext_FormsLogin_Password secret", "tap button_FormsLogin_Login", "wait OnboardingActivity", "alarms");
+            Assert.Contains("#button_FormsLogin_Login Button \"Log in\"\n  #button_FormsLogin_Back TextView \"Change partner ID\"", screens[2]);
             Assert.Contains("toast: Please enter your user name and password.", screens[3]);
             Assert.StartsWith("[FormsLoginActivity]", screens[6]);
             Assert.Contains("toast: An error occurred while logging in.", screens[6]);
@@ -137,7 +139,7 @@ namespace PrineVan.Tests
             string[] screens = harness.RunDevice("onboarding", Then("wait OnboardingActivity", "tap nextButton"));
             Assert.StartsWith("[OnboardingActivity]", screens[6]);
             Assert.Contains("#nextButton Button \"Done\"", screens[6]);
-            Assert.Contains("#textbox_skip TextView", screens[6]);
+            Assert.Contains("#textbox_skip TextView \"Skip\"", screens[6]);
             Assert.StartsWith("[HomeActivity]", screens[7]);
             Assert.StartsWith("[HomeActivity]", harness.RunDevice("next start")[0]);
         }

@@ -197,6 +197,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             string[] s = harness.SignInAndRun("tap main_nav_button_more_", "tap BtnMoreActivity_Terms", "back", "tap BtnMoreActivity_PlayStore", "back",
                 "store off", "tap BtnMoreActivity_PlayStore", "back", "tap BtnMoreActivity_ShareAndEarn");
+            Assert.Contains("#BtnMoreActivity_PlayStore TextView \"Rate the app\"\n  #BtnMoreActivity_ShareAndEarn TextView \"Share the app\"", s[0]);
             Assert.Contains("handed out: browser: https://www.company.example/wp-content/uploads/2017/07/Terms-and-Conditions.txt", s[1]);
             Assert.Contains("handed out: store: market://details?id=com.prinevan.prinevan", s[3]);
             Assert.Contains("handed out: browser: http://play.google.com/store/apps/details?id=com.prinevan.prinevan", s[6]);
