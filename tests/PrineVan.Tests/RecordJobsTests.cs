@@ -50,7 +50,7 @@ namespace PrineVan.Tests
                     try
                     {
                         using SQLiteConnection database = await harness.OpenDatabaseAsync();
-                        if (Count(database, "SELECT count(*) FROM RecordEventEntity WHERE Title = 'Saved'") > 0)
+                        if (Count(database, "SELECT count(*) FROM RecordEventEntity WHERE Title = ?", "Saved") > 0)
                         {
                             File.Move(Path.Combine(harness.Folder, "900.json"), assigned);
                             return;
@@ -75,7 +75,7 @@ namespace PrineVan.Tests
             Assert.Contains("\"Incident (2)\"", s[^1]);
             using SQLiteConnection phone = await harness.OpenDatabaseAsync();
             // A pull when the app is ready, one per empty Home shown and one for the refresh: an empty Home pulls once, not on and on.
-            Assert.InRange(Count(phone, "SELECT count(*) FROM CommandEntity WHERE CommandType = 'PullResponsibilitiesCommand'"), 3, 5);
+            Assert.InRange(Count(phone, "SELECT count(*) FROM CommandEntity WHERE CommandType = ?", "PullResponsibilitiesCommand"), 3, 5);
         }
 
         [Fact]
@@ -143,8 +143,8 @@ namespace PrineVan.Tests
             Assert.Equal("Rack replaced", record["Values"]["Description"].GetValue<string>());
             Assert.Equal(2, record["Version"].GetValue<int>());
             using SQLiteConnection phone = await harness.OpenDatabaseAsync();
-            Assert.Equal(1, Count(phone, "SELECT count(*) FROM RecordEventEntity e JOIN RecordEntity r ON r.RecordId = e.RecordId WHERE r.Title = 'Trip' AND e.Title = 'Saved'"));
-            Assert.Equal(1, Count(phone, "SELECT count(*) FROM CommandEntity WHERE CommandType = 'PushRecordCommand'"));
+            Assert.Equal(1, Count(phone, "SELECT count(*) FROM RecordEventEntity e JOIN RecordEntity r ON r.RecordId = e.RecordId WHERE r.Title = ? AND e.Title = ?", "Trip", "Saved"));
+            Assert.Equal(1, Count(phone, "SELECT count(*) FROM CommandEntity WHERE CommandType = ?", "PushRecordCommand"));
         }
 
         [Fact]
@@ -165,7 +165,7 @@ namespace PrineVan.Tests
             Assert.True(record["Values"]["MedicalTreatment"].GetValue<bool>());
             Assert.Equal("76281dcf-d7bf-4058-a19b-6cb26f4b57e1", record["Records"]["Witness"][0]["Values"]["WitnessPerson"].GetValue<string>());
             using SQLiteConnection phone = await harness.OpenDatabaseAsync();
-            RecordEntityRow row = phone.Query<RecordEntityRow>("SELECT SyncId, SyncVersion, WorkflowEntityStateName FROM RecordEntity WHERE Title = 'Slip in hall'").Single();
+            RecordEntityRow row = phone.Query<RecordEntityRow>("SELECT SyncId, SyncVersion, WorkflowEntityStateName FROM RecordEntity WHERE Title = ?", "Slip in hall").Single();
             Assert.Equal(record["Id"].GetValue<int>(), row.SyncId);
             Assert.Equal(record["Version"].GetValue<int>(), row.SyncVersion);
             Assert.Equal("Submitted", row.WorkflowEntityStateName);
@@ -188,9 +188,9 @@ namespace PrineVan.Tests
             using SQLiteConnection phone = await harness.OpenDatabaseAsync();
             // The unsaved draft is gone; the saved one stays inactive with its events.
             Assert.Equal(1, Count(phone, "SELECT count(*) FROM RecordEntity WHERE SyncId IS NULL"));
-            Assert.Equal(0, Count(phone, "SELECT count(*) FROM RecordEntity WHERE Title = 'Trip' AND Active"));
-            Assert.Equal("Saved,Deleted", string.Join(",", phone.QueryScalars<string>("SELECT e.Title FROM RecordEventEntity e JOIN RecordEntity r ON r.RecordId = e.RecordId WHERE r.Title = 'Trip' ORDER BY e.EventId")));
-            Assert.Equal(0, Count(phone, "SELECT count(*) FROM CommandEntity WHERE CommandType = 'PushRecordCommand'"));
+            Assert.Equal(0, Count(phone, "SELECT count(*) FROM RecordEntity WHERE Title = ? AND Active", "Trip"));
+            Assert.Equal("Saved,Deleted", string.Join(",", phone.QueryScalars<string>("SELECT e.Title FROM RecordEventEntity e JOIN RecordEntity r ON r.RecordId = e.RecordId WHERE r.Title = ? ORDER BY e.EventId", "Trip")));
+            Assert.Equal(0, Count(phone, "SELECT count(*) FROM CommandEntity WHERE CommandType = ?", "PushRecordCommand"));
         }
 
         /// <summary>The sync columns of a stored record.</summary>
