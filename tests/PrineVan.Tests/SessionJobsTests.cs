@@ -99,6 +99,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             string[] screens = harness.RunDevice("session", Then("wait OnboardingActivity", "tap textbox_skip", "tap main_nav_button_settings"));
             Assert.Contains("#settings_textviewDatabaseVersion TextView \"10\"", screens[^1]);
+            Assert.DoesNotContain("! exception", string.Join("\n", screens));
             using (SQLiteConnection plain = new SQLiteConnection(Path.Combine(harness.Folder, "phone", "files", "ehs_demo_jdoe.db")))
             {
                 Assert.Equal(SQLite3.Result.NonDBFile, Assert.Throws<SQLiteException>(() => plain.Execute("SELECT count(*) FROM sqlite_master")).Result);
@@ -118,6 +119,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             string[] screens = harness.RunDevice("configuration", Then("wait OnboardingActivity", "tap textbox_skip", "alarms"));
             Assert.Contains("\"Incident (1)\"", screens[^1]);
+            Assert.Contains("\"Inspection (0)\"", screens[^1]);
             string statistics = harness.Received("statistic");
             int loading = statistics.IndexOf("Activity Loaded: ConfigurationLoadingActivity", StringComparison.Ordinal);
             Assert.InRange(loading, 0, statistics.IndexOf("Activity Loaded: HomeActivity", StringComparison.Ordinal));
