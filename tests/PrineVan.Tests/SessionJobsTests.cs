@@ -148,10 +148,11 @@ namespace PrineVan.Tests
         public async Task LogoutClearsTheTokenStopsServicesAndKeepsTheUsageEvents()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] screens = harness.RunDevice("logout", Then("wait OnboardingActivity", "tap textbox_skip", "tap main_nav_button_settings", "tap settings_buttonLogout", "alarms"));
-            Assert.StartsWith("[PartnerIdActivity]", screens[9]);
-            Assert.Contains("#PartnerID_Textbox EditText \"demo\"", screens[9]);
-            Assert.Contains("fired 0 alarm(s)", screens[10]);
+            // The services scheduled at Ready run first (the phone's alarms fire them a moment later), so none runs during the logout.
+            string[] screens = harness.RunDevice("logout", Then("wait OnboardingActivity", "tap textbox_skip", "tap main_nav_button_settings", "alarms", "tap settings_buttonLogout", "alarms"));
+            Assert.StartsWith("[PartnerIdActivity]", screens[10]);
+            Assert.Contains("#PartnerID_Textbox EditText \"demo\"", screens[10]);
+            Assert.Contains("fired 0 alarm(s)", screens[11]);
             Assert.DoesNotContain("name=\"Token\"", Preferences(harness, "com.prinevan.prinevan_preferences"));
 
             // The events persisted at logout are queued in the user's database and sent once they sign in again.
