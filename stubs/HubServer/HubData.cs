@@ -231,20 +231,6 @@ namespace PrineVan.Stubs.HubServer
             return Results.StatusCode(201);
         }
 
-        public JsonArray ListMessages(string kind)
-        {
-            string path = PathOf(Path.Combine("received", kind + ".jsonl"));
-            var list = new JsonArray();
-            if (File.Exists(path))
-            {
-                foreach (string line in File.ReadAllLines(path).Where(l => l.Trim().Length > 0))
-                {
-                    list.Add(JsonNode.Parse(line));
-                }
-            }
-            return list;
-        }
-
         /// <summary>How slow the hub is to answer an endpoint: milliseconds by endpoint name in delays.json (0 when absent).</summary>
         public int Delay(string endpoint)
         {

@@ -103,7 +103,6 @@ namespace PrineVan.Stubs.HubServer
             foreach (string kind in new[] { "feedback", "logentry", "statistic" })
             {
                 app.MapPost(b + kind, Authenticated((s, body) => Locked(() => data.AppendMessage(kind, s, body))));
-                app.MapGet(b + kind, () => Locked(() => Json.Result(data.ListMessages(kind))));
             }
         }
 

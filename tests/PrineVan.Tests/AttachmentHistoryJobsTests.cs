@@ -1,7 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -97,8 +97,7 @@ namespace PrineVan.Tests
             // Tapping the row lists its events, newest first.
             Assert.Matches("- Incident failed to send\"\n.*- Uploaded\"\n.*- Saved\"", s[17]);
             // The automatic report and the one asked for by the long press on the failed row, each with the record's request.
-            using HttpClient client = new HttpClient();
-            JsonArray feedback = JsonNode.Parse(await client.GetStringAsync(harness.Endpoint + "feedback")).AsArray();
+            JsonNode[] feedback = harness.Received("feedback").Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(line => JsonNode.Parse(line)).ToArray();
             Assert.Equal(new[] { "Record failed to submit for demo: jdoe", "Record failed to submit for: demo - jdoe [Manually triggered]" }, feedback.Select(f => f["Title"].GetValue<string>()));
             Assert.All(feedback, f => Assert.Equal("TECHNICALSUPPORT", f["Category"].GetValue<string>()));
             Assert.All(feedback, f => Assert.Contains("\"Values\":{\"Title\":\"Chemical spill in the yard\"}", f["Body"].GetValue<string>()));
