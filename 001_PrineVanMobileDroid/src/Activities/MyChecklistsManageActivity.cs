@@ -112,8 +112,7 @@ namespace PrineVan.Mobile.Droid.Activities
 
 		protected override void OnStop()
 		{
-			// Must pair with the registration in OnStart; unregistering a receiver that was never
-			// registered throws.
+			// Pairs with the registration in OnStart, on the same local broadcast manager.
 			Android.Support.V4.Content.LocalBroadcastManager.GetInstance(this).UnregisterReceiver(ChecklistSyncReceiver);
 			base.OnStop();
 		}
