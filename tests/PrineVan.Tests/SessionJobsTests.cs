@@ -101,6 +101,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             string[] screens = harness.RunDevice("session", Then("wait OnboardingActivity", "tap textbox_skip", "tap main_nav_button_settings"));
             Assert.Contains("#settings_textviewDatabaseVersion TextView \"10\"", screens[^1]);
+            Assert.DoesNotContain("! exception", string.Join("\n", screens));
             using (SQLiteConnection plain = new SQLiteConnection(Path.Combine(harness.Folder, "phone", "files", "ehs_demo_jdoe.db")))
             {
                 Assert.Equal(SQLite3.Result.NonDBFile, Assert.Throws<SQLiteException>(() => plain.Execute("SELECT count(*) FROM sqlite_master")).Result);
@@ -120,6 +121,7 @@ namespace PrineVan.Tests
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             string[] screens = harness.RunDevice("configuration", Then("wait OnboardingActivity", "tap textbox_skip", "alarms"));
             Assert.Contains("\"Incident (1)\"", screens[^1]);
+            Assert.Contains("\"Inspection (0)\"", screens[^1]);
             string statistics = harness.Received("statistic");
             int loading = statistics.IndexOf("Activity Loaded: ConfigurationLoadingActivity", StringComparison.Ordinal);
             Assert.InRange(loading, 0, statistics.IndexOf("Activity Loaded: HomeActivity", StringComparison.Ordinal));
@@ -148,10 +150,11 @@ namespace PrineVan.Tests
         public async Task LogoutClearsTheTokenStopsServicesAndKeepsTheUsageEvents()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] screens = harness.RunDevice("logout", Then("wait OnboardingActivity", "tap textbox_skip", "tap main_nav_button_settings", "tap settings_buttonLogout", "alarms"));
-            Assert.StartsWith("[PartnerIdActivity]", screens[9]);
-            Assert.Contains("#PartnerID_Textbox EditText \"demo\"", screens[9]);
-            Assert.Contains("fired 0 alarm(s)", screens[10]);
+            // The services scheduled at Ready run first (the phone's alarms fire them a moment later), so none runs during the logout.
+            string[] screens = harness.RunDevice("logout", Then("wait OnboardingActivity", "tap textbox_skip", "tap main_nav_button_settings", "alarms", "tap settings_buttonLogout", "alarms"));
+            Assert.StartsWith("[PartnerIdActivity]", screens[10]);
+            Assert.Contains("#PartnerID_Textbox EditText \"demo\"", screens[10]);
+            Assert.Contains("fired 0 alarm(s)", screens[11]);
             Assert.DoesNotContain("name=\"Token\"", Preferences(harness, "com.prinevan.prinevan_preferences"));
 
             // The events persisted at logout are queued in the user's database and sent once they sign in again.
