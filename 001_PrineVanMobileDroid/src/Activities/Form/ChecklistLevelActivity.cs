@@ -142,6 +142,7 @@ namespace PrineVan.Mobile.Droid.Activities.Form
                 // empty when the screen is created.
                 if (NavigationCategoryIdStack.Any())
                 {
+                    DisplayingAddDetailsScreen = false;
                     SupportFragmentManager.BeginTransaction().Add(Resource.Id.fragmentChecklistContainer, CreateChecklistLevelFragment()).Commit();
                 }
                 else if (DisplayingAddDetailsScreen)
