@@ -164,15 +164,15 @@ namespace PrineVan.Mobile.Droid.Activities
 
           ActionProvider = new FormActionProvider(form, Controller, RecordSnapshotProvider.Instance);
 
-          RunOnUiThread(() => {
+          RunOnUiThread(async () => {
             if (form.Title != null)
             {
               SupportActionBar.Title = $"{form.Title.Evaluate()} ({record.GetWorkflowStatusString()})";
             }
 
-            // The continuation is empty and the task is not awaited, so the code after this call
-            // runs before the form has been built.
-            this.BuildFormAsync(form, layout, textViewProgress).ContinueWith((t) => { });
+            // The continuation is empty and is awaited, so the code after this call runs once the
+            // form has been built.
+            await this.BuildFormAsync(form, layout, textViewProgress).ContinueWith((t) => { });
 
             // The tab switch is sent as a broadcast and relies on the form control's receiver
             // already being registered to act on it.
@@ -362,7 +362,7 @@ namespace PrineVan.Mobile.Droid.Activities
       builder.SetNegativeButton(Resource.String.dialog_no, (a, b) =>
       {
         // Choosing No drops unsaved changes before leaving.
-        this.Controller.ClearUnsavedChanges();
+        this.Controller?.ClearUnsavedChanges();
 
         this.ReturnHome();
       });
@@ -423,7 +423,7 @@ namespace PrineVan.Mobile.Droid.Activities
         }
       }
 
-      if (control.ChildContainerControls != null)
+      if (control?.ChildContainerControls != null)
       {
         foreach (var child in control.ChildContainerControls)
         {
@@ -466,7 +466,7 @@ namespace PrineVan.Mobile.Droid.Activities
         }
       }
 
-      if (control.ChildContainerControls != null)
+      if (control?.ChildContainerControls != null)
       {
         foreach (var child in control.ChildContainerControls)
         {
