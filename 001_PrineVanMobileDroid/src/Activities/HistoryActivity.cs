@@ -110,11 +110,10 @@ namespace PrineVan.Mobile.Droid.Activities
 
                 if (!string.IsNullOrEmpty(messageContent) && int.TryParse(messageContent, out commandId))
                 {
-                    // If no row is found for this id, the CommandType read below fails on a null
-                    // result.
+                    // If no row is found for this id, the message is ignored.
                     var command = Repository.GetSingle<CommandEntity, int>(commandId);
 
-                    if (command.CommandType == "PushRecordCommand")
+                    if (command != null && command.CommandType == "PushRecordCommand")
                     {
                         adapter.Rebind();
                     }
