@@ -140,7 +140,7 @@ namespace PrineVan.Mobile.Droid.Activities
 
                 if (uri != null)
                 {
-                    ApplicationUsage.Debug("SSO Login Redirect URI", uri.ToString());
+                    ApplicationUsage.Debug("SSO Login Redirect URI", uri.Scheme + "://" + uri.Authority + uri.Path);
 
                     // Validate that the request matches
                     if (uri.Scheme.Equals("com.prinevan.prinevan", StringComparison.InvariantCultureIgnoreCase))
