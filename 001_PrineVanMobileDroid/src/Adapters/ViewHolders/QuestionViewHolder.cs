@@ -185,9 +185,9 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
 				}
 
 				Boolean validateQuestionDetails = false;
-				// In validation mode answerInformation is assumed present; without an entry for
-				// this question it is null here.
-				if (this.ValidationModeEnabled == true &&
+				// Without an entry for this question answerInformation is null and the row is
+				// not validated.
+				if (this.ValidationModeEnabled == true && answerInformation != null &&
 					answerInformation.Validate(Settings, true) == false)
 				{
 					// Unanswered questions mark the whole row; answered ones that still fail only
@@ -229,8 +229,7 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
 				// Records the id only when expanding departs from the default collapsed state;
 				// when the default is expanded, expanding returns to default and the id is
 				// dropped.
-				if (QuestionsInitiallyExpanded == false &&
-					ExpandedQuestionList.Contains(this.Question.QuestionId) == false)
+				if (QuestionsInitiallyExpanded == false)
 				{
 					if (this.ExpandedQuestionList.Contains(this.Question.QuestionId) == false)
 					{
@@ -287,7 +286,8 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
 		/// </summary>
 		void QuestionTypeView_QuestionAnswered(object sender, ViewHolderEventArgs<ChecklistAnswer> e)
 		{
-			if (this.ValidationModeEnabled == true)
+			if (this.ValidationModeEnabled == true &&
+				this.ChecklistQuestionInfomation.AnswersInformation.ContainsKey(this.question.QuestionId) == true)
 			{
 				// Copies the stored entry with the new answer instead of mutating it; the stored
 				// AnswersInformation is left unchanged here.
