@@ -69,6 +69,12 @@ namespace Java.IO
             return System.IO.File.Exists(Path) || Directory.Exists(Path);
         }
 
+        /// <summary>The size of the file in bytes; 0 when it does not exist.</summary>
+        public virtual long Length()
+        {
+            return System.IO.File.Exists(Path) ? new FileInfo(Path).Length : 0;
+        }
+
         public override string ToString()
         {
             return Path;

@@ -27,8 +27,8 @@ namespace PrineVan.Mobile.Droid.Application.Storage
 
 		/// <summary>
 		/// The database is copied to the plain path before the original is deleted, so its contents
-		/// are never gone from disk. If the copy fails, the error is only recorded and the delete
-		/// still runs.
+		/// are never gone from disk. If the copy fails, the error is recorded and the original is
+		/// kept.
 		/// </summary>
 		protected override void PrepareDatabaseForEncryption (string targetDatabasePath, string targetPlainDbPath)
 		{
@@ -39,7 +39,9 @@ namespace PrineVan.Mobile.Droid.Application.Storage
 			CopyDatabaseToFile (currentDbFile, targetPlainDbFile);
 
 			// Then delete original database file
-			DeleteDatabaseInternal (currentDbFile);
+			if (targetPlainDbFile.Exists () && targetPlainDbFile.Length () == currentDbFile.Length ()) {
+				DeleteDatabaseInternal (currentDbFile);
+			}
 		}
 
 		/// <summary>
@@ -55,7 +57,9 @@ namespace PrineVan.Mobile.Droid.Application.Storage
 			CopyDatabaseToFile (databaseFile, targetFile);
 
 			// Then delete backup file
-			DeleteDatabaseInternal (databaseFile);
+			if (targetFile.Exists () && targetFile.Length () == databaseFile.Length ()) {
+				DeleteDatabaseInternal (databaseFile);
+			}
 		}
 
 		protected override string GetDatabasePath (IApplicationContext context)
