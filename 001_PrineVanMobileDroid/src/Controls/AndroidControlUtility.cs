@@ -549,7 +549,8 @@ namespace PrineVan.Mobile.Droid.Controls
                 {
                     if (cursor.MoveToFirst())
                     {
-                        orientation = (Orientation)cursor.GetInt(0);
+                        var degrees = cursor.GetInt(0);
+                        orientation = degrees == 90 ? Orientation.Rotate90 : degrees == 180 ? Orientation.Rotate180 : degrees == 270 ? Orientation.Rotate270 : (Orientation)degrees;
                     }
                 }
             }

@@ -9,6 +9,7 @@ namespace Android.Media
         Rotate180 = 3,
         FlipVertical = 4,
         Transpose = 5,
+        Rotate90 = 6,
         Transverse = 7,
         Rotate270 = 8
     }
