@@ -63,8 +63,8 @@ namespace PrineVan.Mobile.Droid.Controls.Form
         {
             IFieldContainerControl control = null;
 
-            // Input types are set per field type as written: Integer and Text allow decimal
-            // digits, Decimal does not, and String and unknown types use a plain text field.
+            // Input types are set per field type as written: Integer and Decimal allow decimal
+            // digits, Text uses a text keyboard, and String and unknown types use a plain text field.
             switch (field.Settings.FieldType)
             {
                 case FieldType.Boolean:
@@ -83,10 +83,10 @@ namespace PrineVan.Mobile.Droid.Controls.Form
                     control = new TextFieldControl(Context, field).SetTextInputType(global::Android.Text.InputTypes.ClassNumber | global::Android.Text.InputTypes.NumberFlagDecimal);
                     break;
                 case FieldType.Decimal:
-                    control = new TextFieldControl(Context, field).SetTextInputType(global::Android.Text.InputTypes.ClassNumber);
+                    control = new TextFieldControl(Context, field).SetTextInputType(global::Android.Text.InputTypes.ClassNumber | global::Android.Text.InputTypes.NumberFlagDecimal);
                     break;
                 case FieldType.Text:
-                    control = new TextFieldControl(Context, field).SetTextInputType(global::Android.Text.InputTypes.ClassNumber | global::Android.Text.InputTypes.NumberFlagDecimal);
+                    control = new TextFieldControl(Context, field).SetTextInputType(global::Android.Text.InputTypes.ClassText);
                     break;
                 case FieldType.String:
                 default:
