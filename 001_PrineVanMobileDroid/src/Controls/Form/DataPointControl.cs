@@ -223,9 +223,12 @@ namespace PrineVan.Mobile.Droid.Controls.Form
             horizontal = true;
             // Keeps the label on one line, ending in an ellipsis, so boxes placed side by side
             // stay the same height. This uses Label, which is created only in the vertical layout.
-            Label.SetMaxLines(1);
-            Label.SetHorizontallyScrolling(true);
-            Label.Ellipsize = TextUtils.TruncateAt.End;
+            if (Label != null)
+            {
+                Label.SetMaxLines(1);
+                Label.SetHorizontallyScrolling(true);
+                Label.Ellipsize = TextUtils.TruncateAt.End;
+            }
             InnerContainer.Background = ContextCompat.GetDrawable(Context, Resource.Drawable.inspection_background_horizontal);
         }
     }
