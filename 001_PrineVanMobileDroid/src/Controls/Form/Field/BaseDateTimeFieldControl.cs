@@ -117,8 +117,9 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
                     Activity.CurrentFocus.ClearFocus();
                 }
 
-                // A handler is added on every click, so if a picker is opened several times the
-                // selection handler can run more than once for one selection.
+                // The handler is removed before it is added, so it stays subscribed only once
+                // however many times a picker is opened.
+                dateTimeSelected -= BaseDateTimeFieldControl_DateTimeSelected;
                 dateTimeSelected += BaseDateTimeFieldControl_DateTimeSelected;
 
                 OnDateTextBoxClicked();
