@@ -161,11 +161,8 @@ namespace PrineVan.Mobile.Droid.Controls.Form
                 editable = ContainerConfig.Editable.Evaluate(configContext);
             }
 
-            // Will only trigger if readonly
-            if (!this.editable)
-            {
-                OnReadOnlyStateChange();
-            }
+            // Triggers either way, so a control made editable again can restore itself
+            OnReadOnlyStateChange();
 
             // Apply custom title text if specified
             if (ContainerConfig.Title != null)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.Util;
@@ -47,6 +48,10 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
         protected abstract void SetValue<TFieldType>(TFieldType value);
 
         protected abstract string GetReadOnlyText();
+
+        private FormReadOnlyTextView readOnlyTextView;
+        private EventHandler readOnlyValueChangedHandler;
+        private readonly List<View> hiddenChildren = new List<View>();
         
 
         public BaseFieldControl(Context context, IContainer config)
@@ -62,27 +67,43 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
         /// </summary>
         protected override void OnReadOnlyStateChange()
         {
-            if (!Editable)
+            if (!Editable && readOnlyTextView == null)
             {
                 for (int i = 0; i < ChildCount; i++)
                 {
                     View child = GetChildAt(i);
-                    if (child != null)
+                    if (child != null && child.Visibility == ViewStates.Visible)
                     {
                         AndroidControlUtility.SetVisible(child, false);
+                        hiddenChildren.Add(child);
                     }
                 }
 
-                var readOnlyTextView = new FormReadOnlyTextView(Context);
+                readOnlyTextView = new FormReadOnlyTextView(Context);
                 readOnlyTextView.Text = GetReadOnlyText();
                 AddView(readOnlyTextView);
 
-                // This handler keeps the read-only text in step with later value changes. Each
-                // read-only change adds another view and another handler.
-                ValueChanged += (object sender, EventArgs e) =>
+                // This handler keeps the read-only text in step with later value changes until
+                // the field is made editable again.
+                var textView = readOnlyTextView;
+                readOnlyValueChangedHandler = (object sender, EventArgs e) =>
                 {
-                    readOnlyTextView.Text = GetReadOnlyText();
+                    textView.Text = GetReadOnlyText();
                 };
+                ValueChanged += readOnlyValueChangedHandler;
+            }
+            else if (Editable && readOnlyTextView != null)
+            {
+                ValueChanged -= readOnlyValueChangedHandler;
+                readOnlyValueChangedHandler = null;
+                RemoveView(readOnlyTextView);
+                readOnlyTextView = null;
+
+                foreach (View child in hiddenChildren)
+                {
+                    AndroidControlUtility.SetVisible(child, true);
+                }
+                hiddenChildren.Clear();
             } 
         }
 
