@@ -86,6 +86,14 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
                 return BooleanSwitch.Checked ? Resources.GetString(2131427562) : Resources.GetString(2131427491);
             }
 
+            protected override void RequestControlFocus()
+            {
+                base.RequestControlFocus();
+
+                BooleanSwitch.RequestFocus();
+                OnPostResponded();
+            }
+
             private void BooleanSwitch_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
             {
                 ValueChangedHandler?.Invoke(this, EventArgs.Empty);
