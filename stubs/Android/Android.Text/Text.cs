@@ -13,6 +13,7 @@ namespace Android.Text
     [Flags]
     public enum InputTypes
     {
+        ClassText = 1,
         ClassNumber = 2,
         TextVariationWebEmailAddress = 208,
         NumberFlagDecimal = 8192,

@@ -51,7 +51,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
             TextBox.FocusChange += TextBox_FocusChange;
             TextBox.EditorAction += TextBox_EditorAction;
             TextBox.Gravity = GravityFlags.Top | GravityFlags.Left;
-            TextBox.InputType = InputTypes.TextFlagCapSentences | InputTypes.TextFlagAutoCorrect;
+            TextBox.InputType = InputTypes.ClassText | InputTypes.TextFlagCapSentences | InputTypes.TextFlagAutoCorrect;
             AddView(TextBox);
         }
 
@@ -108,7 +108,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
             // TextLink must parse as "true"; any other value leaves the box editable.
             if (settings.TryGetTextSetting("TextLink", configContext, out string textLinkSetting) && bool.TryParse(textLinkSetting, out textLink) && textLink)
             {
-                TextBox.InputType = InputTypes.TextVariationWebEmailAddress;
+                TextBox.InputType = InputTypes.ClassText | InputTypes.TextVariationWebEmailAddress;
                 ReadOnlyWhenValueProvided = true;
 
                 if (!string.IsNullOrEmpty(SelectedText))
@@ -142,14 +142,13 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
                 var existingChars = dest.ToString();
                 // Builds the text the edit would give, e.g. "12.3" with "4" typed at the end
                 // becomes "12.34".
-                var newFullString = existingChars.Insert(dstart, newChars);
+                var newFullString = existingChars.Remove(dstart, dend - dstart).Insert(dstart, newChars.Substring(start, end - start));
 
-                //Check if new string is not a number
-                if (!decimal.TryParse(newFullString, out var newDecimalNumber))
+                //Check if new string is not a number; deleting down to an empty string is let through
+                if (!decimal.TryParse(newFullString, out var newDecimalNumber) && newFullString.Length > 0)
                 {
                     // Returning the replaced text keeps the box unchanged, so an edit that gives
-                    // no number is refused; this includes deleting down to an empty string or
-                    // typing a lone "-".
+                    // no number is refused; this includes typing a lone "-".
                     return new Java.Lang.String(existingChars.Substring(dstart, dend - dstart));
                 }
 
