@@ -63,9 +63,12 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.AddAnother
             set
             {
                 canRemove = value;
-                // The remove button is created only when the first child is added, so setting
-                // CanRemove earlier would fail on a null button.
-                this.removeButton.SetVisible(this.canRemove, true);
+                // The remove button is created only when the first child is added; until then
+                // the value is stored and applied when the button is created.
+                if (this.removeButton != null)
+                {
+                    this.removeButton.SetVisible(this.canRemove, true);
+                }
             }
         }
 
@@ -134,6 +137,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.AddAnother
                 // to the subscribers.
                 this.removeButton.Click += (sender, e) => { if (this.inputRemoved != null) this.inputRemoved(this, EventArgs.Empty); };
                 this.removeButton.Background = ContextCompat.GetDrawable(Context, Resource.Drawable.velocity_discard);
+                this.removeButton.SetVisible(this.canRemove, true);
 
                 int removeButtonRightMargin = (int)this.Resources.GetDimension(Resource.Dimension.control_padding);
                 int removeButtonTopMargin = (int)this.Resources.GetDimension(Resource.Dimension.control_padding);
