@@ -312,14 +312,15 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
         /// <inheritdoc />
         protected override void SetValue<TVariableType>(TVariableType value)
         {
-            // A value that maps to an entity selects it; any other value becomes plain text
-            // without clearing the selected item.
+            // A value that maps to an entity selects it; any other value clears the selected item
+            // and becomes plain text.
             if (TryGetSelectedEntityFromValue(value, out TEntity entity) && entity != null)
             {
                 SelectedItem = entity;
             }
             else
             {
+                SetSelectedItem(default);
                 SelectedText = value.ToText();
             }
         }
