@@ -149,8 +149,21 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
                 if (typeof(TVariableType) != typeof(string) && typeof(IEnumerable).IsAssignableFrom(typeof(TVariableType)))
                 {
                     // For enumerable targets other than string, the value of the named property of
-                    // every selected item is returned.
-                    return (TVariableType)SelectedItems.Select(i => { return i.GetType().GetProperty(binding).GetValue(i); });
+                    // every selected item is returned, in a list or array of the target's item type.
+                    var elementType = typeof(TVariableType).IsArray ? typeof(TVariableType).GetElementType()
+                        : typeof(TVariableType).IsGenericType ? typeof(TVariableType).GetGenericArguments()[0] : typeof(object);
+                    var values = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elementType));
+                    foreach (var item in SelectedItems)
+                    {
+                        values.Add(item.GetType().GetProperty(binding).GetValue(item));
+                    }
+                    if (typeof(TVariableType).IsArray)
+                    {
+                        var array = Array.CreateInstance(elementType, values.Count);
+                        values.CopyTo(array, 0);
+                        return (TVariableType)(object)array;
+                    }
+                    return (TVariableType)values;
                 }
                 else
                 {
