@@ -218,7 +218,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
                 // Fetch the preference of whether the root ID should be interpreted as the
                 // Default data or the one returned from the adapter
                 bool? defaultAsRootVal;
-                // This line assumes Settings is not null, even though the line above checks it.
+                // Settings may be null here too; TryGetBooleanSettings then returns false.
                 if (relationship.Settings.TryGetBooleanSettings("DefaultAsRoot", ConfigurationContext, out defaultAsRootVal)
                     && defaultAsRootVal != null)
                 {
