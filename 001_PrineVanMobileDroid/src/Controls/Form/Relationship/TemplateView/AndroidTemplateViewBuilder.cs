@@ -20,7 +20,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView {
             if (relationship.Settings != null) {
                 // Only the text after the last slash is matched, case-insensitively; for example
                 // "Forms/Image" selects the attachment control.
-                string entityName = this.ParseEntityName(relationship.Settings.EntityName).ToLowerInvariant();
+                string entityName = this.ParseEntityName(relationship.Settings.EntityName)?.ToLowerInvariant();
                 switch (entityName) {
                     case "file":
                     case "image":
