@@ -526,6 +526,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView
 					this.ChecklistAvailable();
 					if (broadcastManager != null && messageBroadcastReceiver != null)
 						broadcastManager.UnregisterReceiver(messageBroadcastReceiver);
+					this.Context.UnregisterReceiver(messageBroadcastReceiver);
 					this.ListeningForCommand = false;
 				};
 				messageBroadcastReceiver.CommandFailed += (o, e) =>
@@ -533,6 +534,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView
 					this.ChecklistSyncFailed();
 					if (broadcastManager != null && messageBroadcastReceiver != null)
 						broadcastManager.UnregisterReceiver(messageBroadcastReceiver);
+					this.Context.UnregisterReceiver(messageBroadcastReceiver);
 					this.ListeningForCommand = false;
 				};
 
