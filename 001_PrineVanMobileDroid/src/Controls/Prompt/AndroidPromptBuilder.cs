@@ -267,18 +267,26 @@ namespace PrineVan.Mobile.Droid.Controls.Prompt
             }
 
             /// <summary>
-            /// Posts the toast to the UI thread of the current activity, because the toast must be
-            /// shown from that thread.
+            /// Posts the toast to the UI thread, through the current activity when there is one,
+            /// because the toast must be shown from that thread.
             /// </summary>
             public void DisplayAsync()
             {
                 Task.Run(() =>
                 {
                     var activity = PrineVan.Mobile.Droid.Application.AndroidApplication.VelocityApplication.Current.CurrentActivity as Activity;
-                    activity.RunOnUiThread(() =>
+                    Action show = () =>
                     {
                         Toast.MakeText(context, toastText, ToastLength.Long).Show();
-                    });
+                    };
+                    if (activity != null)
+                    {
+                        activity.RunOnUiThread(show);
+                    }
+                    else
+                    {
+                        new Handler(Looper.MainLooper).Post(show);
+                    }
                 });
             }
         }
