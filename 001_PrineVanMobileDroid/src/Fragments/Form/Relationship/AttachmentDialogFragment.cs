@@ -97,7 +97,7 @@ namespace PrineVan.Mobile.Droid.Fragments.Form.Relationship
             {
                 requestCamera?.Invoke( this, EventArgs.Empty );
             }
-            else if ( ( !CanTakePictures && args.Which == 0 ) || args.Which == 1 )
+            else if ( ( !CanTakePictures && args.Which == 0 ) || ( CanTakePictures && args.Which == 1 ) )
             {
                 requestGallery?.Invoke( this, EventArgs.Empty );
             }
