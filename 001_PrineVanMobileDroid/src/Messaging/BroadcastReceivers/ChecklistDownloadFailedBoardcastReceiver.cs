@@ -37,7 +37,7 @@ namespace PrineVan.Mobile.Droid.Messaging.BroadcastReceivers
                 )
                 {
                     var checklistEntity = Repository.GetSingle<ChecklistEntity, int>( checklistEntityId );
-                    // checklistEntity is used without a null check; a missing entity here throws.
+                    // A missing entity is ignored: IsMyChecklist returns false for null.
                     if ( checklistEntity.IsMyChecklist( VelocityApplication ) )
                     {
                         checklistEntity.RemoveFromMyChecklists( VelocityApplication );
