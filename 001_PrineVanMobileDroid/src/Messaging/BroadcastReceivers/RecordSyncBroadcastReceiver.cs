@@ -72,7 +72,11 @@ namespace PrineVan.Mobile.Droid.Messaging.BroadcastReceivers
                     {
                         record = Repository.GetSingle<RecordEntity, int>( snapshot.RecordId );
 
-                        // record is used without a null check; a deleted record here throws.
+                        // A record deleted in the meantime gets no notification.
+                        if ( record == null )
+                        {
+                            return;
+                        }
                         var recordDefinition = VelocityApplication.GetFormByEntityName( record.WorkflowEntityName );
                         string formTitle = recordDefinition?.Title.Evaluate();
 
