@@ -86,7 +86,14 @@ namespace PrineVan.Mobile.Droid.Messaging
                     messageIntent.PutExtra( MESSAGECONTENT_KEY, string.Join( MESSAGECONTENT_DIVIDER, messageContentItems.ToArray() ) );
                 }
 
-                Context.SendOrderedBroadcast( messageIntent, null );
+                if ( messageGroup.First() is CommandStateChangeMessage )
+                {
+                    LocalBroadcastManager.GetInstance( Context ).SendBroadcast( messageIntent );
+                }
+                else
+                {
+                    Context.SendOrderedBroadcast( messageIntent, null );
+                }
             }
 
             // Cleared only after every group is sent; if a send throws, the whole queue stays.
