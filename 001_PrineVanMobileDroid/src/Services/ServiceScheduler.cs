@@ -102,13 +102,15 @@ namespace PrineVan.Mobile.Droid.Services
 			// when scheduling.
 			PendingIntent pendingIntent = PendingIntent.GetService( Android.App.Application.Context, requestCode, serviceIntent, PendingIntentFlags.UpdateCurrent );
 			alarmMgr.Cancel( pendingIntent );
+			// The pending intent is cancelled too, so IsServiceScheduled no longer finds it.
+			pendingIntent.Cancel();
 		}
 
 		private bool IsServiceScheduled( Intent serviceIntent, int requestCode )
 		{
 			// NoCreate returns null when no matching PendingIntent exists, so this asks without
 			// creating one.
-			return ( PendingIntent.GetBroadcast( Android.App.Application.Context, requestCode, serviceIntent, PendingIntentFlags.NoCreate ) != null );
+			return ( PendingIntent.GetService( Android.App.Application.Context, requestCode, serviceIntent, PendingIntentFlags.NoCreate ) != null );
 		}
 		#endregion
 

@@ -94,6 +94,15 @@ namespace Android.App
             }
         }
 
+        /// <summary>Takes the pending intent out of the system's list, so that NoCreate no longer finds it.</summary>
+        public virtual void Cancel()
+        {
+            lock (Created)
+            {
+                Created.Remove(this);
+            }
+        }
+
         /// <summary>Performs the operation: starts the activity (in a new task) or the service, or sends the broadcast.</summary>
         internal void Send()
         {
