@@ -257,9 +257,9 @@ namespace PrineVan.Core.Configuration.Expressions.Parsers
 				throw new FormatException(); // expression was invalid, check for parse issue
 
 			Operand operand = generateExpression.First();
-			// A lone variable or literal with no operator is built as Object, not as the requested
-			// type.
-			IConfigurationExpression result = operand.Expression ?? CreateExpression<object>(operand);
+			// A lone variable or literal with no operator is built as Object and, when a type is
+			// requested, wrapped so that it can be converted to that type.
+			IConfigurationExpression result = operand.Expression ?? (resultType == null ? CreateExpression<object>(operand) : new DynamicConversionConfigurationExpression<Object>(CreateExpression<object>(operand), converter));
 
 			return result;
 		}
