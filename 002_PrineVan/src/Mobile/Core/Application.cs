@@ -456,8 +456,9 @@ namespace PrineVan.Mobile.Core
                     OnContextInvalidated();
 
                     // Cleared after OnContextInvalidated so that the subclass can still read the
-                    // old context in that callback. The Invalidated handler is not detached here,
-                    // but the next ApplyContext cannot reach it because Context is null by then.
+                    // old context in that callback. The Invalidated handler is detached here,
+                    // because the next ApplyContext cannot reach it once Context is null.
+                    Context.Invalidated -= HandleContextInvalidated;
                     Context = null;
                 }
             }
