@@ -191,9 +191,10 @@ namespace PrineVan.Mobile.Core.CommandQueue.Command
             catch
             {
                 success = false;
+                command = null;
                 Repository.RollbackTransaction();
             }
-            // The entity is returned even when the save failed or was rolled back, so callers
+            // The entity is returned even when the save failed, so callers
             // cannot take a non-null result as proof that it was persisted.
             return command;
 	    }
