@@ -141,7 +141,10 @@ namespace PrineVan.Mobile.Core.CommandQueue
             IRegisteredCommand registeredCommand = command.Persist(priority);
             // Persist has already saved the entity, so this commits it a second time before the
             // null test below.
-            registeredCommand.CommitChanges();
+            if (registeredCommand != null)
+            {
+                registeredCommand.CommitChanges();
+            }
 
             // Let the calling that we succeeded
             if (registeredCommand != null)
