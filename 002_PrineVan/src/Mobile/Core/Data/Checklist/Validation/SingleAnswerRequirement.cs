@@ -38,7 +38,7 @@ namespace PrineVan.Mobile.Core.Data.Checklist.Validation
             var count = Repository.GetCount<RelationshipEntity>(new IEntityPredicateExpression[]
             {
                 new EntityPredicateExpression<RelationshipEntity>(r => r.RelationshipEntityName == relationshipEntityName),
-                new EntityPredicateExpression<RelationshipEntity>(r => r.ParentId == parentEntityId && (r.EditActive == null || r.EditActive == true) && r.Active)
+                new EntityPredicateExpression<RelationshipEntity>(r => r.ParentId == parentEntityId && (r.EditActive == true || (r.EditActive == null && r.Active)))
             });
 
             return count > 0;
