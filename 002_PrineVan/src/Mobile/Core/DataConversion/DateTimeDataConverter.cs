@@ -72,9 +72,9 @@ namespace PrineVan.Mobile.Core.DataConversion
             var fieldType = typeof(TFieldType);
             if (fieldType == typeof(string))
             {
-                // ToString with "yyyyMMdd" uses the current culture's calendar, while parsing
-                // above uses the invariant culture.
-                var convertedValue = value.HasValue ? value.Value.ToString("yyyyMMdd") : String.Empty;
+                // ToString with "yyyyMMdd" uses the invariant culture's calendar, matching the
+                // parsing above.
+                var convertedValue = value.HasValue ? value.Value.ToString("yyyyMMdd", CultureInfo.InvariantCulture) : String.Empty;
                 result = (TFieldType)(object)convertedValue;
                 return true;
             }
