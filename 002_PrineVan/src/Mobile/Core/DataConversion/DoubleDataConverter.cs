@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace PrineVan.Mobile.Core.DataConversion
 {
@@ -33,9 +34,10 @@ namespace PrineVan.Mobile.Core.DataConversion
                 }
 
                 double convertedValue;
-                // double.TryParse uses the current culture, so "1,5" and "1.5" may be read
-                // differently on different devices.
-                if (double.TryParse(text, out convertedValue))
+                // The invariant format is tried first; the current culture is the fallback, so
+                // text written with a comma decimal separator is still read on such devices.
+                if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out convertedValue)
+                    || double.TryParse(text, out convertedValue))
                 {
                     result = convertedValue;
                     return true;
