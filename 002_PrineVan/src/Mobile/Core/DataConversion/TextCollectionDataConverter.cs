@@ -19,7 +19,7 @@ namespace PrineVan.Mobile.Core.DataConversion
                 return false;
             }
 
-            if (typeof(TFieldType) == typeof(string))
+            if (value is string)
             {
                 var text = value.ToString();
                 if (!String.IsNullOrEmpty(text))
