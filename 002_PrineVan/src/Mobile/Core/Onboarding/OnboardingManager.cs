@@ -36,8 +36,10 @@ namespace PrineVan.Mobile.Core.Onboarding
         public IEnumerable<IOnboardingProcess> GetOnboardingProviders(bool onlyReady = true)
         {
             // Providers stay null until RegisterProviders runs with settings, and in that case the
-            // filtered path throws.
+            // filtered path yields no providers.
             if (!onlyReady) return onboardingProviders;
+
+            if (onboardingProviders == null) return Enumerable.Empty<IOnboardingProcess>();
 
             return onboardingProviders.Where(p => p.IsReady());
         }
