@@ -56,7 +56,7 @@ namespace PrineVan.Mobile.Core.Service.Job
 
             // A command is retried in place when a timeout leaves it still ready, so one command
             // can loop up to MaxTimeoutRetries times.
-            while (!performNextCommand && command != null && application != null && application.Context != null)
+            while (!performNextCommand && command != null && application != null && application.Context != null && !cancellation.IsCancellationRequested)
             {
                 bool performNextRegisteredCommand = true;
                 // A fresh handler is loaded on each pass, including retries of the same command.
@@ -119,6 +119,7 @@ namespace PrineVan.Mobile.Core.Service.Job
                 // Allow the next command in the queue to execute immediately
                 if (performNextRegisteredCommand && !performNextCommand)
                 {
+                    timeoutCount = 0;
                     command = CommandRegistrar.GetNextCommand();
                 }
             }
