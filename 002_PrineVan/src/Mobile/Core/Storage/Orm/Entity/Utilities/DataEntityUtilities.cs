@@ -17,7 +17,7 @@ namespace PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities
         /// <param name="entity"> Supplies some data entity for which to merge the entire data contents </param>
         /// <param name="targets"> Supplies a flag for which targets for merging </param>
         /// <returns> A collection of merged data from the supplied data entities in order of priority </returns>
-        /// <remarks> The highest priority is SyncData, followed by EditData, then Data
+        /// <remarks> The highest priority is EditData, followed by Data, then SyncData
         ///     Only values that are not <c>null</c> are merged into the collection
         /// </remarks>
         public static IDictionary<string, object> MergeData(this IDataEntity entity, DataTarget targets = DataTarget.All)
@@ -48,8 +48,8 @@ namespace PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities
             var syncDataObj = (entity.SyncData != null) ? JObject.FromObject(entity.SyncData)     : empty;
 
 
-            // always use syncData in the final data collection, since that must be the highest priority
-            var finalObj = targets.HasFlag(DataTarget.SyncData) ? syncDataObj : empty;
+            // use syncData as the base of the final data collection, since it has the lowest priority; without it a new object, never the shared placeholder, is the base
+            var finalObj = targets.HasFlag(DataTarget.SyncData) && entity.SyncData != null ? syncDataObj : new JObject();
 
 
             // merge on top of the syncData object
@@ -96,11 +96,11 @@ namespace PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities
             var empty = JObject.FromObject(new { });
 
 
-            // always use the final item in the array for the base, since its submitted last (and thus the highest priority)
-            var finalObj = (data[data.Length - 1] != null) ? JObject.FromObject(data[data.Length - 1]) : empty;
+            // merge from first to last, so the final item, submitted last (and thus the highest priority), is merged last
+            var finalObj = new JObject();
 
 
-            for (var i = data.Length - 2; i >= 0; --i)
+            for (var i = 0; i < data.Length; ++i)
             {
                 // Null entries are skipped by merging an empty object.
                 var mergeObj = (data[i] != null) ? JObject.FromObject(data[i]) : empty;
