@@ -107,13 +107,14 @@ namespace PrineVan.Mobile.Core.Storage.SQLite
 			var isPlain = false;
 			try
 			{
-				var oldEncryptedConnection = new SQLCipherConnection(databasePath, oldpassword, flags, true);
+				using (var oldEncryptedConnection = new SQLCipherConnection(databasePath, oldpassword, flags, true))
+				{
+					var entityName = typeof (RecordEntity).Name;
 
-				var entityName = typeof (RecordEntity).Name;
-
-				// An unreadable encrypted file shows no tables, so an empty table list is read as
-				// "not yet encrypted".
-				isPlain = !oldEncryptedConnection.GetTableInfo(entityName).Any();
+					// An unreadable encrypted file shows no tables, so an empty table list is read as
+					// "not yet encrypted".
+					isPlain = !oldEncryptedConnection.GetTableInfo(entityName).Any();
+				}
 			}
 			catch (SQLiteException ex)
 			{
