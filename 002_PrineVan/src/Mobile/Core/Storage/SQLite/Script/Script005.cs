@@ -40,6 +40,7 @@ namespace PrineVan.Mobile.Core.Storage.SQLite.Script
                 recordCommand.RecordId = parameters.RecordSnapshot.RecordId;
                 recordCommand.CommandId = entity.CommandId;
                 recordCommand.Arguments = CommandQueue.Command.PushRecordCommand.Parameters.GetLinkedArgument(parameters);
+                recordCommand.Save();
             }
         }
 
