@@ -190,7 +190,7 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser {
 
                 if(response.Settings != null && response.Settings.ContainsKey(SETTING_BULKANSWERQUESTIONTYPE)) {
                     // check bulk answer info
-                    var bulkAnswerQuestionType = response.Settings[SETTING_BULKANSWERQUESTIONTYPE].ToString();
+                    var bulkAnswerQuestionType = response.Settings[SETTING_BULKANSWERQUESTIONTYPE]?.ToString();
 
                     // A value other than "YES-NO", "SCORE" or "TEXT", or an empty value, leaves
                     // BulkAnswerQuestionType unset.
@@ -211,12 +211,12 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser {
 
                 // The parent question is saved before its children are parsed, so it is stored
                 // before any child that refers to it through ParentQuestionId.
-                question.Save();
+                saved = question.Save() && saved;
 
                 if(response.Questions != null) {
                     // Children are parsed recursively with this question as their parent, to any
                     // depth.
-                    saved = ParseQuestionResponses(response.Questions, question);
+                    saved = ParseQuestionResponses(response.Questions, question) && saved;
                 }
 
                 // The counter is increased only after the children have been handled, so nested
