@@ -218,12 +218,12 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
                     // A relationship container stores ids, so the title comes from the related
                     // entity's Title expression.
                     if (primaryTitleContainer is IFormField)
-                        return value.ToString();
+                        return value == null ? null : value.ToString();
                     else if (primaryTitleContainer is IFormRelationship)
                         return EntityValuesProviderUtilities.GetExpressionValues<string>((primaryTitleContainer as IFormRelationship).Settings.EntityName, value, "Title");
                 }
                 else if (entityData != null && entityData.ContainsKey("Title"))
-                    return entityData["Title"].ToString();
+                    return entityData["Title"]?.ToString();
             }
 
             return null;
@@ -260,7 +260,7 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
             {
                 var entityData = record.MergeData(DataTarget.SyncData);
                 if (entityData != null && entityData.ContainsKey("Number"))
-                    return entityData["Number"].ToString();
+                    return entityData["Number"]?.ToString();
             }
 
             return null;
@@ -566,7 +566,7 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
         {
             // The match is on server id or file name, restricted to the same parent and root
             // parent.
-            var values = Repository.GetSingle<AttachmentEntity>(new EntityPredicateExpression<AttachmentEntity>(a => a.SyncId == syncId || a.FileName == attachmentName),
+            var values = Repository.GetSingle<AttachmentEntity>(new EntityPredicateExpression<AttachmentEntity>(a => a.SyncId == syncId || (a.SyncId == null && a.FileName == attachmentName)),
                                                                 new EntityPredicateExpression<AttachmentEntity>(a => a.ParentType == parentInfo.ParentType),
                                                                 new EntityPredicateExpression<AttachmentEntity>(a => a.ParentId == parentInfo.ParentId),
                                                                 new EntityPredicateExpression<AttachmentEntity>(a => a.RootParentType == parentInfo.RootParentType),
