@@ -189,10 +189,11 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
                             saveChanges = true;
                             relationship.SyncActive = false;
                             break;
-                        // Ignored stops the whole loop and returns false at once, so later
-                        // responses in this group are not processed.
+                        // Ignored marks the result false and skips this response; later
+                        // responses in this group are still processed.
                         case RecordResult.Ignored:
-                            return false;
+                            result = false;
+                            continue;
                     }
 
                     // Results other than Added, Removed and Ignored leave the relationship unsaved
@@ -260,10 +261,11 @@ namespace PrineVan.Mobile.Hub.Api.Data.Parser
                             saveChanges = true;
                             attachment.SyncActive = false;
                             break;
-                        // As with relationships, Ignored ends processing of the remaining
-                        // attachment responses and reports failure.
+                        // As with relationships, Ignored reports failure and skips this
+                        // response; the remaining attachment responses are still processed.
                         case RecordResult.Ignored:
-                            return false;
+                            result = false;
+                            continue;
                     }
 
                     if (setSyncId)
