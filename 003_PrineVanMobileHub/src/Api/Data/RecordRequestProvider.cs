@@ -91,8 +91,8 @@ namespace PrineVan.Mobile.Hub.Api.Data
             // A record can get a SyncId after the request was built. If the lookup does not yet
             // carry the "Id" key, it is rebuilt so the server matches by SyncId instead of by sync
             // information values.
-            if (record.SyncId != null && request.Lookup.Values != null &&
-                !request.Lookup.Values.Any(v => v.Key == LOOKVALUEKEY_ID))
+            if (record.SyncId != null && (request.Lookup == null || (request.Lookup.Values != null &&
+                !request.Lookup.Values.Any(v => v.Key == LOOKVALUEKEY_ID))))
             {
                 request.Lookup = CreateRecordLookupForRecord(record);
             }
@@ -250,7 +250,7 @@ namespace PrineVan.Mobile.Hub.Api.Data
                         // sync-active means Remove, active and sync-active means Update, and
                         // inactive with SyncActive false or null means nothing to send. An entry
                         // with no values and no children is also cleared.
-                        if (!relationship.Active && relationship.SyncActive == true)
+                        else if (!relationship.Active && relationship.SyncActive == true)
                             request.Operation = RecordOperation.Remove;
                         else if (relationship.Active && relationship.SyncActive == true)
                             request.Operation = RecordOperation.Update;
