@@ -66,7 +66,7 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
         protected override CommandHandlerResult ExecuteCommand(CancellationToken cancellation)
         {
             // Failure, not Success, is returned so the caller sees that nothing was sent.
-            if (Attachment == null)
+            if (Attachment == null || Record == null)
             {
                 // No work to do, as attachment doesn't exist; 
                 // this may occur if attachment is added, uploaded, and then deleted before a new attempt is made to upload the data.
