@@ -398,7 +398,19 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
 			if (ResponseParser != null && response.StatusCode.HasValue && ParseableStatusCodes.Contains(response.StatusCode.Value))
             {
 	            // Response has come back
-	            var data = JsonConvert.DeserializeObject<TResponseData>(response.ResponseContent);
+	            TResponseData data;
+	            try
+	            {
+	                data = JsonConvert.DeserializeObject<TResponseData>(response.ResponseContent);
+	            }
+	            catch (JsonException)
+	            {
+	                data = default(TResponseData);
+	            }
+	            catch (System.ArgumentNullException)
+	            {
+	                data = default(TResponseData);
+	            }
 	            
 				// A body that deserialises to null counts as a parse failure. Once a parseable
 				// code is matched, the status-code fallback never runs.
