@@ -63,9 +63,9 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
 
 		protected override CommandHandlerResult ExecuteCommand(CancellationToken cancellation)
 		{
-            // Skips the download when questions for this root already exist locally. This throws
-            // if Checklist is null, before the base null-data check can run.
-            if(Repository.GetCount<QuestionEntity>(new EntityPredicateExpression<QuestionEntity>(q => q.RootQuestionId == Checklist.RootQuestionId)) > 0)
+            // Skips the download when questions for this root already exist locally. When
+            // Checklist is null, the base null-data check handles the command.
+            if(Checklist != null && Repository.GetCount<QuestionEntity>(new EntityPredicateExpression<QuestionEntity>(q => q.RootQuestionId == Checklist.RootQuestionId)) > 0)
 			{
 				//already enough data has been downloaded to perform inspection
 				return CommandHandlerResult.Success;
