@@ -153,7 +153,8 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
 
             // Attachments are queued before the refresh so they are uploaded against the record as
             // it was just sent.
-            SyncAllAttachments();
+            if (Record != null)
+                SyncAllAttachments();
 
             // only when the sync id is present do we know the record was created 
             // on the server so we need to synchronize it back again
