@@ -271,8 +271,7 @@ namespace PrineVan.Mobile.Hub.Configuration
             }
             else
             {
-                configuration = null;
-                return false;
+                throw new InvalidOperationException("No forms available for a full configuration");
             }
             
             string modelsVersion;
@@ -290,8 +289,7 @@ namespace PrineVan.Mobile.Hub.Configuration
             }
             else
             {
-                configuration = null;
-                return false;
+                throw new InvalidOperationException("No models available for a full configuration");
             }
 
             DateTime configApplicableOn;
@@ -318,8 +316,7 @@ namespace PrineVan.Mobile.Hub.Configuration
             }
             else
             {
-                configuration = null;
-                return false;
+                throw new InvalidOperationException("No workflows available for a full configuration");
             }
 
             // This second save persists Version and ApplicableOn, which were only known after the
