@@ -28,7 +28,7 @@ namespace PrineVan.Mobile.Hub.Configuration.Models.Providers
             // Model elements are collected at any depth, so the root may be a Model element itself
             // or a container of them. Malformed XML throws from XElement.Parse.
             var xml = XElement.Parse(xmlString);
-            return GetModels(xml.Descendants(ELEMENT_MODEL));
+            return GetModels(xml.DescendantsAndSelf(ELEMENT_MODEL));
         }
 
         public IEnumerable<Platform.IModel> GetModels(IEnumerable<XElement> nodes)
