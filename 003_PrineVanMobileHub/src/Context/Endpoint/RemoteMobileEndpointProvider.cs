@@ -53,6 +53,8 @@ namespace PrineVan.Mobile.Hub.Context.Endpoint
 		/// <value>The cached endpoint.</value>
 		protected static IMobileEndpoint CachedEndpoint { get; private set; }
 
+		private static string CachedPartnerId;
+
 		/// <summary>
         /// Attempts to get the mobile endpoint.
 		/// </summary>
@@ -63,7 +65,7 @@ namespace PrineVan.Mobile.Hub.Context.Endpoint
 		{
 			var info = new MobileEndpointRequest(){PartnerId = partnerId};
 
-			if (CachedEndpoint != null && UseCache)
+			if (CachedEndpoint != null && UseCache && CachedPartnerId == partnerId)
 			{
 				endpoint = CachedEndpoint;
 				return true;
@@ -99,6 +101,7 @@ namespace PrineVan.Mobile.Hub.Context.Endpoint
 								ApplicationUsage.Information("RequestEndpoint", "Authentication is set to default");
 							}
 
+							CachedPartnerId = partnerId;
 							CachedEndpoint = endpoint = mobileEndpoint;
 							return true;
 						}
