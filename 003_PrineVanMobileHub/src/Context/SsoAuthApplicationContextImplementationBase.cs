@@ -158,7 +158,7 @@ namespace PrineVan.Mobile.Hub.Context
                 tokenIsValid = true;
             }
 
-            tokenLastVerifiedRemotely = now;
+            tokenLastVerifiedRemotely = tokenIsValid ? now : (DateTime?)null;
             return tokenIsValid;
         }
 
