@@ -259,7 +259,7 @@ namespace PrineVan.Mobile.Hub.DataAccess
 					throw new CsvParseException();
 				}
 
-				if (field.Length > 0)
+				if (field.Length > 0 || record.Count > 0 || fieldIsEscaped)
 				{
 					// If no CR/LF ever appears, the data content may still be in the storage
 					// if so, add it to the record
