@@ -66,7 +66,7 @@ namespace PrineVan.Core.Configuration.Providers
         public IEnumerable<IWorkflowEntity> GetWorkflows(String xmlString)
         {
             var element = XElement.Parse(xmlString);
-            return GetWorkflows(element.Descendants(ELEMENT_WORKFLOW));
+            return GetWorkflows(element.DescendantsAndSelf(ELEMENT_WORKFLOW));
         }
 
         public IEnumerable<IWorkflowEntity> GetWorkflows(IEnumerable<XElement> elements)
@@ -225,10 +225,10 @@ namespace PrineVan.Core.Configuration.Providers
             public String Title { get { return TitleValue; } }
             internal String DescriptionValue { get; set; }
             /// <summary>
-            /// Has a private setter that this class never calls, so it stays null; DescriptionValue
-            /// holds the parsed text.
+            /// Returns DescriptionValue, which holds the parsed text; the private setter writes
+            /// through to it.
             /// </summary>
-            public String Description { get; private set; }
+            public String Description { get { return DescriptionValue; } private set { DescriptionValue = value; } }
         }
 
         private sealed class WorkflowEntity : WorkflowElementBase, IConfigurationWorkflow, IWorkflowEntity, IWorkflowRootEntity
