@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace PrineVan.Mobile.Core.DataConversion
 {
@@ -62,12 +63,14 @@ namespace PrineVan.Mobile.Core.DataConversion
                 }
                 else if (t == typeof(float) || t == typeof(float?))
                 {
-                    result = (TFieldType)(object)float.Parse(value);
+                    // The invariant format is tried first, as in DoubleDataConverter; the current culture is the fallback.
+                    result = (TFieldType)(object)(float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float number) ? number : float.Parse(value));
                     return true;
                 }
                 else if (t == typeof(double) || t == typeof(double?))
                 {
-                    result = (TFieldType)(object)double.Parse(value);
+                    // The invariant format is tried first, as in DoubleDataConverter; the current culture is the fallback.
+                    result = (TFieldType)(object)(double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out double number) ? number : double.Parse(value));
                     return true;
                 }
                 else if (t == typeof(DateTime) || t == typeof(DateTime?))
