@@ -21,7 +21,7 @@ namespace PrineVan.Mobile.Core.DataConversion
             }
 
             var fieldType = typeof(TFieldType);
-            if (fieldType == typeof(string))
+            if (value is string)
             {
                 var text = value.ToString();
                 if (!String.IsNullOrEmpty(text))
