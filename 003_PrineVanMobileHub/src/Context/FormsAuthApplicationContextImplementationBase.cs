@@ -142,7 +142,7 @@ namespace PrineVan.Mobile.Hub.Context
         isValid = true;
       }
 
-      this.tokenLastVerifiedRemotely = now;
+      this.tokenLastVerifiedRemotely = isValid ? now : (DateTime?)null;
       return isValid;
     }
 
