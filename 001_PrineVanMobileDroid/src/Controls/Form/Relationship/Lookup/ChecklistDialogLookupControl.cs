@@ -319,19 +319,21 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
 
 		private void ListenForChecklistCommandMessages(int commandId)
 		{
-			// A new receiver is registered on every call, and none is unregistered here. Command
-			// state changes are sent through the local broadcast manager (MessageSender).
+			// A new receiver is registered on every call, and unregistered once its command
+			// succeeds or fails. Command state changes are sent through the local broadcast
+			// manager (MessageSender).
+			var broadcastManager = LocalBroadcastManager.GetInstance(this.Context);
 			var receiver = new CommandMessageBroadcastReceiver(commandId);
 			receiver.CommandRunning += (sender, args) => MarkChecklistSyncing();
-			receiver.CommandSucceeded += (sender, args) => MarkChecklistAvailable();
-			receiver.CommandFailed += (sender, args) => MarkChecklistSyncFailed();
+			receiver.CommandSucceeded += (sender, args) => { MarkChecklistAvailable(); broadcastManager.UnregisterReceiver(receiver); };
+			receiver.CommandFailed += (sender, args) => { MarkChecklistSyncFailed(); broadcastManager.UnregisterReceiver(receiver); };
 
 			var intentFilter = new IntentFilter();
 			intentFilter.AddAction("CommandRunning");
 			intentFilter.AddAction("CommandSucceeded");
 			intentFilter.AddAction("CommandFailed");
 
-			LocalBroadcastManager.GetInstance(this.Context).RegisterReceiver(receiver, intentFilter);
+			broadcastManager.RegisterReceiver(receiver, intentFilter);
 		}
 
 		private void MarkChecklistSyncing()
