@@ -257,17 +257,20 @@ namespace PrineVan.Tests
                 IApplication application = DispatchProxy.Create<IApplication, CommandRegistrarTests.HostApplication>();
                 ((CommandRegistrarTests.HostApplication)(object)application).Storage = storage;
 
-                int late, wait, slow, first, never;
+                int late, wait, slow, next, first, never;
                 CommandRegistrar.RegisterCommand(new ScriptedCommand("late:TTS"), Priority.Normal, out late);
                 CommandRegistrar.RegisterCommand(new ScriptedCommand("wait:WS"), Priority.Low, out wait);
                 CommandRegistrar.RegisterCommand(new ScriptedCommand("slow:TTTTTS"), Priority.Normal, out slow);
+                CommandRegistrar.RegisterCommand(new ScriptedCommand("next:TS"), Priority.Normal, out next);
                 CommandRegistrar.RegisterCommand(new ScriptedCommand("first:S"), Priority.High, out first);
                 CommandRegistrar.RegisterCommand(new ScriptedCommand("never:S"), Priority.Low, out never);
                 new CommandQueueServiceJob().PerformJob(application);
 
-                Assert.Equal(new[] { "first" }.Concat(Enumerable.Repeat("late", 3)).Concat(Enumerable.Repeat("slow", 5)).Concat(new[] { "wait" }), ScriptedHandler.Ran);
+                Assert.Equal(new[] { "first" }.Concat(Enumerable.Repeat("late", 3)).Concat(Enumerable.Repeat("slow", 5)).Concat(new[] { "next", "next", "wait" }), ScriptedHandler.Ran);
                 Assert.Equal(CommandState.Succeeded, State(first));
                 Assert.Equal(CommandState.Failed, State(slow));
+                // The timeouts of a failed command do not count against the next one.
+                Assert.Equal(CommandState.Succeeded, State(next));
                 Assert.Equal(CommandState.Succeeded, State(late));
                 Assert.Equal(CommandState.Running, State(wait));
                 Assert.Equal(CommandState.Pending, State(never));
