@@ -24,6 +24,8 @@ namespace PrineVan.Tests
             Assert.Equal(2, rows.Count);
             Assert.Equal(new[] { "31", "OSHA", "OSHA, federal" }, rows[0]);
             Assert.Equal(new[] { "40", "", "Say \"hi\"\r\nthere" }, rows[1]);
+            // A last line without a line break keeps its empty last field.
+            Assert.Equal(new[] { "1", "" }, Read("Id,Code\n1,").Single());
         }
 
         [Fact]
