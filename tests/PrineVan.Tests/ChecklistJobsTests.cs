@@ -60,7 +60,9 @@ namespace PrineVan.Tests
         public async Task InspectionChecklistIsFilledThroughItsLevelsFilteredValidatedAndItsAnswersAreSubmittedWithTheRecord()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            AddChecklist(harness, "2,5");
+            // The second checklist's Housekeeping category has no bulk answer type.
+            AddChecklist(harness, "2,5", Renumber(File.ReadAllText(Path.Combine(harness.HubData, "checklists", "42.json")), 400)
+                .Replace("\"BulkAnswerQuestionType\": \"SCORE\"", "\"BulkAnswerQuestionType\": null"));
             string overdue = System.DateTime.Today.AddDays(-5).ToString("yyyy-MM-dd"), due = System.DateTime.Today.AddDays(10).ToString("yyyy-MM-dd");
             string[] s = harness.SignInAndRun("tap main_nav_button_add", "dialog Inspection", "type @2 Dock walkthrough", "tap @6", "tap North Plant",
                 "tap Warehouse 1", "tap @9", "dialog Warehouse Safety Inspection", "network off", "tap @9", "dialog Dock Safety Audit", "back", "back",
