@@ -149,8 +149,21 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
                 if (typeof(TVariableType) != typeof(string) && typeof(IEnumerable).IsAssignableFrom(typeof(TVariableType)))
                 {
                     // For enumerable targets other than string, the value of the named property of
-                    // every selected item is returned.
-                    return (TVariableType)SelectedItems.Select(i => { return i.GetType().GetProperty(binding).GetValue(i); });
+                    // every selected item is returned, in a list or array of the target's item type.
+                    var elementType = typeof(TVariableType).IsArray ? typeof(TVariableType).GetElementType()
+                        : typeof(TVariableType).IsGenericType ? typeof(TVariableType).GetGenericArguments()[0] : typeof(object);
+                    var values = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elementType));
+                    foreach (var item in SelectedItems)
+                    {
+                        values.Add(item.GetType().GetProperty(binding).GetValue(item));
+                    }
+                    if (typeof(TVariableType).IsArray)
+                    {
+                        var array = Array.CreateInstance(elementType, values.Count);
+                        values.CopyTo(array, 0);
+                        return (TVariableType)(object)array;
+                    }
+                    return (TVariableType)values;
                 }
                 else
                 {
@@ -215,34 +228,53 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
         #endregion
 
         #region Initialization Methods
+        private FormReadOnlyTextView readOnlyTextView;
+        private EventHandler readOnlyValueChangedHandler;
+        private readonly List<View> hiddenChildren = new List<View>();
+
         /// <inheritdoc />
         protected override void OnReadOnlyStateChange()
         {
             // In read-only mode every child stays in place but hidden, and a text view shows the
-            // value instead.
-            if(!Editable)
+            // value instead, until the control is made editable again.
+            if(!Editable && readOnlyTextView == null)
             {
                 // Hide everything
                 for (var i = 0; i < ChildCount; i++)
                 {
                     var view = GetChildAt(i);
-                    if (view != null)
+                    if (view != null && view.Visibility == ViewStates.Visible)
                     {
                         view.SetVisible(false);
+                        hiddenChildren.Add(view);
                     }
                 }
 
                 // Add a textview
-                var readOnlyTextView = new FormReadOnlyTextView(Context);
+                readOnlyTextView = new FormReadOnlyTextView(Context);
                 readOnlyTextView.Text = GetReadOnlyText();
                 AddView(readOnlyTextView);
 
-                ((IValueProvider)this).ValueChanged += (a, b) =>
+                var textView = readOnlyTextView;
+                readOnlyValueChangedHandler = (a, b) =>
                 {
                     // The read-only text is refreshed on every value change so it never goes
                     // stale.
-                    readOnlyTextView.Text = GetReadOnlyText();
+                    textView.Text = GetReadOnlyText();
                 };
+                ((IValueProvider)this).ValueChanged += readOnlyValueChangedHandler;
+            }
+            else if (Editable && readOnlyTextView != null)
+            {
+                ((IValueProvider)this).ValueChanged -= readOnlyValueChangedHandler;
+                RemoveView(readOnlyTextView);
+                readOnlyTextView = null;
+
+                foreach (var view in hiddenChildren)
+                {
+                    view.SetVisible(true);
+                }
+                hiddenChildren.Clear();
             }
         }
 
