@@ -35,12 +35,12 @@ namespace PrineVan.Mobile.Droid.Controls
     public static class AndroidControlUtility
     {
         /// <summary>
-        /// With visible false, showHide picks Gone (frees the layout space) over Invisible (keeps the
+        /// With visible false, collapseWhenHidden picks Gone (frees the layout space) over Invisible (keeps the
         /// space); it defaults to Gone.
         /// </summary>
-        public static void SetVisible(this View view, bool visible = true, bool showHide = true)
+        public static void SetVisible(this View view, bool visible = true, bool collapseWhenHidden = true)
         {
-            view.Visibility = visible ? ViewStates.Visible : (showHide ? ViewStates.Gone : ViewStates.Invisible);
+            view.Visibility = visible ? ViewStates.Visible : (collapseWhenHidden ? ViewStates.Gone : ViewStates.Invisible);
         }
 
         /// <summary>

@@ -140,9 +140,9 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
             // This must run before PredicateExpressions is evaluated by the repository query
             // below.
             this.MyChecklistIds = ChecklistEntityUtilities.GetMyChecklistIds(this.VelocityApplication);
-            var ds = Repository.GetCollection<ChecklistEntity>(this.PredicateExpressions, new IEntitySortClause[] { new EntitySortClause("Title") });
+            var checklists = Repository.GetCollection<ChecklistEntity>(this.PredicateExpressions, new IEntitySortClause[] { new EntitySortClause("Title") });
             // Every bind re-registers a download command for each checklist that is not ready yet.
-            foreach (ChecklistEntity checklist in ds)
+            foreach (ChecklistEntity checklist in checklists)
             {
                 // Check if the primary checklist has started being checked out.
                 if (!checklist.IsReady())
@@ -162,7 +162,7 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
 
             // Re-sorted in memory by title with a culture-invariant, case-insensitive comparison.
             // This way the final order does not depend on how the repository sorts "Title".
-            return ds.OrderBy(d => d.Title, StringComparer.InvariantCultureIgnoreCase);
+            return checklists.OrderBy(d => d.Title, StringComparer.InvariantCultureIgnoreCase);
         }
 
         /// <summary>

@@ -210,8 +210,8 @@ namespace PrineVan.Mobile.Droid.Adapters.ViewHolders
 					this.QuestionTypeView.AnswerDetailsRequired = validateQuestionDetails;
 					this.QuestionTypeView.QuestionAnswered += QuestionTypeView_QuestionAnswered;
 					this.QuestionTypeView.AnswerDetailsClicked += QuestionTypeView_AnswerDetailsClicked;
-					var qtv = this.QuestionTypeView as View;
-					this.QuestionTypeLayout.AddView(qtv, new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent));
+					var questionTypeView = this.QuestionTypeView as View;
+					this.QuestionTypeLayout.AddView(questionTypeView, new LinearLayout.LayoutParams(LinearLayout.LayoutParams.MatchParent, LinearLayout.LayoutParams.WrapContent));
 					this.QuestionTypeLayout.RequestLayout();
 				}
 			}

@@ -193,7 +193,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form
             // The flag starts hidden; DisplayTrigger shows it only when the form is invalid.
             RevalidatedImage.SetImageDrawable(ContextCompat.GetDrawable(Context, Resource.Drawable.flag));
             RevalidatedImage.SetPadding(0, 0, (int)Resources.GetDimension(Resource.Dimension.micro), (int)Resources.GetDimension(Resource.Dimension.micro));
-            AndroidControlUtility.SetVisible(RevalidatedImage, false, showHide: true);
+            AndroidControlUtility.SetVisible(RevalidatedImage, false, collapseWhenHidden: true);
             // Tapping the flag raises ValidationTriggered so that subscribers can run validation
             // again.
             RevalidatedImage.Click += (a, b) =>
@@ -338,7 +338,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form
         /// </summary>
         public void DisplayTrigger(bool isValid)
         {
-            AndroidControlUtility.SetVisible(RevalidatedImage, !isValid, showHide: true);
+            AndroidControlUtility.SetVisible(RevalidatedImage, !isValid, collapseWhenHidden: true);
         }
 
         /// <summary>

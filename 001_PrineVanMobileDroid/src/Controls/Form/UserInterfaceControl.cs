@@ -95,7 +95,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form
             // and the child is added straight to this control at full size.
             if (child is IFullHeightContainerControl)
             {
-                AndroidControlUtility.SetVisible(UserInterfaceScrollView, false, showHide: true);
+                AndroidControlUtility.SetVisible(UserInterfaceScrollView, false, collapseWhenHidden: true);
 
                 var layoutParams = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 

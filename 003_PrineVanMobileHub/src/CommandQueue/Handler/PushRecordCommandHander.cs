@@ -293,7 +293,7 @@ Data {9}
 
             string title = "Record failed to submit for " + partnerId + ": " + username;
 
-            Feedback fb = new Feedback()
+            Feedback feedback = new Feedback()
             {
                 Category = category,
                 Title = title,
@@ -306,7 +306,7 @@ Data {9}
                 // when posting throws.
                 if (this.Application.IsConnected())
                 {
-                    Hub.PostApiData("feedback", fb, true);
+                    Hub.PostApiData("feedback", feedback, true);
                 }
             }
             catch

@@ -13,18 +13,18 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
         /// <summary>
         /// Gets our base handler.
         /// </summary>
-        protected INetworkCommandRequestHandler Dude { get; private set; }
+        protected INetworkCommandRequestHandler BaseHandler { get; private set; }
 
-        public TestNetworkCommandRequestHandler(INetworkCommandRequestHandler dude)
+        public TestNetworkCommandRequestHandler(INetworkCommandRequestHandler baseHandler)
         {
-            this.Dude = dude;
+            this.BaseHandler = baseHandler;
         }
 
         bool INetworkCommandRequestHandler.WaitForResponse
         {
             get
             {
-                return Dude.WaitForResponse;
+                return BaseHandler.WaitForResponse;
             }
         }
 
@@ -57,7 +57,7 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
             }
 
             // Endpoints without a canned response go to the wrapped handler unchanged.
-            return Dude.ExecuteNetworkRequest<TRequestData>(request, requestData, out responseContent);
+            return BaseHandler.ExecuteNetworkRequest<TRequestData>(request, requestData, out responseContent);
         }
 
         public void CancelOngoingRequest(INetworkRequest request)

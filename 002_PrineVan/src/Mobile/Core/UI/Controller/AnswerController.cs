@@ -86,17 +86,17 @@ namespace PrineVan.Mobile.Core.UI.Controller
             // All entities are saved in a single transaction. Dirty flags and EditActive are not
             // touched here, unlike in StoreAnswer.
             Repository.BeginTransaction();
-            foreach (KeyValuePair<IChecklistQuestion, RelationshipEntity> qameEntityCombo in
+            foreach (KeyValuePair<IChecklistQuestion, RelationshipEntity> questionAnswer in
                     AnswerUtilities.GetAllAnswersForQuestion(question, parentInfo, this.entity.RelationshipName, this.entity.RelationshipEntityName))
             {
-                IChecklistQuestion answerQ = qameEntityCombo.Key;
+                IChecklistQuestion answerQuestion = questionAnswer.Key;
                 // The caller's answer object is mutated for each question, so afterwards it holds
                 // the last question's id.
-                answer.QuestionId = answerQ.QuestionId;
+                answer.QuestionId = answerQuestion.QuestionId;
 
-                RelationshipEntity rawDatum = qameEntityCombo.Value;
-                rawDatum.EditRelationshipData = this.ConvertAnswerToData(answer);
-                rawDatum.Save();
+                RelationshipEntity answerEntity = questionAnswer.Value;
+                answerEntity.EditRelationshipData = this.ConvertAnswerToData(answer);
+                answerEntity.Save();
             }
             Repository.CommitTransaction();
 

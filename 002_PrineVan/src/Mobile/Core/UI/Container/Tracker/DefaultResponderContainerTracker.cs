@@ -21,11 +21,11 @@ namespace PrineVan.Mobile.Core.UI.Container.Tracker
 			}
 			else if (container is IResponder && HasStarted())
 			{
-				var lr = (IResponder)container;
+				var responder = (IResponder)container;
 				// Chaining must happen before the responder becomes the last one, so it hooks onto
 				// its predecessor rather than onto itself.
-				SetupResponderInternal(lr);
-				TrackCurrent(lr);				
+				SetupResponderInternal(responder);
+				TrackCurrent(responder);				
 			} 
 		}
 

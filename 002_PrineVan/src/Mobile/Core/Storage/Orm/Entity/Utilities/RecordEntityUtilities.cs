@@ -147,9 +147,9 @@ namespace PrineVan.Mobile.Core.Storage.Orm.Entity.Utilities {
                 }
                 // Any other non-empty text is read as task JSON; null is returned when that also
                 // fails.
-                TaskSyncInformation tai = GetSyncInformation<TaskSyncInformation>( rawSyncInformation );
-                if( tai != null ) {
-                    return tai;
+                TaskSyncInformation taskSyncInformation = GetSyncInformation<TaskSyncInformation>( rawSyncInformation );
+                if( taskSyncInformation != null ) {
+                    return taskSyncInformation;
                 }
             }
             return null;
