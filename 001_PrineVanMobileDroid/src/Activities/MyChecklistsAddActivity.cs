@@ -16,6 +16,7 @@ using PrineVan.Mobile.Core.Storage.Orm.Entity;
 using PrineVan.Mobile.Core.Usage;
 using PrineVan.Mobile.Droid.Activities.Form;
 using PrineVan.Mobile.Droid.Adapters.MainViews;
+using PrineVan.Mobile.Droid.Controls.Form;
 using PrineVan.Mobile.Hub.Configuration.Forms;
 using PrineVan.Mobile.Hub.Configuration.Models;
 using PrineVan.Mobile.Hub.Orm.Entities;
@@ -109,7 +110,7 @@ namespace PrineVan.Mobile.Droid.Activities
 
             // 997 is the request code used when starting the location lookup in
             // LocationFilter_Click.
-            if (requestCode == 997 && resultCode == Result.Ok)
+            if (requestCode == ActivityResultRequestCodes.TreeLookupRequest && resultCode == Result.Ok)
             {
                 var selectedLocationIds = data.GetStringArrayExtra ("SelectedNodeIds");
 
@@ -219,7 +220,7 @@ namespace PrineVan.Mobile.Droid.Activities
             VelocityApplication.ApplicationItemsHolder.RegisterItem<IFormRelationshipLookup>("TreeRelationshipLookup", new RelationshipLookup(predicateExpression, sortClauses));
             VelocityApplication.ApplicationItemsHolder.RegisterItem<IConfigurationContext>("TreeConfigurationContext", new ApplicationConfigurationContext());
 
-            StartActivityForResult (intent, 997);
+            StartActivityForResult (intent, ActivityResultRequestCodes.TreeLookupRequest);
             OverridePendingTransition (Resource.Animation.slide_in_right, Resource.Animation.slide_out_left);
         }
 

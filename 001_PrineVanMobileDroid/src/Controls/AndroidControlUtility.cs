@@ -142,7 +142,7 @@ namespace PrineVan.Mobile.Droid.Controls
         {
             // Each request code (100 to 103) tells the permission result handler which attachment
             // source asked, so the codes must stay distinct.
-            RequestMissingPermissions(requester, CameraPermissions, 100);
+            RequestMissingPermissions(requester, CameraPermissions, RequestPermissionsResultCodes.CameraPermissionsRequest);
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace PrineVan.Mobile.Droid.Controls
         /// <param name="requester">The requester.</param>
         public static void RequestMissingGalleryPermissions(this IRequestPermissionsResultRequester requester)
         {
-            RequestMissingPermissions(requester, StoragePermissions, 101);
+            RequestMissingPermissions(requester, StoragePermissions, RequestPermissionsResultCodes.GalleryPermissionsRequest);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace PrineVan.Mobile.Droid.Controls
         /// <param name="requester">The requester.</param>
         public static void RequestMissingFileExplorerPermissions(this IRequestPermissionsResultRequester requester)
         {
-            RequestMissingPermissions(requester, StoragePermissions, 102);
+            RequestMissingPermissions(requester, StoragePermissions, RequestPermissionsResultCodes.FileExplorerPermissionsRequest);
         }
 
         /// <summary>
@@ -169,7 +169,7 @@ namespace PrineVan.Mobile.Droid.Controls
         /// <param name="requester">The requester.</param>
         public static void RequestMissingStoragePermissions(this IRequestPermissionsResultRequester requester)
         {
-            RequestMissingPermissions(requester, StoragePermissions, 103);
+            RequestMissingPermissions(requester, StoragePermissions, RequestPermissionsResultCodes.StoragePermissionsRequest);
         }
 
         private static void RequestMissingPermissions(IRequestPermissionsResultRequester requester, string[] permissions, int requestCode)

@@ -10,6 +10,7 @@ using Android.Support.V4.Content;
 
 using Android.Net;
 using PrineVan.Mobile.Core.Usage;
+using PrineVan.Mobile.Droid.Controls.Form;
 
 using Uri = Android.Net.Uri;
 
@@ -60,19 +61,19 @@ namespace PrineVan.Mobile.Droid.Application.Attachment
             {
                 // 996, 999 and 998 must match the request codes passed to StartActivityForResult
                 // in the providers below.
-                case 996:
+                case ActivityResultRequestCodes.FileRequest:
                     attachmentType = AttachmentType.Document;
                     uri = data?.Data;
                     isReadOnly = true;
                     break;
 
-                case 999:
+                case ActivityResultRequestCodes.GalleryImageRequest:
                     attachmentType = AttachmentType.Image;
                     uri = data?.Data;
                     isReadOnly = true;
                     break;
 
-                case 998:
+                case ActivityResultRequestCodes.CameraImageRequest:
                     attachmentType = AttachmentType.Image;
                     // The camera returns no URI in the result, so the one saved before launching
                     // the camera is used.
@@ -160,7 +161,7 @@ namespace PrineVan.Mobile.Droid.Application.Attachment
                             intent.PutExtra(MediaStore.ExtraOutput, photoUri);
                             // Continue only if the File was successfully created
                             
-                            Activity.StartActivityForResult(intent, 998);
+                            Activity.StartActivityForResult(intent, ActivityResultRequestCodes.CameraImageRequest);
                         }
                     }
                 }
@@ -223,7 +224,7 @@ namespace PrineVan.Mobile.Droid.Application.Attachment
                 {
                     // Images use 999 and all other types 996, matching the cases in
                     // HandleAttachmentResult.
-                    Activity.StartActivityForResult(intent, attachmentType == AttachmentType.Image ? 999 : 996);
+                    Activity.StartActivityForResult(intent, attachmentType == AttachmentType.Image ? ActivityResultRequestCodes.GalleryImageRequest : ActivityResultRequestCodes.FileRequest);
                 }
                 catch (Exception e)
                 {

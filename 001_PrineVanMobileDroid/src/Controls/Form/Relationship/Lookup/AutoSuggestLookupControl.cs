@@ -363,7 +363,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
 
                 // The request code has to match the code in RequestCodes, or the result won't be
                 // routed back here.
-                Activity.StartActivityForResult(intent, 994);
+                Activity.StartActivityForResult(intent, ActivityResultRequestCodes.AutoSuggestLookupRequest);
                 Activity.OverridePendingTransition(2130771984, 2130771985);
             }
         }
@@ -409,7 +409,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
             get
             {
                 // Must stay equal to the code passed to StartActivityForResult.
-                yield return 994;
+                yield return ActivityResultRequestCodes.AutoSuggestLookupRequest;
             }
         }
 

@@ -169,7 +169,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
                 this.VelocityApplication.ApplicationItemsHolder.RegisterItem<IFormRelationshipLookup>("TreeRelationshipLookup", Lookup);
                 this.VelocityApplication.ApplicationItemsHolder.RegisterItem<IConfigurationContext>("TreeConfigurationContext", this.ConfigurationContext);
                 // 997 must match RequestCodes, or the result will not be routed back here.
-                Activity.StartActivityForResult(tree, 997);
+                Activity.StartActivityForResult(tree, ActivityResultRequestCodes.TreeLookupRequest);
                 Activity.OverridePendingTransition(Resource.Animation.velocity_popover_in, Resource.Animation.velocity_popover_out);
             }
         }
@@ -270,7 +270,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
         /// <inheritdoc />
         public IEnumerable<int> RequestCodes
         {
-            get { return new int[] { 997 }; }
+            get { return new int[] { ActivityResultRequestCodes.TreeLookupRequest }; }
         }
 
         /// <inheritdoc />

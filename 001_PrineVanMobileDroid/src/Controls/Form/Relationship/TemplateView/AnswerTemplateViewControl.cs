@@ -117,7 +117,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView
 		/// 995 must match the request code passed to StartActivityForResult in the three launch
 		/// handlers.
 		/// </summary>
-		public IEnumerable<int> RequestCodes { get { return new List<int>() { 995 }; } }
+		public IEnumerable<int> RequestCodes { get { return new List<int>() { ActivityResultRequestCodes.ChecklistDrillthroughRequest }; } }
 
 		protected Mobile.Hub.Orm.Entities.ChecklistEntity Checklist { get; private set; }
 		protected Mobile.Hub.Orm.Entities.ChecklistSettingsEntity ChecklistSettingsEntity { get; private set; }
@@ -328,7 +328,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView
 				(this.Activity as IFormActivity).CurrentActivityResultRequester = this;
 			Intent intent = new Intent(this.Context, typeof(ChecklistLevelActivity));
 			AddExtraIntentValues(intent, e.Item);
-			VelocityApplication.CurrentActivity.StartActivityForResult(intent, 995);
+			VelocityApplication.CurrentActivity.StartActivityForResult(intent, ActivityResultRequestCodes.ChecklistDrillthroughRequest);
 			VelocityApplication.CurrentActivity.OverridePendingTransition(Resource.Animation.root_grow_fade_in, Resource.Animation.base_fade_out);
 		}
 
@@ -338,7 +338,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView
 				(this.Activity as IFormActivity).CurrentActivityResultRequester = this;
 			Intent intent = new Intent(this.Context, typeof(ChecklistLevelActivity));
 			AddExtraIntentValuesForAnswerDetails(intent, e.QuestionId);
-			VelocityApplication.CurrentActivity.StartActivityForResult(intent, 995);
+			VelocityApplication.CurrentActivity.StartActivityForResult(intent, ActivityResultRequestCodes.ChecklistDrillthroughRequest);
 			VelocityApplication.CurrentActivity.OverridePendingTransition(Resource.Animation.root_grow_fade_in, Resource.Animation.base_fade_out);
 		}
 
@@ -348,7 +348,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView
 				(this.Activity as IFormActivity).CurrentActivityResultRequester = this;
 			Intent intent = new Intent(this.Context, typeof(ChecklistLevelActivity));
 			AddExtraIntentValuesForAnswerDetails(intent, e.Item.QuestionId);
-			VelocityApplication.CurrentActivity.StartActivityForResult(intent, 995);
+			VelocityApplication.CurrentActivity.StartActivityForResult(intent, ActivityResultRequestCodes.ChecklistDrillthroughRequest);
 			VelocityApplication.CurrentActivity.OverridePendingTransition(Resource.Animation.root_grow_fade_in, Resource.Animation.base_fade_out);
 		}
 

@@ -284,7 +284,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView {
         /// Activity-result codes this control answers to; the host uses them to route results here.
         /// </summary>
         IEnumerable<int> IActivityResultRequester.RequestCodes {
-            get { return new int[] { 999, 998, 996 }; }
+            get { return new int[] { ActivityResultRequestCodes.GalleryImageRequest, ActivityResultRequestCodes.CameraImageRequest, ActivityResultRequestCodes.FileRequest }; }
         }
 
         void IActivityResultRequester.OnActivityResult(int requestCode, Android.App.Result resultCode, Intent data) {
@@ -333,7 +333,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView {
         /// OnRequestPermissionsResult.
         /// </summary>
         IEnumerable<int> IRequestPermissionsResultRequester.RequestCodes {
-            get { return new int[] { 100, 101, 102, 103 }; }
+            get { return new int[] { RequestPermissionsResultCodes.CameraPermissionsRequest, RequestPermissionsResultCodes.GalleryPermissionsRequest, RequestPermissionsResultCodes.FileExplorerPermissionsRequest, RequestPermissionsResultCodes.StoragePermissionsRequest }; }
         }
 
         void IRequestPermissionsResultRequester.OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults) {
@@ -352,18 +352,18 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView {
 
             if (allGranted) {
                 switch (requestCode) {
-                    case 100:
+                    case RequestPermissionsResultCodes.CameraPermissionsRequest:
                         this.AndroidAttachmentProvider.Camera.RequestPhoto();
                         break;
-                    case 101:
+                    case RequestPermissionsResultCodes.GalleryPermissionsRequest:
                         this.AndroidAttachmentProvider.FileStorage.RequestFile(AttachmentType.Image);
                         break;
-                    case 102:
+                    case RequestPermissionsResultCodes.FileExplorerPermissionsRequest:
                         this.AndroidAttachmentProvider.FileStorage.RequestFile(AttachmentType.Document);
                         break;
                     // Previews whatever was cached at the last preview click that needed
                     // permission.
-                    case 103:
+                    case RequestPermissionsResultCodes.StoragePermissionsRequest:
                         this.PreviewAttachment(this.CachedPreviewAttachment);
                         break;
                 }
