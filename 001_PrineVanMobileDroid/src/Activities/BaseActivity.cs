@@ -65,7 +65,7 @@ namespace PrineVan.Mobile.Droid.Activities
             RequestedOrientation = ScreenOrientation.Portrait;
 
             // Only for Android 5.0 and beyond
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
             {
                 // Resetting the flags to 0 clears any light or fullscreen status bar flags a
                 // previous state left behind.

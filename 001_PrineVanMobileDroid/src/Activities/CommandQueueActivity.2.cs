@@ -44,7 +44,7 @@ namespace PrineVan.Mobile.Droid.Activities
             {
                 // On API 21 and lower the RecyclerView is also invalidated explicitly before the
                 // rebind.
-                if ((int)Build.VERSION.SdkInt <= 21)
+                if (Build.VERSION.SdkInt <= BuildVersionCodes.Lollipop)
                     View.Invalidate();
                 Adapter.Rebind();
             }

@@ -147,7 +147,7 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
             var cellPosition = 4 - evenRow;
 
             // Set elevation
-            if ((int)global::Android.OS.Build.VERSION.SdkInt >= 21)
+            if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Lollipop)
             {
                 holder.ItemView.Elevation = cellPosition * 4;
             }

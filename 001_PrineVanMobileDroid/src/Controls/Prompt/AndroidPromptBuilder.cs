@@ -124,7 +124,7 @@ namespace PrineVan.Mobile.Droid.Controls.Prompt
 
                     // The FromHtml overload taking flags exists only from API 24; newer devices
                     // use legacy mode so the output matches the old overload.
-                    if ((int)Build.VERSION.SdkInt > 24)
+                    if (Build.VERSION.SdkInt > BuildVersionCodes.N)
                     {
                         messageView.TextFormatted = Android.Text.Html.FromHtml(strMesage, FromHtmlOptions.ModeLegacy);
                     }

@@ -207,9 +207,9 @@ namespace PrineVan.Mobile.Core.UI.Controller
 		    if(promptUser)
 		    {
 		        string message = ApplicationStringProvider.GetString("Form_Checklist_BulkAnswer_Prompt");
-		        // Result 0 means Apply; any other result cancels and returns false with nothing
+		        // Yes means Apply; any other result cancels and returns false with nothing
 		        // changed.
-		        if ((int)await ApplicationFormPromptBuilder.Builder.WaitForPromptInputAsync<string>(null, message, PromptType.ApplyCancel) == 0)
+		        if (await ApplicationFormPromptBuilder.Builder.WaitForPromptInputAsync<string>(null, message, PromptType.ApplyCancel) == PromptResult.Yes)
                 {
     		        // User wants to overwrite the answers
                     BulkAnswerQuestions(categoryId, targetType, answer);
