@@ -81,7 +81,7 @@ namespace PrineVan.Mobile.Droid.Activities
       this.ActionBarLayout = this.FindViewById<LinearLayout>(Resource.Id.layout_Form_Action);
       this.FocusableFormLayoutContainer = this.FindViewById<LinearLayout>(Resource.Id.layout_Form_Container);
 
-      (this.ActionBarLayout as ViewGroup).RequestDisallowInterceptTouchEvent(true);
+      this.ActionBarLayout.RequestDisallowInterceptTouchEvent(true);
 
       var toolbar = (Android.Support.V7.Widget.Toolbar)this.FindViewById(Resource.Id.toolbar);
 

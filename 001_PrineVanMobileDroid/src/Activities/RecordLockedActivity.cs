@@ -63,7 +63,7 @@ namespace PrineVan.Mobile.Droid.Activities
 					if (record != null
 						&& !record.IsNew())
 					{
-						SupportActionBar.Title = string.Format("{0} ({1})", (object)RecordEntityUtilities.GetWorkflowTitleString(record), (object)RecordEntityUtilities.GetWorkflowStatusString(record));
+						SupportActionBar.Title = string.Format("{0} ({1})", RecordEntityUtilities.GetWorkflowTitleString(record), RecordEntityUtilities.GetWorkflowStatusString(record));
 					}
 				}
 			}

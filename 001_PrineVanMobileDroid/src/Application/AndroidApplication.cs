@@ -425,7 +425,7 @@ namespace PrineVan.Mobile.Droid.Application
 				}
 				else
 				{
-					((Activity)CurrentActivity).RunOnUiThread(() =>
+					CurrentActivity.RunOnUiThread(() =>
 					{
 						// CurrentActivity must be set and must be an Activity. The dialog is built
 						// on its UI thread because this may be called from a background thread.
@@ -570,7 +570,7 @@ namespace PrineVan.Mobile.Droid.Application
 						{
 							UserActions.RecordApplicationEvent("Mandatory Upgrade Message Displayed");
 
-							((Activity)this.CurrentActivity).RunOnUiThread(() =>
+							this.CurrentActivity.RunOnUiThread(() =>
 							{
 								new AlertDialog.Builder(this.CurrentActivity)
 									.SetTitle(Resource.String.BuildMandatoryUpgradeAvailableTitle)

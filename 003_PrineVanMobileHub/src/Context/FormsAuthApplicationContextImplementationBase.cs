@@ -142,7 +142,7 @@ namespace PrineVan.Mobile.Hub.Context
         isValid = true;
       }
 
-      this.tokenLastVerifiedRemotely = isValid ? now : (DateTime?)null;
+      this.tokenLastVerifiedRemotely = isValid ? now : null;
       return isValid;
     }
 

@@ -158,7 +158,7 @@ namespace PrineVan.Mobile.Hub.Context
                 tokenIsValid = true;
             }
 
-            tokenLastVerifiedRemotely = tokenIsValid ? now : (DateTime?)null;
+            tokenLastVerifiedRemotely = tokenIsValid ? now : null;
             return tokenIsValid;
         }
 

@@ -61,7 +61,7 @@ namespace PrineVan.Mobile.Droid.Adapters.Lookup
             }
             
             var currentIds = items.Select(sp => sp.PersonId).ToList();
-            existingItems = Lookup.GetLookupData<PersonEntity>(this.ConfigurationContext, (int?)null, new EntityPredicateExpression<PersonEntity>(p => currentIds.Contains(p.PersonId)));
+            existingItems = Lookup.GetLookupData<PersonEntity>(this.ConfigurationContext, null, new EntityPredicateExpression<PersonEntity>(p => currentIds.Contains(p.PersonId)));
             return existingItems.Any();
         }
 

@@ -164,7 +164,7 @@ namespace PrineVan.Mobile.Droid.Adapters.MainViews
                 username = identityContext.Username;
             }
 
-            CommandRegistrar.RegisterCommand(new MessageEntityPushDataSyncCommand(CreateHelpMesssageForRecord(username, partnerId, velocity.Properties, velocity.Configuration == null ? null : (DateTime?)velocity.Configuration.ApplicableOn, "TECHNICALSUPPORT", data.RecordId)));
+            CommandRegistrar.RegisterCommand(new MessageEntityPushDataSyncCommand(CreateHelpMesssageForRecord(username, partnerId, velocity.Properties, velocity.Configuration == null ? null : velocity.Configuration.ApplicableOn, "TECHNICALSUPPORT", data.RecordId)));
         }
 
         /// <summary>

@@ -83,9 +83,9 @@ namespace PrineVan.Mobile.Droid.Application.Context
                     Username = username,
                     Token = token,
 
-                    Issued = !string.IsNullOrEmpty(issued) ? DateTime.Parse(issued, CultureInfo.InvariantCulture) : (DateTime?) null,
-                    Expires = !string.IsNullOrEmpty(expires) ? DateTime.Parse(expires, CultureInfo.InvariantCulture) : (DateTime?) null,
-                    UserIdentifier = !string.IsNullOrEmpty(uid) ? new Guid(uid) : (Guid?) null
+                    Issued = !string.IsNullOrEmpty(issued) ? DateTime.Parse(issued, CultureInfo.InvariantCulture) : null,
+                    Expires = !string.IsNullOrEmpty(expires) ? DateTime.Parse(expires, CultureInfo.InvariantCulture) : null,
+                    UserIdentifier = !string.IsNullOrEmpty(uid) ? new Guid(uid) : null
                 };
             }
 

@@ -101,7 +101,7 @@ namespace PrineVan.Mobile.Droid.Controls.Prompt
                 int padding = (int)context.Resources.GetDimension(Resource.Dimension.dialog_padding_messageBox_reset_on_start);
                 // The top padding is only the reset dimension and the bottom is zero, so the
                 // scroll view sits close under the title.
-                int paddingBottom = (int)0;
+                int paddingBottom = 0;
                 int paddingLeft = (int)context.Resources.GetDimension(Resource.Dimension.dialog_padding_messageBox);
                 int paddingRight = (int)context.Resources.GetDimension(Resource.Dimension.dialog_padding_messageBox);
 

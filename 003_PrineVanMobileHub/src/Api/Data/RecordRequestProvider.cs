@@ -408,7 +408,7 @@ namespace PrineVan.Mobile.Hub.Api.Data
                         a.SyncActive != null && a.SyncActive == true && a.Active == false));
 
                     int attachmentCount = Repository.GetCount<AttachmentEntity>(expressionCriteria);
-                    request.Operation = (attachmentCount > 0) ? RecordOperation.Update : (RecordOperation?)null;
+                    request.Operation = (attachmentCount > 0) ? RecordOperation.Update : null;
                 }
             }
 

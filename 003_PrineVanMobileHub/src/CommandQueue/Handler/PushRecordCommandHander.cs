@@ -255,7 +255,7 @@ Data {9}
                 if (Application != null)
                 {
                     //- Report the situation
-                    SendMessageViaEmail(message, username, partnerId, Application.Properties, Application.Configuration == null ? (DateTime?)null : Application.Configuration.ApplicableOn);
+                    SendMessageViaEmail(message, username, partnerId, Application.Properties, Application.Configuration == null ? null : Application.Configuration.ApplicableOn);
                 }
                 else
                 {

@@ -178,7 +178,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
 
         protected virtual bool Validate()
         {
-            return ((IValueProvider)this).IsValid();
+            return this.IsValid();
         }
 
         TFieldType IValueProvider.GetValue<TFieldType>()

@@ -25,7 +25,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
                     {
                         DateTimeSelected?.Invoke(this, new DateTimeEventArgs(date));
                     },
-                    SelectedDateTime).Show(((FragmentActivity)Activity).SupportFragmentManager, DateFieldDialogFragment.TAG);
+                    SelectedDateTime).Show(Activity.SupportFragmentManager, DateFieldDialogFragment.TAG);
         }
     }
 }

@@ -29,9 +29,9 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
                             // date chosen in the first.
                             var updatedValue = GetCompositeNullableDateTime(date, time.TimeOfDay);
                             DateTimeSelected?.Invoke(this, new DateTimeEventArgs(updatedValue));
-                        }, SelectedDateTime).Show(((FragmentActivity)Activity).SupportFragmentManager, TimeFieldDialogFragment.TAG);
+                        }, SelectedDateTime).Show(Activity.SupportFragmentManager, TimeFieldDialogFragment.TAG);
                     },
-                    SelectedDateTime).Show(((FragmentActivity)Activity).SupportFragmentManager, DateFieldDialogFragment.TAG);
+                    SelectedDateTime).Show(Activity.SupportFragmentManager, DateFieldDialogFragment.TAG);
         }
     }
 }

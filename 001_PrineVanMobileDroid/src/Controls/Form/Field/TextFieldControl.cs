@@ -195,7 +195,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
 
         protected override void SetValue<TFieldType>(TFieldType value)
         {
-            SelectedText = value.ToText((string)null);
+            SelectedText = value.ToText(null);
         }
 
         protected override string GetReadOnlyText()

@@ -26,7 +26,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
                     {
                         DateTimeSelected?.Invoke(this, new DateTimeEventArgs(time));
                     },
-                    SelectedDateTime).Show(((FragmentActivity)Activity).SupportFragmentManager, TimeFieldDialogFragment.TAG);
+                    SelectedDateTime).Show(Activity.SupportFragmentManager, TimeFieldDialogFragment.TAG);
         }
     }
 }

@@ -138,7 +138,7 @@ namespace PrineVan.Mobile.Core.DataConversion
         /// </summary>
         public static int? ToInteger<TFieldType>(this TFieldType value)
         {
-            return ToInteger(value, (int?)null);
+            return ToInteger(value, null);
         }
 
         public static TFieldType FromInteger<TFieldType>(int? value, TFieldType defaultValue)
@@ -266,7 +266,7 @@ namespace PrineVan.Mobile.Core.DataConversion
         /// </summary>
         public static DateTime? ToDateTime<TFieldType>(this TFieldType value)
         {
-            return ToDateTime(value, (DateTime?)null);
+            return ToDateTime(value, null);
         }
 
         public static TFieldType FromDateTime<TFieldType>(DateTime? value, TFieldType defaultValue = default)

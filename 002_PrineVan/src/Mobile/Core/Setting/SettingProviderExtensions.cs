@@ -156,7 +156,7 @@ namespace PrineVan.Mobile.Core.Setting
         /// </summary>
         public static int? GetIntegerValue(this ISettingProvider provider, string setting)
         {
-            return provider.GetIntegerValue(setting, (int?)null);
+            return provider.GetIntegerValue(setting, null);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace PrineVan.Mobile.Core.Setting
         /// </summary>
         public static DateTime? GetDateValue(this ISettingProvider provider, string setting)
         {
-            return provider.GetDateValue(setting, (DateTime?)null);
+            return provider.GetDateValue(setting, null);
         }
     }
 }

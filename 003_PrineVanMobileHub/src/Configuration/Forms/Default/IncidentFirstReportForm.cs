@@ -481,12 +481,12 @@ namespace PrineVan.Mobile.Hub.Configuration.Forms.Default
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("List Item", "List Type"), 
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<object>("incidenttype") as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<object>("incidenttype")
                         ),
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("List Item", "Active"), 
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<object>(true) as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<object>(true)
                         )
                     },
                     new[]
@@ -527,7 +527,7 @@ namespace PrineVan.Mobile.Hub.Configuration.Forms.Default
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("Location", "Active"), 
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<object>(true) as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<object>(true)
                         )
                     },
                     new[]
@@ -599,7 +599,7 @@ namespace PrineVan.Mobile.Hub.Configuration.Forms.Default
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("Person", "Active"), 
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<object>(true) as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<object>(true)
                         )
                     },
                     new[]
@@ -611,7 +611,7 @@ namespace PrineVan.Mobile.Hub.Configuration.Forms.Default
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("Person", "Id"), 
                             PredicateOperator.Equal,
-                            new VariableValueConfigurationExpression<object>("IDENTITY") as IConfigurationExpression
+                            new VariableValueConfigurationExpression<object>("IDENTITY")
                         )
                     }
                 )
@@ -652,7 +652,7 @@ namespace PrineVan.Mobile.Hub.Configuration.Forms.Default
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("Person", "Active"),
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<object>(true) as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<object>(true)
                         )
                     },
                     new[]
@@ -737,12 +737,12 @@ namespace PrineVan.Mobile.Hub.Configuration.Forms.Default
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("List Item", "List Type"),
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<object>("personrelationship") as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<object>("personrelationship")
                         ),
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("List Item", "Active"),
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<object>(true) as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<object>(true)
                         )
                     },
                     new[]
@@ -755,7 +755,7 @@ namespace PrineVan.Mobile.Hub.Configuration.Forms.Default
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("List Item", "Code"),
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<string>("EMPLOYEE") as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<string>("EMPLOYEE")
                         )
                     }
                 )
@@ -863,7 +863,7 @@ namespace PrineVan.Mobile.Hub.Configuration.Forms.Default
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("Person", "Active"), 
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<object>(true) as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<object>(true)
                         )
                     },
                     new[]
@@ -891,12 +891,12 @@ namespace PrineVan.Mobile.Hub.Configuration.Forms.Default
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("List Item", "List Type"),
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<object>("personrelationship") as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<object>("personrelationship")
                         ),
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("List Item", "Active"),
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<object>(true) as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<object>(true)
                         )
                     },
                     new[]
@@ -909,7 +909,7 @@ namespace PrineVan.Mobile.Hub.Configuration.Forms.Default
                         new ModelFieldPredicateExpression(
                             new ModelFieldPath("List Item", "Code"),
                             PredicateOperator.Equal,
-                            new LiteralValueConfigurationExpression<string>("EMPLOYEE") as IConfigurationExpression
+                            new LiteralValueConfigurationExpression<string>("EMPLOYEE")
                         )
                     }
                 )

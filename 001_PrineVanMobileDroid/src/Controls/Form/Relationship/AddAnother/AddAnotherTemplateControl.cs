@@ -221,7 +221,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.AddAnother
 
         protected virtual void AddInputControl(bool requestFocus = false)
         {
-            AddInputControl((RelationshipEntity)null, requestFocus);
+            AddInputControl(null, requestFocus);
         }
 
         /// <summary>

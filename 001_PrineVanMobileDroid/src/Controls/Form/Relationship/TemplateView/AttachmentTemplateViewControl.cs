@@ -137,7 +137,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.TemplateView {
                     this.AndroidAttachmentProvider.FileStorage.RequestFile(AttachmentType.Document);
                 };
                 // The cast assumes the hosting activity is a FragmentActivity.
-                this.AttachmentFragment.Show(((FragmentActivity)this.Activity).SupportFragmentManager, AttachmentDialogFragment.TAG);
+                this.AttachmentFragment.Show(this.Activity.SupportFragmentManager, AttachmentDialogFragment.TAG);
             };
             addAttachmentTextView.Text = ApplicationStringProvider.GetString("Form_AddAttachment");
             addAttachmentTextView.SetTextColor(new Color(ContextCompat.GetColor(this.Context, Resource.Color.colorAccent)));

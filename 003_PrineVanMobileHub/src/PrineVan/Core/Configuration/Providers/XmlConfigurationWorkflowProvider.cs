@@ -301,7 +301,7 @@ namespace PrineVan.Core.Configuration.Providers
                     {
                         // The cast is needed so both branches of the conditional have the same
                         // type.
-                        var entity = !String.IsNullOrEmpty(ToEntityName) ? PrineVan.Mobile.Hub.Configuration.Workflows.WorkflowEntityUtilities.GetEntityByName(ToEntityName) : FromState.Entity as IWorkflowEntity;
+                        var entity = !String.IsNullOrEmpty(ToEntityName) ? PrineVan.Mobile.Hub.Configuration.Workflows.WorkflowEntityUtilities.GetEntityByName(ToEntityName) : FromState.Entity;
                         toState = PrineVan.Mobile.Hub.Configuration.Workflows.WorkflowEntityUtilities.GetStateByName(entity, ToStateName);
                     }
                     return toState;
