@@ -75,8 +75,7 @@ namespace PrineVan.Core.Configuration.Providers
             {
                 // ToList parses eagerly, so a bad attribute fails here instead of on later
                 // enumeration, and repeated enumeration does not rebuild the objects.
-                var enumerable = elements.Select(e => GetWorkflow(e)).ToList();
-                return enumerable;
+                return elements.Select(e => GetWorkflow(e)).ToList();
             }
             return Enumerable.Empty<IWorkflowEntity>();
         }
@@ -111,8 +110,7 @@ namespace PrineVan.Core.Configuration.Providers
         {
             if (elements != null)
             {
-                var enumerable = elements.Select(e => GetWorkflowState(parent, e)).ToList();
-                return enumerable;
+                return elements.Select(e => GetWorkflowState(parent, e)).ToList();
             }
             return Enumerable.Empty<IWorkflowState>();
         }
@@ -143,8 +141,7 @@ namespace PrineVan.Core.Configuration.Providers
         {
             if (elements != null)
             {
-                var enumerable = elements.Select(e => GetWorkflowRelationship(e)).ToList();
-                return enumerable;
+                return elements.Select(e => GetWorkflowRelationship(e)).ToList();
             }
             return Enumerable.Empty<IWorkflowRelationship>();
         }
@@ -188,8 +185,7 @@ namespace PrineVan.Core.Configuration.Providers
         {
             if (elements != null)
             {
-                var enumerable = elements.Select(e => GetWorkflowTransition(parent, e)).ToList();
-                return enumerable;
+                return elements.Select(e => GetWorkflowTransition(parent, e)).ToList();
             }
             return Enumerable.Empty<IWorkflowTransition>();
         }
