@@ -12,10 +12,9 @@ namespace PrineVan.Mobile.Droid.Activities
     {
         #region Public Properties
         /// <summary>
-        /// "new" hides a constant with the same name in the base class; ActivityKey is what
-        /// identifies this screen.
+        /// The key returned by ActivityKey, which identifies this screen.
         /// </summary>
-        public new const string ACTIVITY_KEY = "CommandQueueActivity";
+        public const string ACTIVITY_KEY = "CommandQueueActivity";
 
         protected override string ActivityKey
         {

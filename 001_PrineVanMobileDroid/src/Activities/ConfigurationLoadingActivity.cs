@@ -16,7 +16,7 @@ namespace PrineVan.Mobile.Droid.Activities
         /// <summary>
         /// The key returned by ActivityKey, which identifies this screen.
         /// </summary>
-        public new const string ACTIVITY_KEY = "ConfigurationLoadingActivity";
+        public const string ACTIVITY_KEY = "ConfigurationLoadingActivity";
 
         protected override string ActivityKey
         {

@@ -17,7 +17,7 @@ namespace PrineVan.Mobile.Droid.Activities
     public class FaqActivity : BaseActivity
     {
         #region Public Properties
-        public new const string ACTIVITY_KEY = "FaqActivity";
+        public const string ACTIVITY_KEY = "FaqActivity";
 
         protected override string ActivityKey
         {

@@ -52,7 +52,7 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
         /// Null when the command parameters cannot be converted, and the command then never becomes
         /// ready.
         /// </summary>
-        protected new PullRecordCommand.Parameters Parameters { get; private set; }
+        protected PullRecordCommand.Parameters Parameters { get; private set; }
         protected RecordEntity Record { get; private set; }
 
         [InjectConstructor]
