@@ -10,7 +10,7 @@ using Xunit;
 namespace PrineVan.Tests
 {
     /// <summary>
-    /// Attachments in a form and the History tab with its support reports (jobs 16 and 21), run on the
+    /// Attachments in a form and the History tab with its support reports, run on the
     /// device against the hub server, with the incident report trimmed to its title and its files.
     /// </summary>
     public class AttachmentHistoryJobsTests

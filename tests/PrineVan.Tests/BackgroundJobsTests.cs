@@ -21,7 +21,7 @@ using Xunit;
 namespace PrineVan.Tests
 {
     /// <summary>
-    /// Background services, the command queue and its commands (jobs 34-39), run on the device
+    /// Background services, the command queue and its commands, run on the device
     /// against the hub server, and the queue's order and retry rules through the core's own job.
     /// </summary>
     public class BackgroundJobsTests

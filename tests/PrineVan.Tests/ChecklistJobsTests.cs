@@ -9,8 +9,8 @@ using Xunit;
 namespace PrineVan.Tests
 {
     /// <summary>
-    /// The checklist lookup, filling an inspection checklist, My Checklists and adding to it (jobs 15,
-    /// 17, 22 and 23), run on the device against the hub server.
+    /// The checklist lookup, filling an inspection checklist, My Checklists and adding to it, run on
+    /// the device against the hub server.
     /// </summary>
     public class ChecklistJobsTests
     {

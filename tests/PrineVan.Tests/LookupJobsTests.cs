@@ -10,7 +10,7 @@ namespace PrineVan.Tests
 {
     /// <summary>
     /// Lookups and the add-another group in a form, the records of a category, and the record-locked
-    /// screen (jobs 15, 12 and 13), run on the device against the hub server.
+    /// screen, run on the device against the hub server.
     /// </summary>
     public class LookupJobsTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace PrineVan.Tests
 {
     /// <summary>
-    /// Home, new records, filling, saving, submitting and deleting (jobs 10, 11, 14, 18, 19, 20), run
+    /// Home, new records, filling, saving, submitting and deleting, run
     /// on the device against the hub server started here.
     /// </summary>
     public class RecordJobsTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace PrineVan.Tests
 {
     /// <summary>
-    /// Start-up, sign-in, session, onboarding, logout and the session guard (jobs 1-9), run on the
+    /// Start-up, sign-in, session, onboarding, logout and the session guard, run on the
     /// device against the hub server started here.
     /// </summary>
     public class SessionJobsTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace PrineVan.Tests
 {
     /// <summary>
-    /// Settings, diagnostics and the More menu (jobs 24-33), run on the device against the hub server.
+    /// Settings, diagnostics and the More menu, run on the device against the hub server.
     /// </summary>
     public class SettingsJobsTests
     {
