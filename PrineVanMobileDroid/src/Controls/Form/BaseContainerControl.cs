@@ -12,6 +12,7 @@ using Android.Widget;
 using PrineVan.Mobile.Core.UI.Container;
 using PrineVan.Mobile.Droid.Controls.Form.Relationship;
 using PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup;
+using PrineVan.Mobile.Droid.Controls.Widget;
 using PrineVan.Mobile.Hub.Configuration.Forms;
 using PrineVan.Platform.Configuration;
 using PrineVan.Platform.Configuration.Forms;
@@ -219,6 +220,55 @@ namespace PrineVan.Mobile.Droid.Controls.Form
         protected virtual void OnReadOnlyStateChange()
         {
 
+        }
+
+        private FormReadOnlyTextView readOnlyTextView;
+        private EventHandler readOnlyValueChangedHandler;
+        private readonly List<Android.Views.View> hiddenChildren = new List<Android.Views.View>();
+
+        /// <summary>
+        /// In read-only mode every visible child is hidden and a text view shows the read-only text
+        /// instead, refreshed on each value change, until the control is made editable again and
+        /// the hidden children come back.
+        /// </summary>
+        protected void ShowReadOnlyText(IValueProvider valueProvider, Func<string> getReadOnlyText)
+        {
+            if (!Editable && readOnlyTextView == null)
+            {
+                for (int i = 0; i < ChildCount; i++)
+                {
+                    Android.Views.View child = GetChildAt(i);
+                    if (child != null && child.Visibility == ViewStates.Visible)
+                    {
+                        AndroidControlUtility.SetVisible(child, false);
+                        hiddenChildren.Add(child);
+                    }
+                }
+
+                readOnlyTextView = new FormReadOnlyTextView(Context);
+                readOnlyTextView.Text = getReadOnlyText();
+                AddView(readOnlyTextView);
+
+                var textView = readOnlyTextView;
+                readOnlyValueChangedHandler = (object sender, EventArgs e) =>
+                {
+                    textView.Text = getReadOnlyText();
+                };
+                valueProvider.ValueChanged += readOnlyValueChangedHandler;
+            }
+            else if (Editable && readOnlyTextView != null)
+            {
+                valueProvider.ValueChanged -= readOnlyValueChangedHandler;
+                readOnlyValueChangedHandler = null;
+                RemoveView(readOnlyTextView);
+                readOnlyTextView = null;
+
+                foreach (Android.Views.View child in hiddenChildren)
+                {
+                    AndroidControlUtility.SetVisible(child, true);
+                }
+                hiddenChildren.Clear();
+            }
         }
 
         protected virtual void AddChildView(Android.Views.View child)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.Util;
@@ -48,10 +47,6 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
         protected abstract void SetValue<TFieldType>(TFieldType value);
 
         protected abstract string GetReadOnlyText();
-
-        private FormReadOnlyTextView readOnlyTextView;
-        private EventHandler readOnlyValueChangedHandler;
-        private readonly List<View> hiddenChildren = new List<View>();
         
 
         public BaseFieldControl(Context context, IContainer config)
@@ -67,44 +62,7 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Field
         /// </summary>
         protected override void OnReadOnlyStateChange()
         {
-            if (!Editable && readOnlyTextView == null)
-            {
-                for (int i = 0; i < ChildCount; i++)
-                {
-                    View child = GetChildAt(i);
-                    if (child != null && child.Visibility == ViewStates.Visible)
-                    {
-                        AndroidControlUtility.SetVisible(child, false);
-                        hiddenChildren.Add(child);
-                    }
-                }
-
-                readOnlyTextView = new FormReadOnlyTextView(Context);
-                readOnlyTextView.Text = GetReadOnlyText();
-                AddView(readOnlyTextView);
-
-                // This handler keeps the read-only text in step with later value changes until
-                // the field is made editable again.
-                var textView = readOnlyTextView;
-                readOnlyValueChangedHandler = (object sender, EventArgs e) =>
-                {
-                    textView.Text = GetReadOnlyText();
-                };
-                ValueChanged += readOnlyValueChangedHandler;
-            }
-            else if (Editable && readOnlyTextView != null)
-            {
-                ValueChanged -= readOnlyValueChangedHandler;
-                readOnlyValueChangedHandler = null;
-                RemoveView(readOnlyTextView);
-                readOnlyTextView = null;
-
-                foreach (View child in hiddenChildren)
-                {
-                    AndroidControlUtility.SetVisible(child, true);
-                }
-                hiddenChildren.Clear();
-            } 
+            ShowReadOnlyText(this, GetReadOnlyText);
         }
 
         /// <summary>

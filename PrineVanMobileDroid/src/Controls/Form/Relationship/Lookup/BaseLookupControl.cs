@@ -228,54 +228,10 @@ namespace PrineVan.Mobile.Droid.Controls.Form.Relationship.Lookup
         #endregion
 
         #region Initialization Methods
-        private FormReadOnlyTextView readOnlyTextView;
-        private EventHandler readOnlyValueChangedHandler;
-        private readonly List<View> hiddenChildren = new List<View>();
-
         /// <inheritdoc />
         protected override void OnReadOnlyStateChange()
         {
-            // In read-only mode every child stays in place but hidden, and a text view shows the
-            // value instead, until the control is made editable again.
-            if(!Editable && readOnlyTextView == null)
-            {
-                // Hide everything
-                for (var i = 0; i < ChildCount; i++)
-                {
-                    var view = GetChildAt(i);
-                    if (view != null && view.Visibility == ViewStates.Visible)
-                    {
-                        view.SetVisible(false);
-                        hiddenChildren.Add(view);
-                    }
-                }
-
-                // Add a textview
-                readOnlyTextView = new FormReadOnlyTextView(Context);
-                readOnlyTextView.Text = GetReadOnlyText();
-                AddView(readOnlyTextView);
-
-                var textView = readOnlyTextView;
-                readOnlyValueChangedHandler = (a, b) =>
-                {
-                    // The read-only text is refreshed on every value change so it never goes
-                    // stale.
-                    textView.Text = GetReadOnlyText();
-                };
-                ((IValueProvider)this).ValueChanged += readOnlyValueChangedHandler;
-            }
-            else if (Editable && readOnlyTextView != null)
-            {
-                ((IValueProvider)this).ValueChanged -= readOnlyValueChangedHandler;
-                RemoveView(readOnlyTextView);
-                readOnlyTextView = null;
-
-                foreach (var view in hiddenChildren)
-                {
-                    view.SetVisible(true);
-                }
-                hiddenChildren.Clear();
-            }
+            ShowReadOnlyText(this, GetReadOnlyText);
         }
 
         /// <summary>
