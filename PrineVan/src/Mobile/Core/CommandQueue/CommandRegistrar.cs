@@ -139,16 +139,13 @@ namespace PrineVan.Mobile.Core.CommandQueue
 
             // Go ahead and update the state
             IRegisteredCommand registeredCommand = command.Persist(priority);
-            // Persist has already saved the entity, so this commits it a second time before the
-            // null test below.
-            if (registeredCommand != null)
-            {
-                registeredCommand.CommitChanges();
-            }
 
             // Let the calling that we succeeded
             if (registeredCommand != null)
             {
+                // Persist has already saved the entity, so this commits it a second time.
+                registeredCommand.CommitChanges();
+
                 // Start the service that helps run these commands in the background
                 StartCommandQueueService();
 
