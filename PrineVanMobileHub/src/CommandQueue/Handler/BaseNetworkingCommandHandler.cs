@@ -403,11 +403,7 @@ namespace PrineVan.Mobile.Hub.CommandQueue.Handler
 	            {
 	                data = JsonConvert.DeserializeObject<TResponseData>(response.ResponseContent);
 	            }
-	            catch (JsonException)
-	            {
-	                data = default(TResponseData);
-	            }
-	            catch (System.ArgumentNullException)
+	            catch (System.Exception e) when (e is JsonException || e is System.ArgumentNullException)
 	            {
 	                data = default(TResponseData);
 	            }
