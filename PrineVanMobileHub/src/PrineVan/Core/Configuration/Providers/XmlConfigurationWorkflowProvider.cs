@@ -221,10 +221,9 @@ namespace PrineVan.Core.Configuration.Providers
             public String Title { get { return TitleValue; } }
             internal String DescriptionValue { get; set; }
             /// <summary>
-            /// Returns DescriptionValue, which holds the parsed text; the private setter writes
-            /// through to it.
+            /// Returns DescriptionValue, which holds the parsed text, as Title returns TitleValue.
             /// </summary>
-            public String Description { get { return DescriptionValue; } private set { DescriptionValue = value; } }
+            public String Description { get { return DescriptionValue; } }
         }
 
         private sealed class WorkflowEntity : WorkflowElementBase, IConfigurationWorkflow, IWorkflowEntity, IWorkflowRootEntity
