@@ -138,11 +138,13 @@ namespace PrineVan.Tests
         public async Task OnboardingIsShownOnceAfterTheFirstReadyState()
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
-            string[] screens = harness.RunDevice("onboarding", Then("wait OnboardingActivity", "tap nextButton"));
-            Assert.StartsWith("[OnboardingActivity]", screens[6]);
-            Assert.Contains("#nextButton Button \"Done\"", screens[6]);
-            Assert.Contains("#textbox_skip TextView \"Skip\"", screens[6]);
-            Assert.StartsWith("[HomeActivity]", screens[7]);
+            // Back leaves the app: the sign-in screens are cleared when the configuration loads.
+            Assert.StartsWith("[launcher]", harness.RunDevice("onboarding", Then("wait OnboardingActivity", "back"))[7]);
+            string[] screens = harness.RunDevice("onboarding again", "wait OnboardingActivity", "tap nextButton");
+            Assert.StartsWith("[OnboardingActivity]", screens[1]);
+            Assert.Contains("#nextButton Button \"Done\"", screens[1]);
+            Assert.Contains("#textbox_skip TextView \"Skip\"", screens[1]);
+            Assert.StartsWith("[HomeActivity]", screens[2]);
             Assert.StartsWith("[HomeActivity]", harness.RunDevice("next start")[0]);
         }
 
@@ -151,8 +153,9 @@ namespace PrineVan.Tests
         {
             await using DeviceHarness harness = await DeviceHarness.StartAsync();
             // The services scheduled at Ready run first (the phone's alarms fire them a moment later), so none runs during the logout.
-            string[] screens = harness.RunDevice("logout", Then("wait OnboardingActivity", "tap textbox_skip", "tap main_nav_button_settings", "alarms", "tap settings_buttonLogout", "alarms"));
+            string[] screens = harness.RunDevice("logout", Then("wait OnboardingActivity", "tap textbox_skip", "tap main_nav_button_settings", "alarms", "tap settings_buttonLogout", "alarms", "back"));
             Assert.StartsWith("[PartnerIdActivity]", screens[10]);
+            Assert.StartsWith("[launcher]", screens[12]);
             Assert.Contains("#PartnerID_Textbox EditText \"demo\"", screens[10]);
             Assert.Contains("fired 0 alarm(s)", screens[11]);
             Assert.DoesNotContain("name=\"Token\"", Preferences(harness, "com.prinevan.prinevan_preferences"));

@@ -349,6 +349,7 @@ namespace PrineVan.Mobile.Droid.Application
 			protected override void OnContextInvalidated()
 			{
 				Intent intent = this.CreateActivityIntent(typeof(PartnerIdActivity));
+				intent.SetFlags(ActivityFlags.NewTask);
 				// This makes a network call when connected. Without a connection, or without an
 				// identity context, no upgrade flag is added.
 				if (this.IsUpgradeRequired())
@@ -356,8 +357,8 @@ namespace PrineVan.Mobile.Droid.Application
 					intent.PutExtra("UpgradeRequired", true);
 				}
 
-				// With allowBack false, ClearTask is applied so the partner setup screen becomes
-				// the root of the task.
+				// With allowBack false, ClearTask is applied beside NewTask so the partner setup
+				// screen becomes the root of the task.
 				this.StartActivity(intent, false, true);
 			}
 			
@@ -478,8 +479,8 @@ namespace PrineVan.Mobile.Droid.Application
 			public void StartActivity(Type activityType, bool allowBack, bool animateNewAcvitiy)
 			{
 				Intent intent = this.CreateActivityIntent(activityType);
-				// SetFlags replaces any flags on the intent. The overload below then uses SetFlags
-				// again for NoAnimation, which drops NewTask when the animation is off.
+				// SetFlags replaces any flags on the intent. The overload below adds NoAnimation and
+				// ClearTask beside NewTask.
 				intent.SetFlags(ActivityFlags.NewTask);
 				this.StartActivity(intent, allowBack, animateNewAcvitiy);
 			}
@@ -492,7 +493,7 @@ namespace PrineVan.Mobile.Droid.Application
 				// animateNewAcvitiy false means the transition animation is suppressed.
 				if (!animateNewAcvitiy)
 				{
-					intent.SetFlags(ActivityFlags.NoAnimation);
+					intent.AddFlags(ActivityFlags.NoAnimation);
 				}
 
 				// allowBack false clears the task so Back cannot return to earlier screens.
