@@ -97,7 +97,8 @@ namespace PrineVan.Mobile.Hub.Orm.Entities
         Description = entity.Description,
         ListTypeCode = entity.ListTypeCode,
         ListOrder = entity.ListOrder,
-        Active = entity.Active
+        Active = entity.Active,
+        ParentId = entity.ParentId
       };
     }
 
