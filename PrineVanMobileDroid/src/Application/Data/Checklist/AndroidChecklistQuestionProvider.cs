@@ -14,15 +14,15 @@ namespace PrineVan.Mobile.Droid.Application.Data.Checklist
             var predicates = new List<IEntityPredicateExpression>();
             var sortClauses = new List<IEntitySortClause>();
 
-            // Only direct children of parentId are matched; the recursive flag is not applied
-            // here.
+            // Direct children of parentId are matched; with the recursive flag, each is followed by
+            // its own descendants.
             predicates.Add(new EntityPredicateExpression<QuestionEntity>(q => q.ParentQuestionId == parentId));
             // Children come back in ListOrder order, so callers can render them as listed.
             sortClauses.Add(new EntitySortClause("ListOrder"));
 
             var results = Repository.GetCollection<QuestionEntity>(predicates.ToArray(), sortClauses.ToArray());
 
-            return results;
+            return recursive ? results.SelectMany(q => new IChecklistQuestion[] { q }.Concat(GetChildrenQuestions(q.QuestionId, true))) : results;
         }
 
         public override IChecklistQuestion GetQuestionById(int id)
