@@ -43,6 +43,7 @@ namespace PrineVan.Mobile.Droid.Activities
         }
 
         public const string ACTIVITY_KEY = "SsoLoginActivity";
+        private const string SSO_REQUEST_PENDING = "SsoRequestPending";
         private CustomTabsSession session;
         bool isServiceBound;
 
@@ -147,9 +148,9 @@ namespace PrineVan.Mobile.Droid.Activities
                     {
                         // See if there is an error parameter
                         var errorUrl = uri.GetQueryParameter("error");
-                        // A non-empty "error" parameter sends the user back to partner ID entry
-                        // with a generic error code.
-                        if (!string.IsNullOrEmpty(errorUrl))
+                        // A non-empty "error" parameter, or a redirect for no sign-in that this app
+                        // began, sends the user back to partner ID entry with a generic error code.
+                        if (!TakeSsoRequest() || !string.IsNullOrEmpty(errorUrl))
                         {
                             // Handle error...
                             HandleError();
@@ -322,6 +323,18 @@ namespace PrineVan.Mobile.Droid.Activities
             StartActivity(intent);
         }
 
+        /// <summary>
+        /// True once for each sign-in that TryLaunchBrowser began, so a redirect that this app did
+        /// not ask for, or one used already, is refused.
+        /// </summary>
+        private bool TakeSsoRequest()
+        {
+            bool pending;
+            VelocityApplication.Settings.TryGetBooleanValue(SSO_REQUEST_PENDING, out pending);
+            VelocityApplication.Settings.SetBooleanValue(SSO_REQUEST_PENDING, false);
+            return pending;
+        }
+
         private bool TryLaunchBrowser()
         {
             try
@@ -346,6 +359,7 @@ namespace PrineVan.Mobile.Droid.Activities
                     // the flag, gets logged, and is reported as false so the caller shows the
                     // error screen.
                     BrowserLaunched = true;
+                    VelocityApplication.Settings.SetBooleanValue(SSO_REQUEST_PENDING, true);
                 }
             }
             catch (Exception ex)
