@@ -86,7 +86,8 @@ namespace PrineVan.Tests
                 redirect = (await browser.GetAsync(start)).Headers.Location.OriginalString;
             }
             string[] screens = harness.RunDevice("sso", "type PartnerID_Textbox demo-sso", "tap PartnerID_LoginButton",
-                "open com.prinevan.prinevan://sso?error=access_denied", "open " + redirect, "tap PartnerID_LoginButton", "open " + redirect,
+                "open com.prinevan.prinevan://sso?error=access_denied", "open " + redirect, "tap PartnerID_LoginButton",
+                "open com.prinevan.prinevan://sso?identity=jdoe&authtoken=expired", "tap PartnerID_LoginButton", "open " + redirect,
                 "wait OnboardingActivity", "tap textbox_skip");
             Assert.Contains("handed out: custom tab (com.android.chrome): " + start, screens[2]);
             Assert.StartsWith("[PartnerIdActivity]", screens[3]);
@@ -94,8 +95,11 @@ namespace PrineVan.Tests
             // A redirect is taken only for a sign-in that the app began, and only once.
             Assert.StartsWith("[PartnerIdActivity]", screens[4]);
             Assert.Contains("toast: An error occurred while logging in.", screens[4]);
-            Assert.StartsWith("[OnboardingActivity]", screens[7]);
-            Assert.StartsWith("[HomeActivity]", screens[8]);
+            // A token that the hub refuses also returns to partner ID entry.
+            Assert.StartsWith("[PartnerIdActivity]", screens[6]);
+            Assert.Contains("toast: An error occurred while logging in.", screens[6]);
+            Assert.StartsWith("[OnboardingActivity]", screens[9]);
+            Assert.StartsWith("[HomeActivity]", screens[10]);
         }
 
         [Fact]

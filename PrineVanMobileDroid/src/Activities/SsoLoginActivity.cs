@@ -162,7 +162,7 @@ namespace PrineVan.Mobile.Droid.Activities
                             var authtoken = uri.GetQueryParameter("authtoken");
 
                             // Both identity and authtoken are required. When authentication fails,
-                            // no context is set and no error screen is shown.
+                            // no context is set and the error screen is shown.
                             if (!string.IsNullOrEmpty(identity) && !string.IsNullOrEmpty(authtoken))
                             {
                                 var context = new SsoAuthApplicationContext(new AndroidSsoAuthApplicationContextImplementation(), this.PartnerId);
@@ -173,6 +173,10 @@ namespace PrineVan.Mobile.Droid.Activities
                                     {
                                         VelocityApplication.SetContext(context);
                                     }
+                                }
+                                else
+                                {
+                                    HandleError();
                                 }
                             }
                             else
