@@ -178,7 +178,11 @@ namespace Android.App
             return true;
         }
 
-        /// <summary>Starts an intent service: each intent is handled in turn on the service's worker thread.</summary>
+        /// <summary>
+        /// Starts an intent service: as on a device, the intent reaches the service through the main
+        /// thread, after the work running there now, and each intent is handled in turn on the
+        /// service's worker thread.
+        /// </summary>
         internal static ComponentName StartService(Intent intent)
         {
             Type type = intent.ComponentType;
@@ -186,6 +190,12 @@ namespace Android.App
             {
                 return null;
             }
+            MainThread.Post(() => Deliver(type, intent));
+            return new ComponentName(ContextWrapper.ProcessPackageName, type.FullName);
+        }
+
+        private static void Deliver(Type type, Intent intent)
+        {
             lock (Services)
             {
                 if (Services.TryGetValue(type, out Queue<Intent> queue))
@@ -200,7 +210,6 @@ namespace Android.App
                     new Thread(() => RunService(type, queue)) { IsBackground = true, Name = "IntentService[" + type.Name + "]" }.Start();
                 }
             }
-            return new ComponentName(ContextWrapper.ProcessPackageName, type.FullName);
         }
 
         /// <summary>
