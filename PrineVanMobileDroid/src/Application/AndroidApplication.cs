@@ -349,7 +349,6 @@ namespace PrineVan.Mobile.Droid.Application
 			protected override void OnContextInvalidated()
 			{
 				Intent intent = this.CreateActivityIntent(typeof(PartnerIdActivity));
-				intent.SetFlags(ActivityFlags.NewTask);
 				// This makes a network call when connected. Without a connection, or without an
 				// identity context, no upgrade flag is added.
 				if (this.IsUpgradeRequired())
@@ -357,8 +356,8 @@ namespace PrineVan.Mobile.Droid.Application
 					intent.PutExtra("UpgradeRequired", true);
 				}
 
-				// With allowBack false, ClearTask is applied beside NewTask so the partner setup
-				// screen becomes the root of the task.
+				// With allowBack false, ClearTask is applied so the partner setup screen becomes
+				// the root of the task.
 				this.StartActivity(intent, false, true);
 			}
 			
@@ -496,10 +495,11 @@ namespace PrineVan.Mobile.Droid.Application
 					intent.AddFlags(ActivityFlags.NoAnimation);
 				}
 
-				// allowBack false clears the task so Back cannot return to earlier screens.
+				// allowBack false clears the task so Back cannot return to earlier screens; ClearTask
+				// takes effect only beside NewTask.
 				if (!allowBack)
 				{
-					intent.AddFlags(ActivityFlags.ClearTask);
+					intent.AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
 				}
 				
 				// CurrentActivity must be set before any navigation, or this throws.
