@@ -22,7 +22,7 @@ namespace PrineVan.Mobile.Droid.Application.Data.Checklist
 
             var results = Repository.GetCollection<QuestionEntity>(predicates.ToArray(), sortClauses.ToArray());
 
-            return recursive ? results.SelectMany(q => new IChecklistQuestion[] { q }.Concat(GetChildrenQuestions(q.QuestionId, true))) : results;
+            return recursive ? results.SelectMany(q => GetChildrenQuestions(q.QuestionId, true).Prepend(q)) : results;
         }
 
         public override IChecklistQuestion GetQuestionById(int id)
